@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+/// <summary>
+/// Marker component with no behavior.
+/// </summary>
+public class DestroyInJP : MonoBehaviour
+{
+}
