@@ -5,6 +5,7 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.Networking;
 using SimpleJSON;
+using Api.Utils;
 
 /// <summary>
 /// Serializable so the whole course tree can be written with JsonUtility in Save; fields marked

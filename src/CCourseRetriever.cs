@@ -9,6 +9,7 @@ using HtmlAgilityPack;
 using SimpleJSON;
 
 using Debug = UnityEngine.Debug;
+using Api.Utils;
 
 /**
  * Retrieves a course from the specified url and returns a CCourse object filled in

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using HtmlAgilityPack;
 using UnityEngine;
 using UnityEngine.UI;
+using Api.Utils;
 
 /// <summary>
 /// Picture with a row of tab buttons; slot 0 holds the base picture, slot i holds the picture of

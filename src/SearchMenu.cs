@@ -5,6 +5,7 @@ using System;
 using TMPro;
 using HtmlAgilityPack;
 using System.Collections;
+using Api.Utils;
 
 public class SearchMenu : MonoBehaviour
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
+using Api.Utils;
 
 /// <summary>
 /// Shared base for book pages: loads the title, builds extra-content buttons, tracks time on page

@@ -15,5 +15,29 @@ namespace Api.Utils
             aList.RemoveAt(aIndex);
             aList.Add(aux);
         }
+
+        public static bool Contains<T>(IEnumerable<T> aList, T aItem)
+        {
+            if (aList == null)
+                return false;
+            foreach (T tItem in aList)
+                if (Equals(tItem, aItem))
+                    return true;
+            return false;
+        }
+
+        public static bool AllTrue(bool[] aList)
+        {
+            foreach (bool tValue in aList)
+                if (!tValue)
+                    return false;
+            return true;
+        }
+
+        // Resizes keeping the entries that fit; new slots stay default.
+        public static void AdjustLength<T>(ref T[] aList, int aLength)
+        {
+            Array.Resize(ref aList, aLength);
+        }
     }
 }
