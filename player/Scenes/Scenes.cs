@@ -6,10 +6,26 @@ using UnityEngine;
 
 public static partial class Scenes
 {
+    /// <summary>Game type, scene index and public name of each mini-game (TemplatePrefabs.games).</summary>
+    public static readonly (string type, int scene, string name)[] Games =
+    {
+        ("fill", 7, "Completa la palabra"), ("multiplechoice", 8, "Elige la respuesta"), ("multiplechoice2", 9, "¿Sí o no?"),
+        ("draganddrop", 10, "Arrastra y une"), ("dnd1", 11, "Ubica las imágenes"), ("dnd2", 12, "Siembra"),
+        ("truefalse", 13, "Verdadero o falso"), ("cat", 14, "Elige la opción"), ("puzzle", 15, "Rompecabezas"),
+        ("memory", 16, "Memoria"), ("notifications", 17, "Notificaciones")
+    };
+
     public static void Register()
     {
-        Engine.RegisterScene(0, "splash", SplashScene);
-        Engine.RegisterScene(GlobalValues.MainMenuScene, "mainmenu", MainMenuScene);
+        Add(0, "splash", SplashScene);
+        Add(GlobalValues.MainMenuScene, "mainmenu", MainMenuScene);
+        Add(GlobalValues.BookScene, "book", BookScene);
+        Add(GlobalValues.GameMapScene, "map", MapScene);
+        Add(GlobalValues.DeckScene, "deck", DeckScene);
+        Add(GlobalValues.GameTutorialScene, "cardtutorial", CardTutorialScene);
+        Add(GlobalValues.CardGameScene, "match", MatchScene);
+        foreach (var g in Games) Add(g.scene, g.type, () => GameScene(g.type));
+        Add(18, "trivia", TriviaScene);
     }
 
     static void Add(int aIndex, string aName, Action aBuild) => Engine.RegisterScene(aIndex, aName, aBuild);
@@ -41,10 +57,36 @@ public static partial class Scenes
         static BookData _book;
         static FontData[] _fonts;
         static CardData _cards;
+        static BossData _bosses;
+        static TemplatePrefabs _templates;
 
         public static FontData[] Fonts => _fonts ??= new[] { Font("TextFont", 36), Font("TitleFont", 48) };
         public static BookData Book => _book ??= Make<BookData>(b => b.titleFont = Fonts[1]);
-        public static CardData Cards => _cards ??= ScriptableObject.CreateInstance<CardData>();
+        /// <summary>The book's page prefabs (set by the book scene's builder) and the mini-games' scenes.</summary>
+        public static TemplatePrefabs Templates => _templates ??= Make<TemplatePrefabs>(t =>
+        {
+            t.prefabs = new TemplatePrefabs.TemplatePair[0];
+            t.games = Array.ConvertAll(Games, g => new TemplatePrefabs.GameName { name = g.type, scene = g.scene, publicName = g.name });
+        });
+
+        /// <summary>15 cards with ids 1..15; 1..5 are the starting ones, 6..15 are won by activities or given by bosses.</summary>
+        public static CardData Cards => _cards ??= Make<CardData>(c =>
+        {
+            c.types = new[] { new CardData.CardType { player1 = B.Art("card_blue"), player2 = B.Art("card_red") } };
+            c.pointImage1 = B.Art("pip_blue");
+            c.pointImage2 = B.Art("pip_red");
+            c.pool = new CardData.Card[15];
+            for (int i = 0; i < 15; i++)
+                c.pool[i] = new CardData.Card { id = i + 1, image = B.Art("card_" + (i + 1)), value = 1 + i % 5 + i / 5, cardType = c.types[0], activityUnlockable = i >= 5 };
+        });
+
+        /// <summary>Three bosses, each with a deck and a gift card.</summary>
+        public static BossData Bosses => _bosses ??= Make<BossData>(b => b.bosses = new[]
+        {
+            new BossData.Boss { name = "Rana", deck = new[] { 1, 2, 3, 4, 5 }, profile = B.Art("boss_frog"), cardGift = 13 },
+            new BossData.Boss { name = "Búho", deck = new[] { 3, 4, 5, 6, 7 }, profile = B.Art("boss_owl"), cardGift = 14 },
+            new BossData.Boss { name = "Rey", deck = new[] { 6, 7, 8, 9, 10 }, profile = B.Art("boss_king"), cardGift = 15 }
+        });
 
         static FontData Font(string aName, int aSize) => Make<FontData>(f =>
         {
