@@ -170,8 +170,8 @@ public class CTriviaManager : MonoBehaviour
     public void CheckLevel()
     {
         // Compares for equality, so the level only rises on the exact answer that reaches the
-        // threshold for the current level.
-        if (_combo == _comboForNextLevel[_level])
+        // threshold for the current level; past the last threshold the level stays.
+        if (_level < _comboForNextLevel.Length && _combo == _comboForNextLevel[_level])
         {
             _level++;
             GlobalValues.ExecuteAfterTime(new Action(() => { LevelUpFeedback(); }), _timeLevelUpFeedbackWait);

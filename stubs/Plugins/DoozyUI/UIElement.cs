@@ -19,10 +19,15 @@ namespace DoozyUI
         public UIElement() { _all.Add(this); }
 
         void OnEnable() => isVisible = true;
+        // "Start hidden": the element hides itself when it first starts. disableWhenHidden false: hidden by disabling its own
+        // Canvas, the object stays active (as DoozyUI does).
+        public bool startHidden, disableWhenHidden = true;
+        void Start() { if (startHidden) Hide(true); }
 
         public void Show(bool instant = false)
         {
             gameObject.SetActive(true);
+            if (!disableWhenHidden) GetComponent<Canvas>().enabled = true;
             isVisible = true;
             if (useInAnimationsStartEvents) onInAnimationsStart.Invoke();
         }
@@ -31,7 +36,8 @@ namespace DoozyUI
         {
             isVisible = false;
             if (useOutAnimationsFinishEvents) onOutAnimationsFinish.Invoke();
-            gameObject.SetActive(false);
+            if (disableWhenHidden) gameObject.SetActive(false);
+            else GetComponent<Canvas>().enabled = false;
         }
     }
 

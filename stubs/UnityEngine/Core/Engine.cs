@@ -102,8 +102,9 @@ namespace UnityEngine
         // ---- scenes ----
         internal static IEnumerable<GameObject> Roots() => _active.roots.Concat(_kept.roots).ToArray();
         internal static IEnumerable<Component> SceneComponents(bool includeInactive) => Roots().SelectMany(r => r.All(includeInactive));
-        static List<Behaviour> UpdateList() => SceneComponents(false).OfType<Behaviour>()
-            .OrderBy(b => b.GetType().GetCustomAttribute<DefaultExecutionOrder>(true)?.order ?? 0).ToList();
+        static readonly Dictionary<Type, int> _order = new Dictionary<Type, int>();
+        static int Order(Type t) => _order.TryGetValue(t, out int o) ? o : _order[t] = t.GetCustomAttribute<DefaultExecutionOrder>(true)?.order ?? 0;
+        static List<Behaviour> UpdateList() => SceneComponents(false).OfType<Behaviour>().OrderBy(b => Order(b.GetType())).ToList();
 
         internal static void LoadScene(int aIndex, AsyncOperation aOp, int aFrames)
         {

@@ -1,6 +1,6 @@
 // Stand-in for Unity's Animator. Parameters and triggers are recorded. The scene gives the states: each plays for its
 // seconds (<= 0: stays) and then goes to `next` (default: the following state); a trigger, or a bool set true, named
-// by a state's `trigger` jumps to that state ("!name" matches the bool set false). Enabling restarts at the first state.
+// by a state's `trigger` jumps to that state ("!name" matches the bool set false); `message` is sent at the state's end. Enabling restarts at the first state.
 using System;
 using System.Collections.Generic;
 
@@ -18,7 +18,7 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         [Serializable]
-        public class State { public string name; public float seconds; public string trigger, next; }
+        public class State { public string name; public float seconds; public string trigger, next, message; }
 
         public List<State> states = new List<State>();
         public float speed = 1;
@@ -73,8 +73,11 @@ namespace UnityEngine
         {
             State s = Current;
             if (s == null) return;
+            float tBefore = _time;
             _time += Time.deltaTime * speed;
             if (s.seconds <= 0 || _time + 1e-4f < s.seconds) return;
+            // The state's animation event at its end, once.
+            if (s.message != null && tBefore + 1e-4f < s.seconds) SendMessage(s.message, SendMessageOptions.DontRequireReceiver);
             int n = string.IsNullOrEmpty(s.next) ? _state + 1 : states.FindIndex(x => x.name == s.next);
             if (n >= 0 && n < states.Count) Enter(n);
         }
