@@ -185,7 +185,7 @@ public class App : IDisposable
     static string TextOf(GameObject aObj)
     {
         TMP_Text tTmp = aObj.GetComponent<TMP_Text>();
-        if (tTmp != null && tTmp.enabled) return Plain(tTmp.text);
+        if (tTmp != null && tTmp.enabled) return tTmp.color.a > 0 ? Plain(tTmp.text) : null;
         Text tText = aObj.GetComponent<Text>();
         return tText != null && tText.enabled ? Plain(tText.text) : null;
     }
@@ -215,15 +215,22 @@ public class App : IDisposable
         foreach (Transform t in aObj.transform) Print(t.gameObject, aDepth, s);
     }
 
+    /// <summary>How far a picture is turned (whole degrees, counter-clockwise), if at all.</summary>
+    static string Turn(GameObject aObj)
+    {
+        int t = (Mathf.RoundToInt(aObj.transform.eulerAngles.z) % 360 + 360) % 360;
+        return t == 0 ? "" : " turned " + t + "°";
+    }
+
     static string Shows(GameObject aObj)
     {
         StringBuilder s = new StringBuilder();
         string tText = TextOf(aObj);
         if (!string.IsNullOrEmpty(tText)) s.Append(" \"").Append(tText).Append('"');
         Image tImage = aObj.GetComponent<Image>();
-        if (tImage != null && tImage.enabled && tImage.sprite != null && tImage.color.a > 0) s.Append(" [img ").Append(tImage.sprite.name).Append(']');
+        if (tImage != null && tImage.enabled && tImage.sprite != null && tImage.color.a > 0) s.Append(" [img ").Append(tImage.sprite.name).Append(Turn(aObj)).Append(']');
         SpriteRenderer tSprite = aObj.GetComponent<SpriteRenderer>();
-        if (tSprite != null && tSprite.enabled && tSprite.sprite != null) s.Append(" [sprite ").Append(tSprite.sprite.name).Append(']');
+        if (tSprite != null && tSprite.enabled && tSprite.sprite != null && tSprite.color.a > 0) s.Append(" [sprite ").Append(tSprite.sprite.name).Append(Turn(aObj)).Append(']');
         Button tButton = aObj.GetComponent<Button>();
         if (tButton != null && tButton.enabled) s.Append(tButton.interactable ? " [button]" : " [button off]");
         Toggle tToggle = aObj.GetComponent<Toggle>();

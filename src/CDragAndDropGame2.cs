@@ -75,11 +75,9 @@ public class CDragAndDropGame2 : GameManager {
             _spawners = new List<CDNDSpawner>();
         }
 
-        GlobalValues.GetImage(_data.title, (Sprite aSprite) => {
+        yield return GlobalValues.GetImage(_data.title, (Sprite aSprite) => {
             _background.sprite = aSprite;
         });
-        // Reads the sprite right after the request without waiting, so it uses whatever sprite the
-        // background holds at that moment.
         _background.GetComponent<AspectRatioFitter>().aspectRatio = _background.sprite.rect.width / _background.sprite.rect.height;
 
         _helpText.text = _data.description;
@@ -102,13 +100,15 @@ public class CDragAndDropGame2 : GameManager {
 
         _slots.Clear();
         foreach (CCourse.GameItem tObj in _data.items) {
+            // The picture is loaded first, so that the spawner's first copy (made in its Start) has it.
+            Sprite tSprite = null;
+            yield return GlobalValues.GetImage(tObj.image, (Sprite aSprite) => {
+                
+                tSprite = aSprite;
+            });
             // Create a new spawner
             CDNDSpawner tSpawner = Instantiate(_spawnerPref, _background.transform, false);
-
-            GlobalValues.GetImage(tObj.image, (Sprite aSprite) => {
-                
-                tSpawner.sprite = aSprite;
-            });
+            tSpawner.sprite = tSprite;
 
             // The spawner id is the item's index, and that item's slots get the same id.
             tSpawner.SetId(tCount);

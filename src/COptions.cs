@@ -82,6 +82,8 @@ public class COptions
         {
             CConnection.Inst.Get(CConnection.ClientConfigurationUrl(), r =>
             {
+                // Offline there is no configuration to compare with.
+                if (r.isNetworkError || r.isHttpError) { return; }
                 Debug.Log("" + r.downloadHandler.text);
                 ClientConfiguration tConfig = JsonConvert.DeserializeObject<ClientConfiguration>(r.downloadHandler.text);
 

@@ -54,8 +54,7 @@ public class CTargetedDraggable : MonoBehaviour {
     }
 
     public void Clear() {
-        // Only the CDropZone component is destroyed. The zone's GameObject stays.
-        if (_targetDrop != null) Destroy(_targetDrop);
+        if (_targetDrop != null) Destroy(_targetDrop.gameObject);
         Destroy(gameObject);
     }
 }

@@ -214,7 +214,7 @@ public class CTouchElement : ImageElement {
 				// Resets every audio icon to play once the clip ends by itself.
 				if (!_audioSource.isPlaying && aButtonWasPlaying) {
 					foreach (SubButton button in _buttons) {
-						button.img.sprite = _audioPlayImg;
+						if (button.isAudio) button.img.sprite = _audioPlayImg;
 					}
 
 					aButtonWasPlaying = false;
@@ -244,7 +244,7 @@ public class CTouchElement : ImageElement {
 			// different clip was playing, starts this one instead.
 			if (_audioSource == null || !_audioSource.isPlaying) {
 				foreach (SubButton button in _buttons) {
-					button.img.sprite = _audioPlayImg;
+					if (button.isAudio) button.img.sprite = _audioPlayImg;
 				}
 				
 				_audioSource = AudioManager.PlayFX(tSubButton.audioclip);
@@ -256,7 +256,7 @@ public class CTouchElement : ImageElement {
 				tSubButton.img.sprite = _audioPlayImg;
 				if (_audioSource.clip != tSubButton.audioclip) {
 					foreach (SubButton button in _buttons) {
-						button.img.sprite = _audioPlayImg;
+						if (button.isAudio) button.img.sprite = _audioPlayImg;
 					}
 				
 					_audioSource = AudioManager.PlayFX(tSubButton.audioclip);

@@ -46,7 +46,11 @@ public class ConfirmMenu : MonoBehaviour
     public void OnClick(int aResponse) 
     {
         bool val = aResponse == 0;
-        _action(val);
+        // A plain message (the sign-in errors) comes with no action.
+        if (_action != null)
+        {
+            _action(val);
+        }
 
         GetComponent<UIElement>().Hide(false);
 

@@ -108,6 +108,8 @@ public class GameManager : MonoBehaviour
         // Progress is (current index + 1) / number of games. For example, index 2 of 5 games gives
         // 0.6.
         GameUI.Inst.feedbackSystem.SetProgress((float)(GlobalValues.currentGame + 1) / (float)GlobalValues.GamesLength);
+        // A game started directly (backup data) has no unit yet: the default one, as the book does.
+        if (GlobalValues.currentUnit == null) GlobalValues.Inst.LoadDefaultUnit();
         DataCollection.ActivityStart(_data.id, GlobalValues.currentUnit.id);        
     }
 

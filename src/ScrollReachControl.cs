@@ -1,8 +1,36 @@
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
 
+/// <summary>
+/// Tells whether a vertical scroll's content fits its view and whether it is scrolled to the bottom; fires an event
+/// when the bottom is reached or left.
+/// </summary>
 public class ScrollReachControl : MonoBehaviour
 {
-    // Body: issue "Book reader: the book scene, XMLInterpreter and the page elements".
-    public bool Contained { get; private set; }
-    public bool Bottom { get; private set; }
+    [SerializeField] private ScrollRect _scroll;
+    [SerializeField] private UnityEvent _onReachBottom;
+    [SerializeField] private UnityEvent _onLeaveBottom;
+
+    private bool _wasBottom;
+
+    public bool Contained
+    {
+        get { return _scroll.content.rect.height <= ((RectTransform)_scroll.transform).rect.height; }
+    }
+
+    public bool Bottom
+    {
+        get { return Contained || _scroll.verticalNormalizedPosition <= 0.01f; }
+    }
+
+    void Update()
+    {
+        bool tBottom = Bottom;
+        if (tBottom != _wasBottom)
+        {
+            _wasBottom = tBottom;
+            (tBottom ? _onReachBottom : _onLeaveBottom).Invoke();
+        }
+    }
 }

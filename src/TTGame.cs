@@ -381,7 +381,7 @@ public class TTGame : MonoBehaviour
             unlock = true;
         }
 
-        if (!CGameSave.Inst.ttData.UnlockedCardIndex[boss.cardGift])
+        if (unlock)
         {
             SaveData.Inst.newCardNotificationSeen = false;
         }

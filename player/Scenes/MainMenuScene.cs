@@ -6,9 +6,10 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
+    /// <summary>The splash holds no GlobalValues: the saved options (and with them the server's update check) load with the main menu.</summary>
     static void SplashScene()
     {
-        Common();
+        B.EventSystem();
         B.Camera();
         Canvas c = B.Canvas("SplashCanvas");
         B.Image(c.transform, "Logo", "logo").gameObject.Size(600, 300);
@@ -23,7 +24,7 @@ public static partial class Scenes
     class Menus
     {
         public Canvas canvas;
-        public UIElement index, login, options, search, students;
+        public UIElement index, login, options, search, students, rating;
         public ConfirmMenu confirm;
         public MainMenu main;
         public BottomMenu bottom;
@@ -42,6 +43,7 @@ public static partial class Scenes
         m.options = B.Menu(tMenus, "Options");
         m.search = B.Menu(tMenus, "Search");
         m.students = B.Menu(tMenus, "Students");
+        m.rating = B.Menu(tMenus, "UserRating");
         m.confirm = ConfirmPanel(tRoot);
 
         // Tab bar: Unidades, Opciones, Alumnos (teachers only), Buscar.
@@ -61,6 +63,7 @@ public static partial class Scenes
             tTexts[i] = B.Text(b.transform, "Label", tNames[i], 28);
         }
         tNavBar.SetActive(false);
+        tImages[2].gameObject.SetActive(false); // the teacher tab, shown when a teacher signs in
         m.bottom.Set("_menues", tTabs).Set("_images", tImages).Set("_texts", tTexts)
             .Set("_unselectedSprites", new[] { B.Art("tab_0"), B.Art("tab_1"), B.Art("tab_2"), B.Art("tab_3") })
             .Set("_selectedSprites", new[] { B.Art("tab_0_on"), B.Art("tab_1_on"), B.Art("tab_2_on"), B.Art("tab_3_on") })
@@ -76,25 +79,26 @@ public static partial class Scenes
         UIElement tOfflineSplash = B.Menu(tRoot, "OfflineSplash");
         RectTransform tLogoutButtons = B.Node("LogoutButtons", tRoot).Hide().GetComponent<RectTransform>();
         m.main = tMain.AddComponent<MainMenu>()
-            .Set("_menues", new[] { m.index, m.login, m.options, m.search, m.students })
+            .Set("_menues", new[] { m.index, m.login, m.options, m.search, m.students, m.rating })
             .Set("_navBar", tNavBar)
             .Set("_minimizeButton", B.Node("Minimize", tRoot).Hide())
             .Set("_closeMenu", tClose)
             .Set("_quitButtons", new GameObject[0])
             .Set("_quitKey", new[] { KeyCode.Escape })
             .Set("_offlineSplash", tOfflineSplash)
-            .Set("_userRating", B.Menu(tRoot, "UserRating"))
-            .Set("credits", new[] { B.Node("Credits", tRoot).Hide(), B.Node("CreditsAlt", tRoot).Hide() })
+            .Set("_userRating", m.rating)
             .Set("logoutButtons", tLogoutButtons);
         m.main.confirmMenu = m.confirm;
         foreach (string tField in new[] { "CCNN1_ONLY_objs", "CCNN2_ONLY_objs", "Torbevan_objs", "_offlineEnabledObjects", "_offlineDisabledObjects" })
             m.main.Set(tField, new GameObject[0]);
         B.On(tClose.transform.Find("Yes").GetComponent<Button>().onClick, m.main.Quit);
+        B.On(tClose.transform.Find("Minimize").GetComponent<Button>().onClick, m.main.Minimize);
 
         IndexPart(m);
         OptionsPart(m);
         SearchPart(m);
         StudentsPart(m);
+        RatingPart(m);
 
         new GameObject("Sequencer").AddComponent<StartSequencer>().Set("_objects", new[] { tMain }).Set("_onLoad", new UnityEngine.Events.UnityEvent());
     }
@@ -155,8 +159,8 @@ public static partial class Scenes
         B.On(tNo.onClick, c.OnClick, 1);
         Toggle tToggle = B.Toggle(e.transform, "DontAsk", null);
         tToggle.gameObject.Hide();
-        c.Set("_textMesh", tText).Set("_okAnswerMesh", tOk.GetComponentInChildren<TextMeshProUGUI>())
-         .Set("_noAnswerMesh", tNo.GetComponentInChildren<TextMeshProUGUI>()).Set("_toggle", tToggle);
+        c.Set("_textMesh", tText).Set("_okAnswerMesh", tOk.GetComponentInChildren<TextMeshProUGUI>(true))
+         .Set("_noAnswerMesh", tNo.GetComponentInChildren<TextMeshProUGUI>(true)).Set("_toggle", tToggle);
         return c;
     }
 
@@ -167,6 +171,7 @@ public static partial class Scenes
         B.Button(e.transform, "Yes", "Sí").gameObject.At(0.1f, 0.35f, 0.45f, 0.45f);
         B.On(B.Button(e.transform, "No", "No").onClick, e.Hide, false);
         e.transform.Find("No").gameObject.At(0.55f, 0.35f, 0.9f, 0.45f);
+        B.Button(e.transform, "Minimize", "Minimizar").gameObject.At(0.3f, 0.22f, 0.7f, 0.32f);
         return e;
     }
 }

@@ -69,23 +69,26 @@ public static partial class Scenes
             t.games = Array.ConvertAll(Games, g => new TemplatePrefabs.GameName { name = g.type, scene = g.scene, publicName = g.name });
         });
 
-        /// <summary>15 cards with ids 1..15; 1..5 are the starting ones, 6..15 are won by activities or given by bosses.</summary>
+        /// <summary>15 cards with ids 1..15 (strength 1 + (id-1)%5 + (id-1)/5). The pool starts with the five owned from the start,
+        /// the default deck 1, 2, 6, 7, 8; 12 is the map's secret card; the others are won by activities or given by bosses.</summary>
         public static CardData Cards => _cards ??= Make<CardData>(c =>
         {
             c.types = new[] { new CardData.CardType { player1 = B.Art("card_blue"), player2 = B.Art("card_red") } };
             c.pointImage1 = B.Art("pip_blue");
             c.pointImage2 = B.Art("pip_red");
-            c.pool = new CardData.Card[15];
-            for (int i = 0; i < 15; i++)
-                c.pool[i] = new CardData.Card { id = i + 1, image = B.Art("card_" + (i + 1)), value = 1 + i % 5 + i / 5, cardType = c.types[0], activityUnlockable = i >= 5 };
+            c.pool = Array.ConvertAll(new[] { 1, 2, 6, 7, 8, 3, 4, 5, 9, 10, 11, 12, 13, 14, 15 }, id => new CardData.Card
+            {
+                id = id, image = B.Art("card_" + id), value = 1 + (id - 1) % 5 + (id - 1) / 5, cardType = c.types[0],
+                activityUnlockable = Array.IndexOf(new[] { 1, 2, 6, 7, 8, 12 }, id) < 0
+            });
         });
 
-        /// <summary>Three bosses, each with a deck and a gift card.</summary>
+        /// <summary>Three bosses, each with a deck and a gift card: the frog only has 1s, the owl never drops below 5.</summary>
         public static BossData Bosses => _bosses ??= Make<BossData>(b => b.bosses = new[]
         {
-            new BossData.Boss { name = "Rana", deck = new[] { 1, 2, 3, 4, 5 }, profile = B.Art("boss_frog"), cardGift = 13 },
-            new BossData.Boss { name = "Búho", deck = new[] { 3, 4, 5, 6, 7 }, profile = B.Art("boss_owl"), cardGift = 14 },
-            new BossData.Boss { name = "Rey", deck = new[] { 6, 7, 8, 9, 10 }, profile = B.Art("boss_king"), cardGift = 15 }
+            new BossData.Boss { name = "Rana", deck = new[] { 1, 1, 1, 1, 1 }, profile = B.Art("boss_frog"), cardGift = 13 },
+            new BossData.Boss { name = "Búho", deck = new[] { 5, 9, 10, 13, 14 }, profile = B.Art("boss_owl"), cardGift = 14 },
+            new BossData.Boss { name = "Rey", deck = new[] { 9, 10, 13, 14, 15 }, profile = B.Art("boss_king"), cardGift = 15 }
         });
 
         static FontData Font(string aName, int aSize) => Make<FontData>(f =>

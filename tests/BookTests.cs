@@ -1,0 +1,243 @@
+// The book reader (J6-J9, J15), on the server stand-in's unit 10: pages 100-106, the last one the games page.
+// alumna2 and profesor have course 1 only, so the book opened with no unit shows unit 10.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Threading.Tasks;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+public class BookTests
+{
+    // Page 2's link paragraph: "ver página 3" and "sitio" (text metric: 18 px a character at 36).
+    const string PAGE_LINK = "click 600,1092", URL_LINK = "click 415,1049";
+    const string PAGE2 = "Page 1/BasicPage(Clone)/", PAGE3 = "Page 2/BasicPage(Clone)/";
+
+    static PlayerRun Book(string aUser = "alumna2", params string[] aArgs)
+    {
+        PlayerRun p = new PlayerRun(null, aArgs);
+        p.Do("click Saltar");
+        p.Do("wait 1");
+        p.Do("type Username " + aUser);
+        p.Do("type Password clave123");
+        p.Do("click Entrar");
+        p.Do("wait 3");
+        p.Do("scene book");
+        p.Expect("wait 2", "PageNumber: \"1 / 7\"");
+        return p;
+    }
+
+    [Fact]
+    public void PagesTurnByButtonsKeysSwipesIconsSectionsAndLinks()
+    {
+        using PlayerRun p = Book();
+        Assert.DoesNotContain("arrow_previous", p.Screen);
+        p.Do("click NextPage");
+        p.Expect("wait 1", "PageNumber: \"2 / 7\"");
+        Assert.Contains("[img page_icon_on] [button]\n    Label: \"2\"", p.Screen);
+        p.Do(PAGE_LINK);
+        p.Expect("wait 1", "PageNumber: \"3 / 7\"");
+        p.Do("key RightArrow");
+        p.Expect("wait 1", "PageNumber: \"4 / 7\"");
+        p.Do("swipe right");
+        p.Expect("wait 1", "PageNumber: \"3 / 7\"");
+        p.Do("swipe left");
+        p.Expect("wait 1", "PageNumber: \"4 / 7\"");
+        p.Do("click PreviousPage");
+        p.Expect("wait 1", "PageNumber: \"3 / 7\"");
+        p.Do("key LeftArrow");
+        p.Expect("wait 1", "PageNumber: \"2 / 7\"");
+        p.Do(URL_LINK);
+        Assert.Contains("(opened https://example.org)", p.Screen);
+        p.Do("click 5");
+        p.Expect("wait 1", "PageNumber: \"5 / 7\"");
+        // Scrolling the icons two to the left selects the one then centred.
+        p.Do("drag 6 4");
+        p.Expect("wait 1", "PageNumber: \"7 / 7\"");
+        p.Expect("click Menú", "Label: \"Exploración\"");
+        p.Do("click Exploración");
+        p.Expect("wait 1", "PageNumber: \"4 / 7\"");
+        p.Do("click Menú");
+        p.Do("click Desafíos");
+        p.Expect("wait 1", "PageNumber: \"7 / 7\"");
+        Assert.Contains("Volver al menú", p.Screen);
+        Assert.DoesNotContain("arrow_next", p.Screen);
+        Assert.DoesNotContain("BookMenu", p.Screen);
+    }
+
+    [Fact]
+    public void PageContentShowsAndAnswers()
+    {
+        using PlayerRun p = Book();
+        Assert.Contains("Cover(Clone): [img cover_bg] [button]\n  Image0: [img u10_cover]", p.Screen);
+        p.Do("click 2");
+        p.Expect("wait 1", "Paragraph(Clone): \"Las plantas fabrican su alimento");
+        p.Expect("click " + PAGE2 + "Scroll/Content/Image(Clone)", "Picture: [img u10_leaf]\n  AltText: [img alt_bg]\n    Text: \"Una hoja verde\"");
+        p.Do("click " + PAGE2 + "FullImage/Close");
+        Assert.DoesNotContain("FullImage: [img shade]", p.Screen);
+        p.Expect("click Edi", "Text: \"Hola, soy Edi. Mi primer consejo es: Las hojas siempre buscan la luz.\"");
+
+        p.Do("click 3");
+        p.Do("wait 1");
+        p.Expect("click " + PAGE3 + "Scroll/Content/Touch(Clone)/Picture/Hotspot(Clone)", "Picture: [img u10_flower]\n  AltText: [img alt_bg]\n    Text: \"La flor\"");
+        p.Do("click " + PAGE3 + "FullImage/Close");
+        // The root's audio hotspot plays; the flower's stays a picture hotspot.
+        p.Expect("click 540,1275", "Hotspot(Clone): [img hotspot] [button]\n      TouchHint(Clone): [img touch_hint]\n    Hotspot(Clone): [img audio_stop]");
+        p.Expect("wait 1", "Hotspot(Clone): [img hotspot] [button]\n      TouchHint(Clone): [img touch_hint]\n    Hotspot(Clone): [img audio_play]");
+
+        p.Do("click 4");
+        p.Do("wait 1");
+        p.Expect("drag 140,1130 540,1130", "Top: [img u10_seq2]");
+        Assert.Contains("<slider 0.5>", p.Screen);
+        p.Do("drag 540,630 630,539");
+        p.Expect("wait 1", "Bottom: [img u10_anim2]");
+
+        p.Do("click 5");
+        p.Do("wait 1");
+        p.Expect("click Lava", "Picture: [img u10_volcano_lava]");
+
+        p.Do("click 6");
+        p.Do("wait 1");
+        p.Expect("click Vocabulario: completa", "Sentence: \"La _____ da el color verde a las hojas. / Sustancia verde de las hojas.\"");
+        p.Expect("drag luz Blank", "Feedback: \"Inténtalo otra vez\"");
+        p.Expect("drag clorofila Blank", "Blank: [img blank]\n    Back: [img word_item]\n    Text: \"clorofila\"");
+        Assert.Contains("Feedback: \"¡Muy bien!\"", p.Screen);
+        p.Do("click Vocabulary/Panel/Close");
+        Assert.DoesNotContain("Sentence", p.Screen);
+        p.Expect("click UrlButton(Clone)", "(opened https://example.org)");
+    }
+
+    [Fact]
+    public void ExtraContentsOpenFromTheMenuAndTheTeacherGuideOnlyForTeachers()
+    {
+        using (PlayerRun p = Book())
+        {
+            p.Do("click 2");
+            p.Do("wait 1");
+            p.Expect("click Menú", "Label: \"¿Sabías que?\"");
+            Assert.DoesNotContain("Guía docente", p.Screen);
+            p.Expect("click ¿Sabías que?", "Text: \"Algunas plantas viven más de mil años.\"");
+            p.Do("click Help/Panel/Close");
+            Assert.DoesNotContain("Algunas plantas", p.Screen);
+        }
+        using (PlayerRun p = Book("profesor"))
+        {
+            p.Expect("click Menú", "NoExtras: \"Esta página no tiene contenidos extra\"");
+            p.Do("click 2");
+            p.Do("wait 1");
+            p.Do("click Menú");
+            Assert.Contains("Label: \"Guía docente\"", p.Screen);
+            p.Expect("click Guía docente", "Title: \"Guía docente\"\n  Text: \"Pida a los estudiantes que observen una hoja. Luego revisen la página 3.\"");
+            p.Do("click Help/Panel/Close");
+            p.Do("click 3");
+            p.Do("wait 1");
+            p.Do("click Menú");
+            p.Expect("click Profundiza", "Text: \"La raíz absorbe agua y sales minerales. Vuelve a la fotosíntesis.\"");
+        }
+    }
+
+    [Fact]
+    public void TimeOnAPageIsSavedAndPostedWhenLeftAndRetriedAfterAFailure()
+    {
+        using ServerStub tServer = ServerStub.Start();
+        using Proxy tProxy = new Proxy(new Uri(tServer.BaseUrl).Port);
+        using PlayerRun p = Book("alumna2", "--server", tProxy.Url);
+        p.Do("click NextPage");
+        p.Do("wait 3");
+        tProxy.Up = false;
+        p.Do("click NextPage");
+        p.Do("wait 1");
+        Assert.Null(PageTime(tServer, 101));
+        tProxy.Up = true;
+        p.Do("wait 30");
+        Assert.InRange((int)PageTime(tServer, 101), 3000, 4500);
+
+        using FileStream tFile = File.OpenRead(Path.Combine(p.Dir, "data", "save.edu"));
+#pragma warning disable SYSLIB0011
+        SaveData tSave = (SaveData)new BinaryFormatter().Deserialize(tFile);
+#pragma warning restore SYSLIB0011
+        Assert.InRange(tSave.units[10][101].timeSpent, 3f, 4.5f);
+        Assert.True(tSave.units[10][101].seenOnce);
+    }
+
+    [Fact]
+    public void TheGamesPageListsTheGamesWithTheirStarsAndPlayOpensTheFirst()
+    {
+        using PlayerRun p = Book();
+        p.Do("click Menú");
+        p.Do("click Desafíos");
+        p.Expect("wait 2", "Name: \"Completa la palabra\"\n  Star1: [img star]\n  Star2: [img star]\n  Star3: [img star]");
+        Assert.Contains("Name: \"Elige la respuesta\"\n  Star1: [img star]\n  Star2: [img star]\n  Star3: [img star_empty]", p.Screen);
+        Assert.Contains("Name: \"Memoria\"\n  Star1: [img star_empty]", p.Screen);
+        Assert.Contains("UnitStar1: [img star_empty]", p.Screen);
+        p.Expect("click Jugar", "== fill ==");
+        p.Expect("wait 2", "Clue: \"De ella nace una planta nueva.\"");
+    }
+
+    // The unit's stored time of a page, from the server.
+    static int? PageTime(ServerStub aServer, int aPage)
+    {
+        using HttpClient tClient = new HttpClient();
+        HttpResponseMessage tToken = tClient.PostAsync(aServer.BaseUrl + "oauth/token", new FormUrlEncodedContent(new Dictionary<string, string>
+            { ["grant_type"] = "password", ["username"] = "alumna2", ["password"] = "clave123" })).Result;
+        tClient.DefaultRequestHeaders.Add("Authorization", "Bearer " + JObject.Parse(tToken.Content.ReadAsStringAsync().Result)["access_token"]);
+        foreach (JToken t in JArray.Parse(tClient.GetStringAsync(aServer.BaseUrl + "api/page_stats/3/").Result))
+            if ((int)t["unit"] == 10 && (int)t["page"] == aPage) return (int)t["time_spent"];
+        return null;
+    }
+
+    /// <summary>Passes connections on to the server; down, it cuts them (the network fails).</summary>
+    sealed class Proxy : IDisposable
+    {
+        readonly TcpListener _listener = new TcpListener(IPAddress.Loopback, 0);
+        readonly List<TcpClient> _open = new List<TcpClient>();
+        readonly int _port;
+        bool _up = true;
+        public string Url => "http://127.0.0.1:" + ((IPEndPoint)_listener.LocalEndpoint).Port + "/";
+
+        public bool Up
+        {
+            get => _up;
+            set { _up = value; lock (_open) { if (!value) _open.ForEach(c => c.Close()); _open.Clear(); } }
+        }
+
+        public Proxy(int aPort)
+        {
+            _port = aPort;
+            _listener.Start();
+            Task.Run(Accept);
+        }
+
+        async Task Accept()
+        {
+            while (true)
+            {
+                TcpClient tClient;
+                try { tClient = await _listener.AcceptTcpClientAsync(); } catch { return; }
+                if (!_up) { tClient.Close(); continue; }
+                TcpClient tServer = new TcpClient();
+                await tServer.ConnectAsync(IPAddress.Loopback, _port);
+                lock (_open) { _open.Add(tClient); _open.Add(tServer); }
+                _ = Pipe(tClient, tServer);
+                _ = Pipe(tServer, tClient);
+            }
+        }
+
+        static async Task Pipe(TcpClient aFrom, TcpClient aTo)
+        {
+            try { await aFrom.GetStream().CopyToAsync(aTo.GetStream()); } catch { }
+            aFrom.Close();
+            aTo.Close();
+        }
+
+        public void Dispose()
+        {
+            Up = false;
+            _listener.Stop();
+        }
+    }
+}

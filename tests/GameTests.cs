@@ -1,0 +1,257 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text.RegularExpressions;
+using GameAnalyticsSDK;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+public class GameTests
+{
+    static string Shown(string aScreen, string aName) => Regex.Match(aScreen, "(?m)^\\s*" + aName + ": \"([^\"]*)\"").Groups[1].Value;
+
+    /// <summary>Starts a game scene directly (its backup data) and taps the help away.</summary>
+    static PlayerRun Direct(string aScene)
+    {
+        PlayerRun p = new PlayerRun(null, "--scene", aScene);
+        p.Expect("wait 1", "Toca la pantalla para continuar");
+        Assert.DoesNotContain("Toca la pantalla", p.Do("click 540,960"));
+        return p;
+    }
+
+    /// <summary>The end menu shows aStars of the three stars and no error.</summary>
+    static void Ends(PlayerRun p, int aStars, string aVictory)
+    {
+        Assert.Contains("Victory: \"" + aVictory + "\"", p.Screen);
+        for (int i = 1; i <= 3; i++) Assert.Equal(i <= aStars, p.Screen.Contains("Star" + i + ": [img star]"));
+        Assert.DoesNotContain("!!", p.Screen);
+    }
+
+    /// <summary>Signs in as alumno and opens unit 10's games page (the book's last page).</summary>
+    static string GamesPage(PlayerRun p)
+    {
+        p.Expect("click Saltar", "Iniciar sesión");
+        p.Do("wait 1");
+        p.Do("type Username alumno");
+        p.Do("type Password clave123");
+        p.Do("click Entrar");
+        p.Do("wait 3");
+        p.Do("click La Tierra y sus plantas");
+        p.Do("click Desafíos");
+        return p.Expect("wait 2", "Completa la palabra");
+    }
+
+    /// <summary>Opens a game from the games page and taps its help away.</summary>
+    static string Play(PlayerRun p, string aName)
+    {
+        p.Do("click " + aName);
+        p.Expect("wait 3", "Toca la pantalla para continuar");
+        return p.Do("click 540,960");
+    }
+
+    static void Type(PlayerRun p, IEnumerable<char> aLetters) { foreach (char c in aLetters) p.Do("click " + c); }
+
+    /// <summary>The best results the server keeps for alumno (id 1).</summary>
+    static JArray Stats(ServerStub aServer)
+    {
+        using HttpClient c = new HttpClient();
+        FormUrlEncodedContent tForm = new FormUrlEncodedContent(new Dictionary<string, string> { ["grant_type"] = "password", ["username"] = "alumno", ["password"] = "clave123" });
+        string tToken = (string)JObject.Parse(c.PostAsync(aServer.BaseUrl + "oauth/token", tForm).Result.Content.ReadAsStringAsync().Result)["access_token"];
+        c.DefaultRequestHeaders.Add("Authorization", "Bearer " + tToken);
+        return JArray.Parse(c.GetStringAsync(aServer.BaseUrl + "api/game_stats/1/").Result);
+    }
+
+    [Fact]
+    public void J26_PauseRestartNextAndBackKeepTheBestStarsAndPostTheScore()
+    {
+        using ServerStub tServer = ServerStub.Start();
+        using PlayerRun p = new PlayerRun(null, "--server", tServer.BaseUrl);
+        GamesPage(p);
+        Play(p, "Completa la palabra");
+        p.Expect("click Pausa", "Toca la pantalla para continuar");
+        Assert.DoesNotContain("Toca la pantalla", p.Do("click 540,960"));
+        Assert.Contains("Pausa", p.Screen);
+        foreach (string w in new[] { "SEMILLA", "HOJA", "FLOR" }) { Type(p, w); p.Do("wait 2.5"); }
+        Ends(p, 3, "¡Excelente!");
+        // The first finish wins a card.
+        Assert.Matches("CardUnlocked: \\[img panel_bg\\]\\n\\s+Text: \"¡Ganaste una carta nueva!\"\\n\\s+Background: \\[img card_blue\\]\\n\\s+Image: \\[img card_\\d+\\]", p.Screen);
+        // Played again with a miss: two stars, no card; the saved best stays three.
+        p.Do("click Reiniciar");
+        p.Expect("wait 1", "Toca la pantalla para continuar");
+        p.Do("click 540,960");
+        foreach (string w in new[] { "ESMILLA", "HOJA", "FLOR", "SEMILLA" }) { Type(p, w); p.Do("wait 2.5"); }
+        Ends(p, 2, "¡Muy bien!");
+        Assert.Contains("Ya ganaste la carta de esta actividad", p.Screen);
+        Assert.DoesNotContain("¡Ganaste una carta nueva!", p.Screen);
+        // Next: the unit's next game, on the server's data.
+        p.Do("click Siguiente");
+        p.Expect("wait 3", "== multiplechoice ==");
+        p.Do("click 540,960");
+        Assert.Contains("Question: \"¿", p.Screen);
+        // Back to the book, after confirming.
+        p.Expect("click Salir", "¿Quieres salir del juego y volver al libro?");
+        p.Do("click Sí");
+        Assert.Matches("Name: \"Completa la palabra\"\\n(\\s+Star\\d: \\[img star\\]\\n){3}", p.Do("wait 3"));
+        Assert.Contains(Stats(tServer), x => (int)x["unit"] == 10 && (int)x["game"] == 500 && (int)x["stars"] == 3 && (int)x["score"] == 30);
+    }
+
+    [Fact]
+    public void J16_FillWithAClueAWrongWordThenRightOnes()
+    {
+        using PlayerRun p = Direct("fill");
+        Assert.Equal("Ser vivo que hace la fotosíntesis.", Shown(p.Screen, "Clue"));
+        p.Do("click Pista");
+        Assert.Contains("Counter: \"0\"", p.Screen);
+        Assert.Contains("ClueButton: [img button] [button off]", p.Screen);
+        // The clue filled two of PLANTA's six slots; the others, typed backwards, make a wrong word.
+        string[] tSlots = Regex.Matches(p.Screen, "Letter\\(Clone\\): \\[img letter_slot\\] \\[button\\]\\n(?:\\s+Text: \"(.)\"\\n)?")
+            .Select(m => m.Groups[1].Value).ToArray();
+        Assert.Equal(6, tSlots.Length);
+        Assert.Equal(2, tSlots.Count(s => s != ""));
+        Type(p, Enumerable.Range(0, 6).Where(i => tSlots[i] == "").Select(i => "PLANTA"[i]).Reverse());
+        p.Do("wait 2.5");
+        Assert.Equal("Estrella que nos da luz y calor.", Shown(p.Screen, "Clue"));
+        Type(p, "SOL");
+        p.Do("wait 2.5");
+        // PLANTA comes back after the miss: right now, but only a retry (10 + 5 of 20: two stars).
+        Assert.Equal("Ser vivo que hace la fotosíntesis.", Shown(p.Screen, "Clue"));
+        Type(p, "PLANTA");
+        p.Do("wait 2.5");
+        Ends(p, 2, "¡Muy bien!");
+    }
+
+    [Fact]
+    public void J17_MultipleChoicePicksTheLitOptionWrongThenRight()
+    {
+        using PlayerRun p = Direct("multiplechoice");
+        Dictionary<string, string> tRight = new Dictionary<string, string>
+        {
+            ["¿Cuántas patas tiene una araña?"] = "Ocho", ["¿Qué planeta está más cerca del Sol?"] = "Mercurio"
+        };
+        // The first question is answered wrong, so it comes back after the second: 0 + 10 + 5 of 20.
+        int n = 0;
+        for (int i = 0; i < 300 && n < 3; i++)
+        {
+            string s = p.Do("wait 0.1");
+            string tLit = Regex.Match(s, "Option\\d: \\[img option_lit\\]\\n\\s+Text: \"([^\"]*)\"").Groups[1].Value;
+            if (tLit != "" && (tLit == tRight[Shown(s, "Question")]) == (n > 0))
+            {
+                p.Do("click ¡Esta!");
+                n++;
+                p.Do("wait 0.5");
+            }
+        }
+        Ends(p, 2, "¡Muy bien!");
+    }
+
+    [Fact]
+    public void J18_MultipleChoice2JudgesEachOptionAndAMissComesBackAsARetry()
+    {
+        using PlayerRun p = Direct("multiplechoice2");
+        Assert.Equal("¿Cuáles son animales?", Shown(p.Screen, "Question"));
+        string[] tOptions = Enumerable.Range(0, 3).Select(i => Regex.Match(p.Screen, "Option " + i + ": \\[img card\\]\\n\\s+Text: \"([^\"]*)\"").Groups[1].Value).ToArray();
+        Assert.Equal(new[] { "Gato", "Mesa", "Perro" }, tOptions.OrderBy(o => o));
+        bool Yes(int i) => tOptions[i] != "Mesa";
+        // Option 0 judged wrong comes round again after 1 and 2: 10 + 10 + 5 of 30.
+        p.Do("click " + (Yes(0) ? "No" : "Sí"));
+        foreach (int i in new[] { 1, 2, 0 }) p.Do("click " + (Yes(i) ? "Sí" : "No"));
+        p.Do("wait 1");
+        Ends(p, 2, "¡Muy bien!");
+    }
+
+    [Fact]
+    public void J19_DragAndDropOnTheServersGameInRoundsOfTwo()
+    {
+        using PlayerRun p = new PlayerRun();
+        GamesPage(p);
+        Play(p, "Arrastra y une");
+        Dictionary<string, string> tNames = new Dictionary<string, string> { ["g_seed"] = "Semilla", ["g_leaf"] = "Hoja", ["g_flower"] = "Flor", ["g_volcano"] = "Volcán" };
+        // Round 1 right (20), round 2 swapped (two wrongs), its replay right (two retries): 30 of 40.
+        foreach (bool tRight in new[] { true, false, true })
+        {
+            string[] tPictures = Regex.Matches(p.Screen, "Picture: \\[img (\\w+)\\]").Select(m => m.Groups[1].Value).ToArray();
+            string[] tDrops = Regex.Matches(p.Screen, "Drop\\d: \\[img drop\\]\\n\\s+Text: \"([^\"]*)\"").Select(m => m.Groups[1].Value).ToArray();
+            Assert.Equal(2, tPictures.Length);
+            for (int i = 0; i < 2; i++)
+            {
+                int tDrop = Array.IndexOf(tDrops, tNames[tPictures[i]]);
+                p.Do("drag Option" + (i + 1) + "/Picture Drop" + (1 + (tRight ? tDrop : 1 - tDrop)));
+            }
+            p.Do("wait 2.5");
+        }
+        Ends(p, 2, "¡Muy bien!");
+    }
+
+    [Fact]
+    public void J20_Dnd1ChecksEachPictureInItsSlot()
+    {
+        using PlayerRun p = Direct("dnd1");
+        Assert.Contains("Background: [img g_dnd1_bg]", p.Screen);
+        // The flower goes to its slot (the first); the root stays out: one right, one wrong.
+        p.Do("drag \"Item(Clone) - g_flower/Picture\" Slot(Clone)");
+        Assert.Matches("Slot\\(Clone\\): \\[img g_slot\\]\\n\\s+Picture: \\[img g_flower\\]", p.Screen);
+        p.Do("click Comprobar");
+        Assert.DoesNotContain("Victory", p.Screen);
+        // Then the root to its slot (x 200, y 260 of the 400x300 picture): a retry. 10 + 5 of 20.
+        p.Do("drag \"Item(Clone) - g_root/Picture\" 540,804");
+        p.Do("click Comprobar");
+        p.Do("wait 1");
+        Ends(p, 2, "¡Muy bien!");
+    }
+
+    [Fact]
+    public void J21_Dnd2FillsSlotsWithCopiesAndKeepsTheDecoyEmpty()
+    {
+        using PlayerRun p = Direct("dnd2");
+        Assert.Contains("Spawner(Clone): [img g_sack]\n    Picture: [img g_seed]", p.Screen);
+        // A seed in the first furrow, one on the stone (the decoy), none in the second furrow: 1 right, 2 wrong.
+        p.Do("drag Spawner(Clone)/Item(Clone) Slot(Clone)");
+        p.Do("drag Spawner(Clone)/Item(Clone) 685.8,876.96");
+        p.Do("click Comprobar");
+        Assert.DoesNotContain("Victory", p.Screen);
+        // The stone's seed moved to the second furrow: both retries. 10 + 5 + 5 of 30.
+        p.Do("drag 685.8,876.96 831.6,1192.86");
+        Assert.Equal(2, Regex.Matches(p.Screen, "Slot\\(Clone\\): \\[img g_slot\\]\\n\\s+Picture: \\[img g_seed\\]").Count);
+        p.Do("click Comprobar");
+        p.Do("wait 1");
+        Ends(p, 2, "¡Muy bien!");
+    }
+}
+
+[Collection("in-process")]
+public class GameAnalyticsTests
+{
+    [Fact]
+    public void J33_AGameRecordsItsStartAndItsCompletionWithTheStars()
+    {
+        // The player's scenes come with their own GlobalValues (with the card data), which must be the one that lives on.
+        if (GlobalValues.Inst != null) UnityEngine.Object.DestroyImmediate(GlobalValues.Inst.gameObject);
+        string tData = Engine.DataPath, tPersistent = Engine.PersistentDataPath;
+        int tFrom = GameAnalytics.Events.Count;
+        try
+        {
+            using App a = new App("--dir", Path.Combine(Path.GetTempPath(), "edu-" + Guid.NewGuid().ToString("N")), "--scene", "dnd1");
+            a.Do("wait 1");
+            a.Do("click 540,960");
+            a.Do("drag \"Item(Clone) - g_flower/Picture\" Slot(Clone)");
+            a.Do("drag \"Item(Clone) - g_root/Picture\" 540,804");
+            a.Do("click Comprobar");
+            Assert.Contains("¡Excelente!", a.Do("wait 1"));
+        }
+        finally
+        {
+            Engine.DataPath = tData;
+            Engine.PersistentDataPath = tPersistent;
+            Engine.RegisterScene(0, "test", () => new GameObject("GlobalValues").AddComponent<GlobalValues>());
+            Engine.LoadSceneNow(0);
+        }
+        string[] tEvents = GameAnalytics.Events.Skip(tFrom).ToArray();
+        Assert.Equal(4, tEvents.Length);
+        Assert.Matches("^progression Start activity_gameID 5 activity_unitID \\d+$", tEvents[0]);
+        Assert.Equal("design activity_gameID  5", tEvents[1]);
+        Assert.Matches("^progression Complete activity_gameID 5 activity_unitID \\d+ 3$", tEvents[3]);
+    }
+}

@@ -1,0 +1,379 @@
+using System;
+using System.IO;
+using System.Threading;
+using DoozyUI;
+using RhoTools.Audio;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>The main menu's jobs, driven through the player: sign-in, download, index, book, search, options, account, key, teacher.</summary>
+public class MainMenuTests
+{
+    /// <summary>Skips the splash (the first start wipes and reloads the menu) and signs in; the index is up when it returns.</summary>
+    static string SignIn(PlayerRun p, string aUser = "alumno")
+    {
+        p.Expect("click Saltar", "Iniciar sesión");
+        p.Do("wait 1");
+        return Typed(p, aUser);
+    }
+
+    static string Typed(PlayerRun p, string aUser)
+    {
+        p.Do("type Username " + aUser);
+        p.Do("type Password clave123");
+        p.Expect("click Entrar", "Descargando cursos");
+        string s = p.Do("wait 3");
+        Assert.Contains("Juego de cartas", s);
+        Assert.DoesNotContain("!!", s);
+        return s;
+    }
+
+    static string[] Files(string aDir) => Directory.Exists(aDir) ? Array.ConvertAll(Directory.GetFiles(aDir), Path.GetFileName) : new string[0];
+
+    [Fact]
+    public void J2_WrongAndEmptyCredentialsAreAnsweredAndTheRightOnesSignIn()
+    {
+        using PlayerRun p = new PlayerRun();
+        p.Expect("click Saltar", "Iniciar sesión");
+        p.Do("wait 1");
+        p.Do("type Username alumno");
+        p.Do("type Password mala");
+        p.Expect("click Entrar", "La combinación usuario/contraseña no es correcta");
+        Assert.DoesNotContain("usuario/contraseña", p.Do("click OK"));
+        p.Do("type Username ");
+        p.Do("type Password ");
+        p.Expect("click Entrar", "Debe ingresar usuario y contraseña");
+        p.Do("click OK");
+        string s = Typed(p, "alumno");
+        Assert.Contains("La Tierra y sus plantas", s);
+        Assert.DoesNotContain("Iniciar sesión", s);
+        Assert.DoesNotContain("TabAlumnos", s);
+    }
+
+    [Fact]
+    public void J2_ASavedSessionSignsInAgainAndAnExpiredOneIsRefreshed()
+    {
+        using ServerStub tServer = ServerStub.Start();
+        string tDir;
+        using (PlayerRun p = new PlayerRun(null, "--server", tServer.BaseUrl))
+        {
+            tDir = p.Dir;
+            SignIn(p);
+        }
+        using (PlayerRun p = new PlayerRun(tDir, "--server", tServer.BaseUrl))
+        {
+            p.Do("click Saltar");
+            p.Expect("wait 2", "La Tierra y sus plantas");
+            // A token that lives two seconds, then a restart once it is over.
+            tServer.TokenLifetimeSeconds = 2;
+            p.Expect("click Opciones", "Cerrar sesión");
+            p.Do("click Cerrar sesión");
+            p.Expect("wait 1", "Iniciar sesión");
+            Typed(p, "alumno");
+        }
+        Thread.Sleep(2500);
+        tServer.TokenLifetimeSeconds = 3600;
+        using (PlayerRun p = new PlayerRun(tDir, "--server", tServer.BaseUrl))
+        {
+            p.Do("click Saltar");
+            string s = p.Do("wait 2");
+            Assert.Contains("La Tierra y sus plantas", s);
+            Assert.DoesNotContain("!!", s);
+        }
+    }
+
+    [Fact]
+    public void J3_TheAssignedCoursesAndTheirImagesLandOnDisk()
+    {
+        using PlayerRun p = new PlayerRun();
+        p.Expect("click Saltar", "Iniciar sesión");
+        p.Do("wait 1");
+        p.Do("type Username alumno");
+        p.Do("type Password clave123");
+        string s = p.Expect("click Entrar", "Descargando cursos");
+        Assert.Contains("Fill: [img bar_fill]", s);
+        s = p.Do("wait 3");
+        foreach (string t in new[] { "1° Básico - Lenguaje 1", "3° Básico - Ciencias 3", "La Tierra y sus plantas", "El agua" }) Assert.Contains(t, s);
+        string tData = Path.Combine(p.Dir, "data");
+        string[] tCourses = Files(Path.Combine(tData, "courses"));
+        Array.Sort(tCourses, StringComparer.Ordinal);
+        Assert.Equal(new[] { "1.json", "1.meta.json", "2.json", "2.meta.json" }, tCourses);
+        Assert.Contains("\"title\":\"La fotosíntesis\"", File.ReadAllText(Path.Combine(tData, "courses", "1.json")));
+        string[] tAssets = Files(Path.Combine(tData, "assets"));
+        foreach (string a in new[] { "u10_cover.png", "u10_seq2.png", "u10_flower.png", "u20_cover.png", "g_puzzle1.png", "sonido.wav" }) Assert.Contains(a, tAssets);
+    }
+
+    [Fact]
+    public void J4_TheIndexShowsCoursesUnitCoversThePopupAndTheCardGame_AlsoOffline()
+    {
+        string tDir;
+        using (PlayerRun p = new PlayerRun())
+        {
+            tDir = p.Dir;
+            string s = SignIn(p);
+            foreach (string t in new[] { "Cover: [img ccnn_course_1]", "Cover: [img u10_cover]", "Cover: [img u11_cover]" }) Assert.Contains(t, s);
+            s = p.Do("click La Tierra y sus plantas");
+            foreach (string t in new[] { "Number: \"A\"", "Star3: [img star_empty]", "Introducción", "Desafíos", "Cerrar" }) Assert.Contains(t, s);
+            Assert.DoesNotContain("Section1", p.Do("click Cerrar"));
+        }
+        using (PlayerRun p = new PlayerRun(tDir, "--offline"))
+        {
+            p.Do("click Saltar");
+            string s = p.Do("wait 2");
+            Assert.Contains("Cover: [img u10_cover]", s);
+            Assert.DoesNotContain("Iniciar sesión", s);
+            p.Expect("click La Tierra y sus plantas", "Experimento");
+            p.Do("click Cerrar");
+            p.Do("swipe up");
+            p.Do("click Juego de cartas");
+            s = p.Do("wait 2");
+            Assert.Contains("== map ==", s);
+            Assert.DoesNotContain("!!", s);
+        }
+    }
+
+    [Fact]
+    public void J5_TheBookOpensAtASectionAndAtAPageFoundBySearch()
+    {
+        using PlayerRun p = new PlayerRun();
+        SignIn(p);
+        p.Do("click La Tierra y sus plantas");
+        p.Expect("click Experimento", "== book ==");
+        // The second section starts on the unit's second page; the search hit is its fifth.
+        p.Expect("wait 2", "\"2 / 7\"");
+        p.Do("scene mainmenu");
+        p.Do("wait 3");
+        p.Do("click Buscar");
+        p.Do("type SearchInput volcán");
+        p.Do("wait 2");
+        p.Expect("click Los volcanes", "== book ==");
+        p.Expect("wait 2", "\"5 / 7\"");
+        // Back from a book opened by search, the menu opens on the search with its results again.
+        p.Do("scene mainmenu");
+        string s = p.Do("wait 3");
+        Assert.Contains("[input \"volcán\"]", s);
+        Assert.Contains("Los volcanes - Pág. 05", s);
+    }
+
+    [Fact]
+    public void J10_SearchListsUnitsAndPagesOrTellsThatNothingWasFound()
+    {
+        using PlayerRun p = new PlayerRun();
+        SignIn(p);
+        p.Do("click Buscar");
+        p.Expect("type SearchInput fotosíntesis", "Buscando...");
+        string s = p.Do("wait 2");
+        foreach (string t in new[] { "Se encontraron 1 resultados.", "Title: \"La Tierra y sus plantas\"", "La fotosíntesis - Pág. 02", "se llama fotosíntesis y ocurre", "Etiquetado bajo fotosíntesis" })
+            Assert.Contains(t, s);
+        p.Do("type SearchInput dinosaurio");
+        s = p.Do("wait 2");
+        Assert.Contains("No se encontró ningún resultado.", s);
+        Assert.DoesNotContain("PageResult", s);
+        p.Expect("type SearchInput el", "la búsqueda debe tener al menos 3 caracteres");
+    }
+
+    [Fact]
+    public void J11_OptionsAreAppliedAndKeptForTheNextStart()
+    {
+        using ServerStub tServer = ServerStub.Start();
+        string tDir;
+        using (PlayerRun p = new PlayerRun(null, "--server", tServer.BaseUrl))
+        {
+            tDir = p.Dir;
+            SignIn(p);
+            p.Do("click Opciones");
+            foreach (string c in new[] { "click A+", "click A+", "click A-", "click Serif", "click Modo nocturno" }) p.Do(c);
+            string s = p.Do("click General");
+            foreach (string t in new[] { "MuteGeneral: [img sound_off] [button]", "MuteMúsica: [img sound_on] [button off]", "MuteVoz: [img sound_on] [button off]", "NightMode: [img toggle] [x]" })
+                Assert.Contains(t, s);
+            p.Do("click General");
+            s = p.Do("click Efectos");
+            Assert.Contains("MuteEfectos: [img sound_off] [button]", s);
+            Assert.Contains("MuteMúsica: [img sound_on] [button]", s);
+            p.Expect("click Pantalla completa", "Fullscreen: [img toggle] [x]");
+            p.Do("click Unidades");
+            // The toggle reads the screen's mode when shown again.
+            p.Expect("click Opciones", "Fullscreen: [img toggle] [x]");
+        }
+        using (PlayerRun p = new PlayerRun(tDir, "--server", tServer.BaseUrl))
+        {
+            p.Do("click Saltar");
+            p.Do("wait 2");
+            string s = p.Do("click Opciones");
+            Assert.Contains("MuteEfectos: [img sound_off] [button]", s);
+            Assert.Contains("MuteGeneral: [img sound_on] [button]", s);
+        }
+    }
+
+    [Fact]
+    public void J12_RemoveDataForceUpdateLogoutAndResetDefaults()
+    {
+        using PlayerRun p = new PlayerRun();
+        string tData = Path.Combine(p.Dir, "data");
+        SignIn(p);
+        p.Do("click Opciones");
+        p.Expect("click Borrar datos descargados", "Se borrarán todos los datos guardados localmente");
+        p.Do("click Sí");
+        p.Expect("wait 1", "Iniciar sesión");
+        Assert.Empty(Files(Path.Combine(tData, "courses")));
+        Assert.False(Directory.Exists(Path.Combine(tData, "assets")));
+
+        Typed(p, "alumno");
+        p.Do("click Opciones");
+        p.Expect("click Forzar actualización", "Puede llevar unos minutos en actualizar.");
+        p.Do("click Sí");
+        p.Expect("wait 1", "Iniciar sesión");
+        Assert.Empty(Files(Path.Combine(tData, "courses")));
+
+        Typed(p, "alumno");
+        p.Do("click Opciones");
+        p.Do("click Cerrar sesión");
+        p.Expect("wait 1", "Iniciar sesión");
+        Assert.Equal(4, Files(Path.Combine(tData, "courses")).Length);
+
+        Typed(p, "alumno");
+        p.Do("click Opciones");
+        p.Expect("click General", "MuteGeneral: [img sound_off]");
+        p.Expect("click Restablecer opciones", "Se perderán todos los datos guardados de las opciones.");
+        p.Do("click Sí");
+        p.Do("wait 2");
+        Typed(p, "alumno");
+        p.Expect("click Opciones", "MuteGeneral: [img sound_on]");
+    }
+
+    [Fact]
+    public void J12_QuitMinimizeAndTheRatingPrompt()
+    {
+        using PlayerRun p = new PlayerRun();
+        SignIn(p);
+        p.Do("click Opciones");
+        p.Expect("click Calificar aplicación", "¿Calificar aplicación?");
+        p.Expect("click Más tarde", "Opciones");
+        p.Do("click Calificar aplicación");
+        p.Expect("click Calificar", "¡Gracias! Califica la aplicación en la tienda.");
+        p.Expect("click Volver", "Cerrar sesión");
+        p.Expect("click Salir", "¿Deseas salir?");
+        p.Expect("click Minimizar", "(minimized)");
+        Assert.DoesNotContain("¿Deseas salir?", p.Do("key Escape"));
+        p.Expect("key Escape", "¿Deseas salir?");
+        p.Expect("click Sí", "(quit)");
+    }
+
+    [Fact]
+    public void J12_ANewerAppWipesOldDataAndANewerVersionOnTheServerOffersTheUpdate()
+    {
+        using ServerStub tServer = ServerStub.Start();
+        string tDir;
+        using (PlayerRun p = new PlayerRun(null, "--server", tServer.BaseUrl, "--version", "1.0.0"))
+        {
+            tDir = p.Dir;
+            SignIn(p);
+        }
+        using (PlayerRun p = new PlayerRun(tDir, "--server", tServer.BaseUrl, "--version", "1.1.0"))
+        {
+            p.Do("click Saltar");
+            p.Expect("wait 2", "Iniciar sesión");
+            Assert.Empty(Files(Path.Combine(tDir, "data", "courses")));
+            Assert.DoesNotContain("Hay una versión nueva", p.Do("wait 6"));
+        }
+        tServer.LatestVersionOverride = "1.2.0";
+        using (PlayerRun p = new PlayerRun(tDir, "--server", tServer.BaseUrl, "--version", "1.1.0"))
+        {
+            p.Do("click Saltar");
+            p.Expect("wait 6", "Hay una versión nueva disponible.");
+            p.Expect("click Sí", "(opened http://play.google.com/store/apps/details?id=YOUR_APP_ID)");
+        }
+    }
+
+    [Fact]
+    public void J13_EveryActivationKeyIsRefused()
+    {
+        using PlayerRun p = new PlayerRun();
+        SignIn(p);
+        p.Do("click Opciones");
+        p.Expect("click Clave de activación", "Ingresa tu clave de activación");
+        p.Expect("click Activar", "Ingresa tu clave de activación");
+        p.Do("type KeyInput ABCD-1234");
+        p.Expect("click Activar", "Ingresa tu clave de activación");
+        p.Expect("key Return", "Ingresa tu clave de activación");
+        Assert.DoesNotContain("Ingresa tu clave", p.Do("click Cerrar"));
+    }
+
+    [Fact]
+    public void J14_TheTeacherSeesHisStudentsAndTheirResults()
+    {
+        using PlayerRun p = new PlayerRun();
+        SignIn(p, "profesor");
+        string s = p.Do("click Alumnos");
+        foreach (string t in new[] { "Name: \"Ana Pérez\"", "Score: \"0/13\"", "Name: \"Berta Soto\"", "Score: \"3/12\"" }) Assert.Contains(t, s);
+        s = p.Do("click Ver");
+        foreach (string t in new[] { "Name: \"Berta Soto\"", "Unit: \"Ciencias 3 A\"", "Stars: \"5/33\"", "Unit: \"Ciencias 3 B\"", "Stars: \"1/3\"" }) Assert.Contains(t, s);
+        Assert.DoesNotContain("UnitCard", p.Do("click Volver"));
+    }
+
+    [Fact]
+    public void J26_SignInTakesTheServersGameStats()
+    {
+        using PlayerRun p = new PlayerRun();
+        SignIn(p, "alumna2");
+        p.Do("swipe up");
+        string s = p.Do("click El agua");
+        Assert.Contains("Star1: [img star_full]", s);
+        Assert.Contains("Star2: [img star_empty]", s);
+    }
+}
+
+/// <summary>What the screen cannot show: text styles and volumes as applied, and the refused key's colour.</summary>
+[Collection("in-process")]
+public class MainMenuRuleTests
+{
+    [Fact]
+    public void J11_FontSizeNightModeFontAndVolumesAreAppliedAndSaved()
+    {
+        InProcess.Up();
+        FontData tStyle = Scenes.Assets.Make<FontData>(f => { f.fontSize = 30; f.useSavedConfig = f.useSavedFont = f.useSavedFontSize = f.useSavedColor = f.useNightColor = true; });
+        TMP_FontAsset tSerif = Scenes.Assets.Make<TMP_FontAsset>(f => f.name = "Serif");
+        GlobalValues.Inst.Set("_fontDatas", new[] { tStyle }).Set("_tmpFonts", new[] { tSerif }).Set("_bookData", Scenes.Assets.Make<BookData>(b => { }));
+        TextMeshProUGUI tText = new GameObject("Text").AddComponent<TextMeshProUGUI>();
+        tStyle.Apply(tText);
+        GlobalValues.ModifyFontSize(2);
+        GlobalValues.ModifyFontSize(2);
+        GlobalValues.ModifyFontSize(-1);
+        GlobalValues.SetNightMode(true);
+        GlobalValues.SetFont("Serif");
+        GlobalValues.SetMusicVolume(0);
+        Assert.Equal((33f, Color.white, tSerif, 0f), (tText.fontSize, tText.color, tText.font, AudioManager.MusicVolume));
+        SaveData.Load();
+        Assert.Equal((3, true, "Serif", 0f), (SaveData.Inst.fontSizeMod, SaveData.Inst.nightMode, SaveData.Inst.font, SaveData.Inst.musicVolume));
+        GlobalValues.ResetFontSize();
+        Assert.Equal(30f, tText.fontSize);
+        SaveData.Reset();
+        Assert.Equal(1f, AudioManager.MusicVolume);
+        UnityEngine.Object.Destroy(tText.gameObject);
+    }
+
+    [Fact]
+    public void J13_ARefusedKeyTurnsTheFieldTheWrongColourAndIsNotKept()
+    {
+        InProcess.Up();
+        GameObject g = new GameObject("KeyMenu");
+        g.SetActive(false);
+        g.AddComponent<UIElement>();
+        Image tField = new GameObject("KeyInput").AddComponent<Image>();
+        InputField tInput = tField.gameObject.AddComponent<InputField>();
+        KeyMenu k = g.AddComponent<KeyMenu>().Set("_keyInput", tInput);
+        g.SetActive(true);
+        foreach (string tKey in new[] { "", "ABCD-1234" })
+        {
+            tInput.text = tKey;
+            tField.color = Color.white;
+            k.EnterKey();
+            Assert.Equal(Color.red, tField.color);
+        }
+        Assert.False(PlayerPrefs.HasKey("activationKey"));
+        UnityEngine.Object.Destroy(g);
+        UnityEngine.Object.Destroy(tField.gameObject);
+    }
+}
