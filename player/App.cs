@@ -28,8 +28,8 @@ public class App : IDisposable
         string Arg(string aName) { int i = Array.IndexOf(aArgs, aName); return i >= 0 && i + 1 < aArgs.Length ? aArgs[i + 1] : null; }
         Dir = Path.GetFullPath(Arg("--dir") ?? AppContext.BaseDirectory);
         string tUrl = Arg("--server");
-        if (tUrl == null) { Server = ServerStub.Start(); tUrl = Server.BaseUrl; }
         Directory.CreateDirectory(Path.Combine(Dir, "Edu_Data"));
+        if (tUrl == null) { Server = ServerStub.Start(null, 0, Path.Combine(Dir, "server.json")); tUrl = Server.BaseUrl; }
         File.WriteAllText(Path.Combine(Dir, "settings.txt"), "data_path = " + Path.Combine(Dir, "data") + "\nserver = " + tUrl + "\n");
         Engine.DataPath = Path.Combine(Dir, "Edu_Data");
         Engine.PersistentDataPath = Path.Combine(Dir, "persistent");

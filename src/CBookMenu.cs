@@ -4,10 +4,7 @@ using DoozyUI;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// The book's menu: a button opening a panel with the unit's sections and one button per extra-content type of the
-/// page shown.
-/// </summary>
+/// <summary>The book's menu: the unit's sections and one button per extra-content type of the page shown.</summary>
 public class CBookMenu : MonoBehaviour
 {
     [Serializable]

@@ -4,10 +4,7 @@ using CollectionExtensions;
 using TMPro;
 using UnityEngine;
 
-/// <summary>
-/// Vocabulary exercise: the word is blanked out of its sentence and must be dragged, among the extra words, into
-/// the blank. Built when shown, from the last data set.
-/// </summary>
+/// <summary>Vocabulary exercise: the word, blanked out of its sentence, is dragged back in among the extra words.</summary>
 public class CDNDExercise : MonoBehaviour
 {
     public static CDNDExercise Inst { get; private set; }

@@ -1,9 +1,7 @@
 using TMPro;
 using UnityEngine;
 
-/// <summary>
-/// The book's header for the page shown: its title and its number in the unit.
-/// </summary>
+/// <summary>The book's header for the page shown: its title and its number in the unit.</summary>
 public class DropMenu : MonoBehaviour
 {
     public static DropMenu Inst { get; private set; }

@@ -3,10 +3,7 @@ using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-/// <summary>
-/// Horizontal scroll of page icons: the selected icon is centred and highlighted. When a drag ends and the scroll
-/// settles, the icon nearest the centre is selected and the stop event fires. Disabled, it cannot be scrolled.
-/// </summary>
+/// <summary>Scrolled row of page icons whose selected one is centred and highlighted; disabled, it cannot scroll.</summary>
 public class ScrollControl : MonoBehaviour, IBeginDragHandler, IEndDragHandler
 {
     public RectTransform Content;
@@ -59,6 +56,7 @@ public class ScrollControl : MonoBehaviour, IBeginDragHandler, IEndDragHandler
         _released = true;
     }
 
+    // Once a drag has ended and the scroll settled, the icon at the centre is selected and the stop event fires.
     void Update()
     {
         if (!_released || _scroll.velocity.magnitude > _stopSpeed)

@@ -2,10 +2,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
-/// <summary>
-/// Tells whether a vertical scroll's content fits its view and whether it is scrolled to the bottom; fires an event
-/// when the bottom is reached or left.
-/// </summary>
+/// <summary>Whether a vertical scroll's content fits its view or is scrolled to the bottom; tells when that changes.</summary>
 public class ScrollReachControl : MonoBehaviour
 {
     [SerializeField] private ScrollRect _scroll;

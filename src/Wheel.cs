@@ -1,10 +1,7 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 
-/// <summary>
-/// Rotary control turned by dragging around its centre; on release it turns on to the nearest of its discrete
-/// states.
-/// </summary>
+/// <summary>Rotary control turned by dragging around its centre; released, it settles on the nearest of its states.</summary>
 public class Wheel : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
 {
     // Degrees per second while settling on a state.

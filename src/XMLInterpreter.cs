@@ -8,7 +8,6 @@ using UnityEngine;
 /// </summary>
 public class XMLInterpreter : MonoBehaviour
 {
-    // <a href="pag:3">text</a> or <a href="https://...">text</a>
     static readonly Regex LINK = new Regex("<a\\s[^>]*?href\\s*=\\s*\"([^\"]*)\"[^>]*>(.*?)</a>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 
     [SerializeField] private TextElement _textPrefab;
@@ -73,9 +72,7 @@ public class XMLInterpreter : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Turns each &lt;a href="X"&gt;text&lt;/a&gt; into a TMP link with id X (a "pag:N" page or a URL), underlined.
-    /// </summary>
+    // Each <a href="X">text</a> becomes an underlined TMP link with id X: a "pag:N" page or a URL.
     public static string ReplaceLinks(string aText)
     {
         return aText == null ? null : LINK.Replace(aText, "<link=\"$1\"><u>$2</u></link>");

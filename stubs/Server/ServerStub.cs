@@ -57,6 +57,27 @@ public class ServerStub : IDisposable
     readonly Dictionary<string, (int user, DateTime expires)> _access = new Dictionary<string, (int, DateTime)>();
     readonly Dictionary<string, int> _refresh = new Dictionary<string, int>();
     readonly object _lock = new object();
+    string _state;
+
+    void LoadState()
+    {
+        if (_state == null || !File.Exists(_state)) { return; }
+        var tState = JObject.Parse(File.ReadAllText(_state));
+        foreach (var p in (JObject)tState["access"]) { _access[p.Key] = ((int)p.Value[0], (DateTime)p.Value[1]); }
+        foreach (var p in (JObject)tState["refresh"]) { _refresh[p.Key] = (int)p.Value; }
+        _scores.Clear(); _scores.AddRange(tState["scores"].Cast<JObject>());
+        _pageTimes.AddRange(tState["pageTimes"].Cast<JObject>());
+    }
+
+    void SaveState()
+    {
+        if (_state == null) { return; }
+        File.WriteAllText(_state, new JObject
+        {
+            ["access"] = new JObject(_access.Select(a => new JProperty(a.Key, new JArray(a.Value.user, a.Value.expires)))),
+            ["refresh"] = JObject.FromObject(_refresh), ["scores"] = new JArray(_scores), ["pageTimes"] = new JArray(_pageTimes)
+        }.ToString());
+    }
 
     ServerStub(string aDir)
     {
@@ -72,9 +93,11 @@ public class ServerStub : IDisposable
     JToken Load(string aName) =>
         JToken.ReadFrom(new JsonTextReader(new StringReader(File.ReadAllText(Path.Combine(_dir, aName + ".json")))) { DateParseHandling = DateParseHandling.None });
 
-    public static ServerStub Start(string contentDir = null, int port = 0)
+    /// <summary>stateFile, when given, keeps tokens and posts across restarts, as a real server's database does.</summary>
+    public static ServerStub Start(string contentDir = null, int port = 0, string stateFile = null)
     {
-        var tServer = new ServerStub(contentDir ?? DefaultContentDir);
+        var tServer = new ServerStub(contentDir ?? DefaultContentDir) { _state = stateFile };
+        tServer.LoadState();
         if (port == 0)
         {
             var tProbe = new TcpListener(IPAddress.Loopback, 0);
@@ -115,7 +138,7 @@ public class ServerStub : IDisposable
                 tForm[WebUtility.UrlDecode(tKv[0])] = tKv.Length > 1 ? WebUtility.UrlDecode(tKv[1]) : "";
             }
             string tPath = Uri.UnescapeDataString(tRequest.Url.AbsolutePath).Trim('/');
-            lock (_lock) { tReply = Route(tRequest.HttpMethod, tPath, tForm, tRequest.Headers["Authorization"]); }
+            lock (_lock) { tReply = Route(tRequest.HttpMethod, tPath, tForm, tRequest.Headers["Authorization"]); SaveState(); }
         }
         catch (Exception e) { tReply = J(500, new { error = e.Message }); }
         try
