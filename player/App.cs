@@ -22,7 +22,7 @@ public class App : IDisposable
     int _errorsPrinted;
 
     /// <summary>Options: --dir FOLDER (run folder, default beside the program), --server URL (an outside server),
-    /// --offline, --version X.Y.Z (the app's version), --size WxH (screen), --scene NAME (a first scene instead of 0), --log (every log line to standard error).</summary>
+    /// --offline, --version X.Y.Z (the app's version), --size WxH (screen), --scene NAME (a first scene instead of 0), --log (every log line to standard error), --seed N (repeatable random draws).</summary>
     public App(params string[] aArgs)
     {
         string Arg(string aName) { int i = Array.IndexOf(aArgs, aName); return i >= 0 && i + 1 < aArgs.Length ? aArgs[i + 1] : null; }
@@ -36,6 +36,7 @@ public class App : IDisposable
         Engine.InternetReachable = !aArgs.Contains("--offline");
         if (aArgs.Contains("--log")) Engine.OnLog = (t, m) => Console.Error.WriteLine(m);
         Engine.Version = Arg("--version") ?? Engine.Version;
+        if (Arg("--seed") != null) UnityEngine.Random.InitState(int.Parse(Arg("--seed")));
         string[] tSize = (Arg("--size") ?? "1080x1920").Split('x');
         Screen.SetSize(int.Parse(tSize[0]), int.Parse(tSize[1]));
         Scenes.Register();

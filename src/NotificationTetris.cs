@@ -41,7 +41,7 @@ public class NotificationTetris : GameManager
 
         List<CCourse.GameItem> tItems = new List<CCourse.GameItem>(_data.items);
         tItems.ShuffleInPlace();
-        // The first tile starts at the top, the others stacked above it, out of view.
+        // The first tile starts just above the board, the others stacked on it, out of view.
         float tY = GetBounds().bounds.max.y;
         for (int i = 0; i < tItems.Count; i++)
         {

@@ -3,7 +3,9 @@ namespace UnityEngine
 {
     public static class Random
     {
-        static readonly System.Random s_Rng = new System.Random();
+        static System.Random s_Rng = new System.Random();
+
+        public static void InitState(int seed) => s_Rng = new System.Random(seed);
 
         public static float value => (float)(s_Rng.Next(0, 16777217) / 16777216.0);
 
