@@ -20,12 +20,7 @@ public class BookTests
     static PlayerRun Book(string aUser = "alumna2", params string[] aArgs)
     {
         PlayerRun p = new PlayerRun(null, aArgs);
-        p.Do("click Saltar");
-        p.Do("wait 1");
-        p.Do("type Username " + aUser);
-        p.Do("type Password clave123");
-        p.Do("click Entrar");
-        p.Do("wait 3");
+        p.SignIn(aUser);
         p.Do("scene book");
         p.Expect("wait 2", "PageNumber: \"1 / 7\"");
         return p;

@@ -14,12 +14,7 @@ public class CardTests
     static PlayerRun ToMap()
     {
         PlayerRun p = new PlayerRun();
-        p.Do("click Saltar");
-        p.Do("wait 1");
-        p.Do("type Username alumno");
-        p.Do("type Password clave123");
-        p.Do("click Entrar");
-        p.Expect("wait 3", "Juego de cartas");
+        p.SignIn();
         p.Do("swipe up");
         p.Do("click Juego de cartas");
         p.Expect("wait 2", "== map ==");

@@ -1,26 +1,14 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Text.RegularExpressions;
-using GameAnalyticsSDK;
 using Newtonsoft.Json.Linq;
-using UnityEngine;
 using Xunit;
 
 public class GameTests
 {
     static string Shown(string aScreen, string aName) => Regex.Match(aScreen, "(?m)^\\s*" + aName + ": \"([^\"]*)\"").Groups[1].Value;
-
-    /// <summary>Starts a game scene directly (its backup data) and taps the help away.</summary>
-    static PlayerRun Direct(string aScene)
-    {
-        PlayerRun p = new PlayerRun(null, "--scene", aScene);
-        p.Expect("wait 1", "Toca la pantalla para continuar");
-        Assert.DoesNotContain("Toca la pantalla", p.Do("click 540,960"));
-        return p;
-    }
 
     /// <summary>The end menu shows aStars of the three stars and no error.</summary>
     static void Ends(PlayerRun p, int aStars, string aVictory)
@@ -28,20 +16,6 @@ public class GameTests
         Assert.Contains("Victory: \"" + aVictory + "\"", p.Screen);
         for (int i = 1; i <= 3; i++) Assert.Equal(i <= aStars, p.Screen.Contains("Star" + i + ": [img star]"));
         Assert.DoesNotContain("!!", p.Screen);
-    }
-
-    /// <summary>Signs in as alumno and opens unit 10's games page (the book's last page).</summary>
-    static string GamesPage(PlayerRun p)
-    {
-        p.Expect("click Saltar", "Iniciar sesión");
-        p.Do("wait 1");
-        p.Do("type Username alumno");
-        p.Do("type Password clave123");
-        p.Do("click Entrar");
-        p.Do("wait 3");
-        p.Do("click La Tierra y sus plantas");
-        p.Do("click Desafíos");
-        return p.Expect("wait 2", "Completa la palabra");
     }
 
     /// <summary>Opens a game from the games page and taps its help away.</summary>
@@ -69,7 +43,8 @@ public class GameTests
     {
         using ServerStub tServer = ServerStub.Start();
         using PlayerRun p = new PlayerRun(null, "--server", tServer.BaseUrl);
-        GamesPage(p);
+        p.SignIn();
+        p.GamesPage();
         Play(p, "Completa la palabra");
         p.Expect("click Pausa", "Toca la pantalla para continuar");
         Assert.DoesNotContain("Toca la pantalla", p.Do("click 540,960"));
@@ -101,7 +76,7 @@ public class GameTests
     [Fact]
     public void J16_FillWithAClueAWrongWordThenRightOnes()
     {
-        using PlayerRun p = Direct("fill");
+        using PlayerRun p = PlayerRun.Game("fill");
         Assert.Equal("Ser vivo que hace la fotosíntesis.", Shown(p.Screen, "Clue"));
         p.Do("click Pista");
         Assert.Contains("Counter: \"0\"", p.Screen);
@@ -126,7 +101,7 @@ public class GameTests
     [Fact]
     public void J17_MultipleChoicePicksTheLitOptionWrongThenRight()
     {
-        using PlayerRun p = Direct("multiplechoice");
+        using PlayerRun p = PlayerRun.Game("multiplechoice");
         Dictionary<string, string> tRight = new Dictionary<string, string>
         {
             ["¿Cuántas patas tiene una araña?"] = "Ocho", ["¿Qué planeta está más cerca del Sol?"] = "Mercurio"
@@ -150,7 +125,7 @@ public class GameTests
     [Fact]
     public void J18_MultipleChoice2JudgesEachOptionAndAMissComesBackAsARetry()
     {
-        using PlayerRun p = Direct("multiplechoice2");
+        using PlayerRun p = PlayerRun.Game("multiplechoice2");
         Assert.Equal("¿Cuáles son animales?", Shown(p.Screen, "Question"));
         string[] tOptions = Enumerable.Range(0, 3).Select(i => Regex.Match(p.Screen, "Option " + i + ": \\[img card\\]\\n\\s+Text: \"([^\"]*)\"").Groups[1].Value).ToArray();
         Assert.Equal(new[] { "Gato", "Mesa", "Perro" }, tOptions.OrderBy(o => o));
@@ -166,7 +141,8 @@ public class GameTests
     public void J19_DragAndDropOnTheServersGameInRoundsOfTwo()
     {
         using PlayerRun p = new PlayerRun();
-        GamesPage(p);
+        p.SignIn();
+        p.GamesPage();
         Play(p, "Arrastra y une");
         Dictionary<string, string> tNames = new Dictionary<string, string> { ["g_seed"] = "Semilla", ["g_leaf"] = "Hoja", ["g_flower"] = "Flor", ["g_volcano"] = "Volcán" };
         // Round 1 right (20), round 2 swapped (two wrongs), its replay right (two retries): 30 of 40.
@@ -188,7 +164,7 @@ public class GameTests
     [Fact]
     public void J20_Dnd1ChecksEachPictureInItsSlot()
     {
-        using PlayerRun p = Direct("dnd1");
+        using PlayerRun p = PlayerRun.Game("dnd1");
         Assert.Contains("Background: [img g_dnd1_bg]", p.Screen);
         // The flower goes to its slot (the first); the root stays out: one right, one wrong.
         p.Do("drag \"Item(Clone) - g_flower/Picture\" Slot(Clone)");
@@ -205,7 +181,7 @@ public class GameTests
     [Fact]
     public void J21_Dnd2FillsSlotsWithCopiesAndKeepsTheDecoyEmpty()
     {
-        using PlayerRun p = Direct("dnd2");
+        using PlayerRun p = PlayerRun.Game("dnd2");
         Assert.Contains("Spawner(Clone): [img g_sack]\n    Picture: [img g_seed]", p.Screen);
         // A seed in the first furrow, one on the stone (the decoy), none in the second furrow: 1 right, 2 wrong.
         p.Do("drag Spawner(Clone)/Item(Clone) Slot(Clone)");
@@ -221,34 +197,18 @@ public class GameTests
     }
 }
 
-[Collection("in-process")]
 public class GameAnalyticsTests
 {
     [Fact]
     public void J33_AGameRecordsItsStartAndItsCompletionWithTheStars()
     {
-        // The player's scenes come with their own GlobalValues (with the card data), which must be the one that lives on.
-        if (GlobalValues.Inst != null) UnityEngine.Object.DestroyImmediate(GlobalValues.Inst.gameObject);
-        string tData = Engine.DataPath, tPersistent = Engine.PersistentDataPath;
-        int tFrom = GameAnalytics.Events.Count;
-        try
-        {
-            using App a = new App("--dir", Path.Combine(Path.GetTempPath(), "edu-" + Guid.NewGuid().ToString("N")), "--scene", "dnd1");
-            a.Do("wait 1");
-            a.Do("click 540,960");
-            a.Do("drag \"Item(Clone) - g_flower/Picture\" Slot(Clone)");
-            a.Do("drag \"Item(Clone) - g_root/Picture\" 540,804");
-            a.Do("click Comprobar");
-            Assert.Contains("¡Excelente!", a.Do("wait 1"));
-        }
-        finally
-        {
-            Engine.DataPath = tData;
-            Engine.PersistentDataPath = tPersistent;
-            Engine.RegisterScene(0, "test", () => new GameObject("GlobalValues").AddComponent<GlobalValues>());
-            Engine.LoadSceneNow(0);
-        }
-        string[] tEvents = GameAnalytics.Events.Skip(tFrom).ToArray();
+        using PlayerRun p = PlayerRun.Game("dnd1", "0", true);
+        p.Do("drag \"Item(Clone) - g_flower/Picture\" Slot(Clone)");
+        p.Do("drag \"Item(Clone) - g_root/Picture\" 540,804");
+        p.Do("click Comprobar");
+        Assert.Contains("¡Excelente!", p.Do("wait 1"));
+        p.Dispose();
+        string[] tEvents = Regex.Matches(p.Log, "(?m)^Log: GameAnalytics: (.*)$").Select(m => m.Groups[1].Value).ToArray();
         Assert.Equal(4, tEvents.Length);
         Assert.Matches("^progression Start activity_gameID 5 activity_unitID \\d+$", tEvents[0]);
         Assert.Equal("design activity_gameID  5", tEvents[1]);

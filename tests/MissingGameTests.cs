@@ -7,28 +7,12 @@ public class MissingGameTests
 {
     static string Shown(string aScreen, string aName) => Regex.Match(aScreen, "(?m)^\\s*" + aName + ": \"([^\"]*)\"").Groups[1].Value;
 
-    /// <summary>Starts a game scene on its backup data and taps the help away.</summary>
-    static PlayerRun Direct(string aScene, string aSeed = "0")
-    {
-        PlayerRun p = new PlayerRun(null, "--scene", aScene, "--seed", aSeed);
-        p.Expect("wait 1", "Toca la pantalla para continuar");
-        Assert.DoesNotContain("Toca la pantalla", p.Do("click 540,960"));
-        return p;
-    }
-
     /// <summary>Signs in as alumno, opens unit 10's games page, scrolls the list down and opens aName.</summary>
     static PlayerRun FromBook(string aName)
     {
         PlayerRun p = new PlayerRun();
-        p.Expect("click Saltar", "Iniciar sesión");
-        p.Do("wait 1");
-        p.Do("type Username alumno");
-        p.Do("type Password clave123");
-        p.Do("click Entrar");
-        p.Do("wait 3");
-        p.Do("click La Tierra y sus plantas");
-        p.Do("click Desafíos");
-        p.Expect("wait 2", aName);
+        p.SignIn();
+        p.GamesPage();
         p.Do("drag 540,500 540,1200");
         p.Do("click " + aName);
         p.Expect("wait 3", "Toca la pantalla para continuar");
@@ -46,7 +30,7 @@ public class MissingGameTests
     [Fact]
     public void J22_TrueFalseSwipesAndAWrongCardComesBackFromTheBottom()
     {
-        using PlayerRun p = Direct("truefalse");
+        using PlayerRun p = PlayerRun.Game("truefalse");
         Dictionary<string, string> tSide = new Dictionary<string, string> { ["El Sol es una estrella."] = "right", ["Los peces respiran fuera del agua."] = "left" };
         string Card() => Shown(p.Do("wait 1"), "Text");
         string Wrong(string aText) => tSide[aText] == "right" ? "left" : "right";
@@ -68,7 +52,7 @@ public class MissingGameTests
     [Fact]
     public void J23_CatGameSpendsAWrongOptionAndGoesOnWithTheRightOne()
     {
-        using PlayerRun p = Direct("cat");
+        using PlayerRun p = PlayerRun.Game("cat");
         Dictionary<string, (string right, string wrong)> tAnswers = new Dictionary<string, (string, string)>
         {
             ["¿Qué planeta es el más cercano al Sol?"] = ("Mercurio", "Júpiter"), ["¿Cuántas patas tiene una araña?"] = ("Ocho", "Seis")
@@ -120,7 +104,7 @@ public class MissingGameTests
     public void J25_MemoryFlipsTwoCardsKeepsPairsUpAndTurnsMissesBack()
     {
         // Seed 1 deals two different pictures on the first two places, so the first try misses.
-        using PlayerRun p = Direct("memory", "1");
+        using PlayerRun p = PlayerRun.Game("memory", "1");
         // The faces of the four places, in order: null while face down.
         List<string> Faces(string s) => Regex.Matches(s, "\\[sprite card_back\\]|Image: \\[sprite (\\w+)\\]").Select(m => m.Groups[1].Success ? m.Groups[1].Value : null).ToList();
         Assert.Equal(new string[4], Faces(p.Screen));
@@ -176,7 +160,7 @@ public class MissingGameTests
     [Fact]
     public void RestartDealsTheNotificationsAgainWithTheScoreFromZero()
     {
-        using PlayerRun p = Direct("notifications");
+        using PlayerRun p = PlayerRun.Game("notifications");
         void Sort(bool aFirstWrong)
         {
             List<string> tIcons = Regex.Matches(p.Do("wait 3"), "Icon: \\[sprite (\\w+)\\]").Select(m => m.Groups[1].Value).ToList();
