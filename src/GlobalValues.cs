@@ -214,11 +214,10 @@ public class GlobalValues : MonoBehaviour
         LoadingScreen.Load(CardGameScene, true);
     }
 
-    // The book opened without a unit shows the first unit of the local courses (by id: the folder's order varies).
+    // The book opened without a unit shows the first unit of the local courses.
     public void LoadDefaultUnit()
     {
         CCourse[] tCourses = CCourseRetriever.GetLocalCourses();
-        Array.Sort(tCourses, (a, b) => a.id.CompareTo(b.id));
         foreach (CCourse tCourse in tCourses)
         {
             if (tCourse.units.Length > 0)
