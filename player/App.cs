@@ -16,9 +16,7 @@ public class App : IDisposable
     /// <summary>Frames run after each command, so that next-frame reactions show.</summary>
     const int SETTLE_FRAMES = 4;
 
-    public readonly string Dir;
     public readonly ServerStub Server;
-    readonly int _errorsShown;
     int _errorsPrinted;
 
     /// <summary>Options: --dir FOLDER (run folder, default beside the program), --server URL (an outside server),
@@ -26,13 +24,13 @@ public class App : IDisposable
     public App(params string[] aArgs)
     {
         string Arg(string aName) { int i = Array.IndexOf(aArgs, aName); return i >= 0 && i + 1 < aArgs.Length ? aArgs[i + 1] : null; }
-        Dir = Path.GetFullPath(Arg("--dir") ?? AppContext.BaseDirectory);
+        string tDir = Path.GetFullPath(Arg("--dir") ?? AppContext.BaseDirectory);
         string tUrl = Arg("--server");
-        Directory.CreateDirectory(Path.Combine(Dir, "Edu_Data"));
-        if (tUrl == null) { Server = ServerStub.Start(null, 0, Path.Combine(Dir, "server.json")); tUrl = Server.BaseUrl; }
-        File.WriteAllText(Path.Combine(Dir, "settings.txt"), "data_path = " + Path.Combine(Dir, "data") + "\nserver = " + tUrl + "\n");
-        Engine.DataPath = Path.Combine(Dir, "Edu_Data");
-        Engine.PersistentDataPath = Path.Combine(Dir, "persistent");
+        Directory.CreateDirectory(Path.Combine(tDir, "Edu_Data"));
+        if (tUrl == null) { Server = ServerStub.Start(null, 0, Path.Combine(tDir, "server.json")); tUrl = Server.BaseUrl; }
+        File.WriteAllText(Path.Combine(tDir, "settings.txt"), "data_path = " + Path.Combine(tDir, "data") + "\nserver = " + tUrl + "\n");
+        Engine.DataPath = Path.Combine(tDir, "Edu_Data");
+        Engine.PersistentDataPath = Path.Combine(tDir, "persistent");
         Engine.InternetReachable = !aArgs.Contains("--offline");
         if (aArgs.Contains("--log")) Engine.OnLog = (t, m) => Console.Error.WriteLine(m);
         Engine.Version = Arg("--version") ?? Engine.Version;

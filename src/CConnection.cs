@@ -7,9 +7,7 @@ using UnityEngine.Networking;
 using SimpleJSON;
 
 /// <summary>
-/// Session with the server: OAuth password sign-in and refresh, the signed-in profile (kept on disk so an
-/// offline start still has it), authorized GET/POST requests and the server's URLs. The server address is
-/// the "server" line of settings.txt, read as COptions reads data_path.
+/// Session with the server (the "server" line of settings.txt): OAuth sign-in and refresh, the profile kept on disk, authorized requests.
 /// </summary>
 public class CConnection : MonoBehaviour
 {

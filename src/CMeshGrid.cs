@@ -2,8 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// A flat grid mesh of width x height units, centered on its origin, cut into segmentsX x segmentsY quads,
-/// with UVs from 0 to 1.
+/// A flat width x height grid mesh centred on its origin, cut into segmentsX x segmentsY quads, with UVs from 0 to 1.
 /// </summary>
 [Serializable]
 public class CMeshGrid {

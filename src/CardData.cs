@@ -4,8 +4,7 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// Every card of the card game. Ids run from 1 to the pool's length; each card has one strength (value)
-/// for its four sides.
+/// Every card of the card game: ids run from 1 to the pool's length; one strength (value) for all four sides.
 /// </summary>
 [CreateAssetMenu(fileName = "CardData", menuName = "Data/Card data")]
 public class CardData : ScriptableObject

@@ -3,8 +3,7 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Two-faced card: shown it lets its front be seen, hidden its back. The flip closes the card's width
-/// to zero, swaps the faces and opens it again.
+/// Two-faced card (front shown, back hidden); the flip closes its width to zero, swaps the faces and opens it again.
 /// </summary>
 public class CardObject : MonoBehaviour
 {
@@ -77,8 +76,7 @@ public class CardObject : MonoBehaviour
     private void SetFace()
     {
         _front.SetActive(_shown);
-        if (_back != null)
-            _back.SetActive(!_shown);
+        _back.SetActive(!_shown);
     }
 
     private void SetWidth(float aFraction)

@@ -6,8 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Choose-the-option game: each question shows its options as buttons; a wrong option is spent and
-/// the question stays until the right one is tried.
+/// Choose-the-option game: a wrong option is spent and the question stays until the right one is tried.
 /// </summary>
 public class CatGameManager : GameManager
 {

@@ -47,10 +47,7 @@ public class ConfirmMenu : MonoBehaviour
     {
         bool val = aResponse == 0;
         // A plain message (the sign-in errors) comes with no action.
-        if (_action != null)
-        {
-            _action(val);
-        }
+        _action?.Invoke(val);
 
         GetComponent<UIElement>().Hide(false);
 

@@ -8,9 +8,7 @@ using TMPro;
 using RhoTools.Audio;
 
 /// <summary>
-/// App-wide state and services, alive across scenes: scene loading, frame and time helpers, the unit, game
-/// and page being used, images and audio from the data folder or the server, volumes, fonts, orientation and
-/// teacher mode. Every scene holds one; the first keeps living and the others remove themselves.
+/// App-wide state and services kept across scenes (loading, timing, current unit and game, media, volumes, fonts); the first one lives on.
 /// </summary>
 public class GlobalValues : MonoBehaviour
 {
@@ -56,7 +54,7 @@ public class GlobalValues : MonoBehaviour
 
     // Book and game state.
     public static CCourse.Unit currentUnit;
-    public static CCourse.Unit BookUnit;
+    public static CCourse.Unit BookUnit { get { return currentUnit; } }
     public static CCourse currentCourse;
     public static CCourse.Game[] GamesList = new CCourse.Game[0];
     public static int currentGame;
@@ -200,7 +198,6 @@ public class GlobalValues : MonoBehaviour
     public static void LoadBook(CCourse.Unit aUnit, CCourse aCourse = null)
     {
         currentUnit = aUnit;
-        BookUnit = aUnit;
         if (aCourse != null)
         {
             currentCourse = aCourse;

@@ -3,8 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// Loads scenes behind an overlay that lives across scenes. The overlay hides when the new scene is up, or,
-/// when asked to wait, once the scene calls DoneLoading.
+/// Loads scenes behind a lasting overlay, hidden once the scene is up or, when asked to wait, once it calls DoneLoading.
 /// </summary>
 public class LoadingScreen : MonoBehaviour
 {

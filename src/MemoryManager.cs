@@ -4,14 +4,11 @@ using CollectionExtensions;
 using UnityEngine;
 
 /// <summary>
-/// Memory game: every picture is on two face-down cards. Two cards are turned; a pair stays up,
-/// otherwise both are turned back.
+/// Memory game: every picture is on two face-down cards; two turned cards stay up when they match, else turn back.
 /// </summary>
 public class MemoryManager : GameManager
 {
-    /// <summary>
-    /// What a card shows; both cards of a pair share the same data.
-    /// </summary>
+    // What a card shows; both cards of a pair share the same data.
     public class CardData
     {
         public Sprite image;

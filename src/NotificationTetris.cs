@@ -4,9 +4,7 @@ using CollectionExtensions;
 using UnityEngine;
 
 /// <summary>
-/// Notification sorting game: the notifications fall in a column, each stacked on the one below; the
-/// lowest one that reaches the bottom goes back up on top. A tile swiped to its side is docked there,
-/// one swiped to the wrong side goes back up.
+/// Notification sorting game: tiles fall stacked in a column, the lowest going back on top; swiped to its side a tile docks.
 /// </summary>
 public class NotificationTetris : GameManager
 {
@@ -112,9 +110,7 @@ public class NotificationTetris : GameManager
         return GetBounds().bounds.extents.x;
     }
 
-    /// <summary>
-    /// Takes the tile out of the column and drops it again from the top.
-    /// </summary>
+    // Takes the tile out of the column and drops it again from the top.
     public void MoveUp(NotificationElement aElement)
     {
         _column.Remove(aElement);

@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Rotating puzzle: each round cuts one picture into a grid of turned pieces; a tap turns a piece 90°
-/// and the round is done when every piece is upright. Turning an upright piece away is a wrong move.
+/// Rotating puzzle: a tap turns a piece 90°; a round ends when all are upright, and turning an upright piece away is wrong.
 /// </summary>
 public class PuzzleGameManager : GameManager
 {
@@ -121,9 +120,7 @@ public class PuzzleGameManager : GameManager
         return tCount;
     }
 
-    /// <summary>
-    /// Called by a piece after each turn.
-    /// </summary>
+    // Called by a piece after each turn.
     public override void MayCheckResult()
     {
         int tUpright = Upright();

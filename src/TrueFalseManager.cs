@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// True or false game: a pile of statement cards, the top one is swiped right (true) or left (false).
-/// A wrong card goes to the bottom of the pile and comes back when its turn returns.
+/// True or false game: the top card is swiped right (true) or left (false); a wrong card goes to the bottom of the pile.
 /// </summary>
 public class TrueFalseManager : GameManager
 {

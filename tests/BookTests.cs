@@ -2,13 +2,10 @@
 // alumna2 and profesor have course 1 only, so the book opened with no unit shows unit 10.
 using System;
 using System.Collections.Generic;
-using System.IO;
+using System.Linq;
 using System.Net;
-using System.Net.Http;
 using System.Net.Sockets;
-using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading.Tasks;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 public class BookTests
@@ -27,7 +24,7 @@ public class BookTests
     }
 
     [Fact]
-    public void PagesTurnByButtonsKeysSwipesIconsSectionsAndLinks()
+    public void J6_PagesTurnByButtonsKeysSwipesIconsSectionsAndLinks()
     {
         using PlayerRun p = Book();
         Assert.DoesNotContain("arrow_previous", p.Screen);
@@ -65,7 +62,7 @@ public class BookTests
     }
 
     [Fact]
-    public void PageContentShowsAndAnswers()
+    public void J7_PageContentShowsAndAnswers()
     {
         using PlayerRun p = Book();
         Assert.Contains("Cover(Clone): [img cover_bg] [button]\n  Image0: [img u10_cover]", p.Screen);
@@ -107,7 +104,7 @@ public class BookTests
     }
 
     [Fact]
-    public void ExtraContentsOpenFromTheMenuAndTheTeacherGuideOnlyForTeachers()
+    public void J8_ExtraContentsOpenFromTheMenuAndTheTeacherGuideOnlyForTeachers()
     {
         using (PlayerRun p = Book())
         {
@@ -136,7 +133,7 @@ public class BookTests
     }
 
     [Fact]
-    public void TimeOnAPageIsSavedAndPostedWhenLeftAndRetriedAfterAFailure()
+    public void J9_TimeOnAPageIsSavedAndPostedWhenLeftAndRetriedAfterAFailure()
     {
         using ServerStub tServer = ServerStub.Start();
         using Proxy tProxy = new Proxy(new Uri(tServer.BaseUrl).Port);
@@ -151,16 +148,13 @@ public class BookTests
         p.Do("wait 30");
         Assert.InRange((int)PageTime(tServer, 101), 3000, 4500);
 
-        using FileStream tFile = File.OpenRead(Path.Combine(p.Dir, "data", "save.edu"));
-#pragma warning disable SYSLIB0011
-        SaveData tSave = (SaveData)new BinaryFormatter().Deserialize(tFile);
-#pragma warning restore SYSLIB0011
+        SaveData tSave = p.SavedData();
         Assert.InRange(tSave.units[10][101].timeSpent, 3f, 4.5f);
         Assert.True(tSave.units[10][101].seenOnce);
     }
 
     [Fact]
-    public void TheGamesPageListsTheGamesWithTheirStarsAndPlayOpensTheFirst()
+    public void J15_TheGamesPageListsTheGamesWithTheirStarsAndPlayOpensTheFirst()
     {
         using PlayerRun p = Book();
         p.Do("click Menú");
@@ -174,16 +168,8 @@ public class BookTests
     }
 
     // The unit's stored time of a page, from the server.
-    static int? PageTime(ServerStub aServer, int aPage)
-    {
-        using HttpClient tClient = new HttpClient();
-        HttpResponseMessage tToken = tClient.PostAsync(aServer.BaseUrl + "oauth/token", new FormUrlEncodedContent(new Dictionary<string, string>
-            { ["grant_type"] = "password", ["username"] = "alumna2", ["password"] = "clave123" })).Result;
-        tClient.DefaultRequestHeaders.Add("Authorization", "Bearer " + JObject.Parse(tToken.Content.ReadAsStringAsync().Result)["access_token"]);
-        foreach (JToken t in JArray.Parse(tClient.GetStringAsync(aServer.BaseUrl + "api/page_stats/3/").Result))
-            if ((int)t["unit"] == 10 && (int)t["page"] == aPage) return (int)t["time_spent"];
-        return null;
-    }
+    static int? PageTime(ServerStub aServer, int aPage) => (int?)PlayerRun.ServerGetWithToken(aServer, "alumna2", "api/page_stats/3/")
+        .FirstOrDefault(t => (int)t["unit"] == 10 && (int)t["page"] == aPage)?["time_spent"];
 
     /// <summary>Passes connections on to the server; down, it cuts them (the network fails).</summary>
     sealed class Proxy : IDisposable

@@ -10,10 +10,11 @@ public class CardTests
 
     static int Count(string aScreen, string aPart) => Regex.Matches(aScreen, Regex.Escape(aPart)).Count;
 
-    /// <summary>Signs in and opens the card game from the index (this sets the course grade the match plays at).</summary>
+    /// <summary>Signs in and opens the card game from the index (this sets the course grade the match plays at); who starts
+    /// a match and the bot's moves are drawn from a fixed seed.</summary>
     static PlayerRun ToMap()
     {
-        PlayerRun p = new PlayerRun();
+        PlayerRun p = new PlayerRun(null, "--seed", "1");
         p.SignIn();
         p.Do("swipe up");
         p.Do("click Juego de cartas");

@@ -1,83 +1,47 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
 using System.Text.RegularExpressions;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 public class GameTests
 {
-    static string Shown(string aScreen, string aName) => Regex.Match(aScreen, "(?m)^\\s*" + aName + ": \"([^\"]*)\"").Groups[1].Value;
-
-    /// <summary>The end menu shows aStars of the three stars and no error.</summary>
-    static void Ends(PlayerRun p, int aStars, string aVictory)
-    {
-        Assert.Contains("Victory: \"" + aVictory + "\"", p.Screen);
-        for (int i = 1; i <= 3; i++) Assert.Equal(i <= aStars, p.Screen.Contains("Star" + i + ": [img star]"));
-        Assert.DoesNotContain("!!", p.Screen);
-    }
-
-    /// <summary>Opens a game from the games page and taps its help away.</summary>
-    static string Play(PlayerRun p, string aName)
-    {
-        p.Do("click " + aName);
-        p.Expect("wait 3", "Toca la pantalla para continuar");
-        return p.Do("click 540,960");
-    }
-
     static void Type(PlayerRun p, IEnumerable<char> aLetters) { foreach (char c in aLetters) p.Do("click " + c); }
-
-    /// <summary>The best results the server keeps for alumno (id 1).</summary>
-    static JArray Stats(ServerStub aServer)
-    {
-        using HttpClient c = new HttpClient();
-        FormUrlEncodedContent tForm = new FormUrlEncodedContent(new Dictionary<string, string> { ["grant_type"] = "password", ["username"] = "alumno", ["password"] = "clave123" });
-        string tToken = (string)JObject.Parse(c.PostAsync(aServer.BaseUrl + "oauth/token", tForm).Result.Content.ReadAsStringAsync().Result)["access_token"];
-        c.DefaultRequestHeaders.Add("Authorization", "Bearer " + tToken);
-        return JArray.Parse(c.GetStringAsync(aServer.BaseUrl + "api/game_stats/1/").Result);
-    }
 
     [Fact]
     public void J26_PauseRestartNextAndBackKeepTheBestStarsAndPostTheScore()
     {
         using ServerStub tServer = ServerStub.Start();
-        using PlayerRun p = new PlayerRun(null, "--server", tServer.BaseUrl);
-        p.SignIn();
-        p.GamesPage();
-        Play(p, "Completa la palabra");
-        p.Expect("click Pausa", "Toca la pantalla para continuar");
-        Assert.DoesNotContain("Toca la pantalla", p.Do("click 540,960"));
-        Assert.Contains("Pausa", p.Screen);
+        using PlayerRun p = PlayerRun.GameFromTheGamesPage("Completa la palabra", false, "--server", tServer.BaseUrl);
+        p.TapTheGameHelpAway("click Pausa");
         foreach (string w in new[] { "SEMILLA", "HOJA", "FLOR" }) { Type(p, w); p.Do("wait 2.5"); }
-        Ends(p, 3, "¡Excelente!");
+        p.AssertTheGameEndedWithStars(3);
         // The first finish wins a card.
         Assert.Matches("CardUnlocked: \\[img panel_bg\\]\\n\\s+Text: \"¡Ganaste una carta nueva!\"\\n\\s+Background: \\[img card_blue\\]\\n\\s+Image: \\[img card_\\d+\\]", p.Screen);
         // Played again with a miss: two stars, no card; the saved best stays three.
         p.Do("click Reiniciar");
-        p.Expect("wait 1", "Toca la pantalla para continuar");
-        p.Do("click 540,960");
+        p.TapTheGameHelpAway("wait 1");
         foreach (string w in new[] { "ESMILLA", "HOJA", "FLOR", "SEMILLA" }) { Type(p, w); p.Do("wait 2.5"); }
-        Ends(p, 2, "¡Muy bien!");
+        p.AssertTheGameEndedWithStars(2);
         Assert.Contains("Ya ganaste la carta de esta actividad", p.Screen);
         Assert.DoesNotContain("¡Ganaste una carta nueva!", p.Screen);
         // Next: the unit's next game, on the server's data.
         p.Do("click Siguiente");
-        p.Expect("wait 3", "== multiplechoice ==");
-        p.Do("click 540,960");
-        Assert.Contains("Question: \"¿", p.Screen);
+        p.TapTheGameHelpAway("wait 3");
+        Assert.Contains("== multiplechoice ==", p.Screen);
+        Assert.StartsWith("¿", p.ShownText("Question"));
         // Back to the book, after confirming.
         p.Expect("click Salir", "¿Quieres salir del juego y volver al libro?");
         p.Do("click Sí");
         Assert.Matches("Name: \"Completa la palabra\"\\n(\\s+Star\\d: \\[img star\\]\\n){3}", p.Do("wait 3"));
-        Assert.Contains(Stats(tServer), x => (int)x["unit"] == 10 && (int)x["game"] == 500 && (int)x["stars"] == 3 && (int)x["score"] == 30);
+        Assert.Contains(PlayerRun.ServerGetWithToken(tServer, "alumno", "api/game_stats/1/"), x => (int)x["unit"] == 10 && (int)x["game"] == 500 && (int)x["stars"] == 3 && (int)x["score"] == 30);
     }
 
     [Fact]
     public void J16_FillWithAClueAWrongWordThenRightOnes()
     {
         using PlayerRun p = PlayerRun.Game("fill");
-        Assert.Equal("Ser vivo que hace la fotosíntesis.", Shown(p.Screen, "Clue"));
+        Assert.Equal("Ser vivo que hace la fotosíntesis.", p.ShownText("Clue"));
         p.Do("click Pista");
         Assert.Contains("Counter: \"0\"", p.Screen);
         Assert.Contains("ClueButton: [img button] [button off]", p.Screen);
@@ -88,14 +52,14 @@ public class GameTests
         Assert.Equal(2, tSlots.Count(s => s != ""));
         Type(p, Enumerable.Range(0, 6).Where(i => tSlots[i] == "").Select(i => "PLANTA"[i]).Reverse());
         p.Do("wait 2.5");
-        Assert.Equal("Estrella que nos da luz y calor.", Shown(p.Screen, "Clue"));
+        Assert.Equal("Estrella que nos da luz y calor.", p.ShownText("Clue"));
         Type(p, "SOL");
         p.Do("wait 2.5");
         // PLANTA comes back after the miss: right now, but only a retry (10 + 5 of 20: two stars).
-        Assert.Equal("Ser vivo que hace la fotosíntesis.", Shown(p.Screen, "Clue"));
+        Assert.Equal("Ser vivo que hace la fotosíntesis.", p.ShownText("Clue"));
         Type(p, "PLANTA");
         p.Do("wait 2.5");
-        Ends(p, 2, "¡Muy bien!");
+        p.AssertTheGameEndedWithStars(2);
     }
 
     [Fact]
@@ -110,23 +74,23 @@ public class GameTests
         int n = 0;
         for (int i = 0; i < 300 && n < 3; i++)
         {
-            string s = p.Do("wait 0.1");
-            string tLit = Regex.Match(s, "Option\\d: \\[img option_lit\\]\\n\\s+Text: \"([^\"]*)\"").Groups[1].Value;
-            if (tLit != "" && (tLit == tRight[Shown(s, "Question")]) == (n > 0))
+            p.Do("wait 0.1");
+            string tLit = Regex.Match(p.Screen, "Option\\d: \\[img option_lit\\]\\n\\s+Text: \"([^\"]*)\"").Groups[1].Value;
+            if (tLit != "" && (tLit == tRight[p.ShownText("Question")]) == (n > 0))
             {
                 p.Do("click ¡Esta!");
                 n++;
                 p.Do("wait 0.5");
             }
         }
-        Ends(p, 2, "¡Muy bien!");
+        p.AssertTheGameEndedWithStars(2);
     }
 
     [Fact]
     public void J18_MultipleChoice2JudgesEachOptionAndAMissComesBackAsARetry()
     {
         using PlayerRun p = PlayerRun.Game("multiplechoice2");
-        Assert.Equal("¿Cuáles son animales?", Shown(p.Screen, "Question"));
+        Assert.Equal("¿Cuáles son animales?", p.ShownText("Question"));
         string[] tOptions = Enumerable.Range(0, 3).Select(i => Regex.Match(p.Screen, "Option " + i + ": \\[img card\\]\\n\\s+Text: \"([^\"]*)\"").Groups[1].Value).ToArray();
         Assert.Equal(new[] { "Gato", "Mesa", "Perro" }, tOptions.OrderBy(o => o));
         bool Yes(int i) => tOptions[i] != "Mesa";
@@ -134,16 +98,13 @@ public class GameTests
         p.Do("click " + (Yes(0) ? "No" : "Sí"));
         foreach (int i in new[] { 1, 2, 0 }) p.Do("click " + (Yes(i) ? "Sí" : "No"));
         p.Do("wait 1");
-        Ends(p, 2, "¡Muy bien!");
+        p.AssertTheGameEndedWithStars(2);
     }
 
     [Fact]
     public void J19_DragAndDropOnTheServersGameInRoundsOfTwo()
     {
-        using PlayerRun p = new PlayerRun();
-        p.SignIn();
-        p.GamesPage();
-        Play(p, "Arrastra y une");
+        using PlayerRun p = PlayerRun.GameFromTheGamesPage("Arrastra y une");
         Dictionary<string, string> tNames = new Dictionary<string, string> { ["g_seed"] = "Semilla", ["g_leaf"] = "Hoja", ["g_flower"] = "Flor", ["g_volcano"] = "Volcán" };
         // Round 1 right (20), round 2 swapped (two wrongs), its replay right (two retries): 30 of 40.
         foreach (bool tRight in new[] { true, false, true })
@@ -158,7 +119,7 @@ public class GameTests
             }
             p.Do("wait 2.5");
         }
-        Ends(p, 2, "¡Muy bien!");
+        p.AssertTheGameEndedWithStars(2);
     }
 
     [Fact]
@@ -175,7 +136,7 @@ public class GameTests
         p.Do("drag \"Item(Clone) - g_root/Picture\" 540,804");
         p.Do("click Comprobar");
         p.Do("wait 1");
-        Ends(p, 2, "¡Muy bien!");
+        p.AssertTheGameEndedWithStars(2);
     }
 
     [Fact]
@@ -193,7 +154,7 @@ public class GameTests
         Assert.Equal(2, Regex.Matches(p.Screen, "Slot\\(Clone\\): \\[img g_slot\\]\\n\\s+Picture: \\[img g_seed\\]").Count);
         p.Do("click Comprobar");
         p.Do("wait 1");
-        Ends(p, 2, "¡Muy bien!");
+        p.AssertTheGameEndedWithStars(2);
     }
 }
 

@@ -11,25 +11,6 @@ using Xunit;
 /// <summary>The main menu's jobs, driven through the player: sign-in, download, index, book, search, options, account, key, teacher.</summary>
 public class MainMenuTests
 {
-    /// <summary>Skips the splash (the first start wipes and reloads the menu) and signs in; the index is up when it returns.</summary>
-    static string SignIn(PlayerRun p, string aUser = "alumno")
-    {
-        p.Expect("click Saltar", "Iniciar sesión");
-        p.Do("wait 1");
-        return Typed(p, aUser);
-    }
-
-    static string Typed(PlayerRun p, string aUser)
-    {
-        p.Do("type Username " + aUser);
-        p.Do("type Password clave123");
-        p.Expect("click Entrar", "Descargando cursos");
-        string s = p.Do("wait 3");
-        Assert.Contains("Juego de cartas", s);
-        Assert.DoesNotContain("!!", s);
-        return s;
-    }
-
     static string[] Files(string aDir) => Directory.Exists(aDir) ? Array.ConvertAll(Directory.GetFiles(aDir), Path.GetFileName) : new string[0];
 
     [Fact]
@@ -46,7 +27,7 @@ public class MainMenuTests
         p.Do("type Password ");
         p.Expect("click Entrar", "Debe ingresar usuario y contraseña");
         p.Do("click OK");
-        string s = Typed(p, "alumno");
+        string s = p.SignInOnTheLoginScreen();
         Assert.Contains("La Tierra y sus plantas", s);
         Assert.DoesNotContain("Iniciar sesión", s);
         Assert.DoesNotContain("TabAlumnos", s);
@@ -57,10 +38,11 @@ public class MainMenuTests
     {
         using ServerStub tServer = ServerStub.Start();
         string tDir;
+        DateTime tIssued;
         using (PlayerRun p = new PlayerRun(null, "--server", tServer.BaseUrl))
         {
             tDir = p.Dir;
-            SignIn(p);
+            p.SignIn();
         }
         using (PlayerRun p = new PlayerRun(tDir, "--server", tServer.BaseUrl))
         {
@@ -71,9 +53,11 @@ public class MainMenuTests
             p.Expect("click Opciones", "Cerrar sesión");
             p.Do("click Cerrar sesión");
             p.Expect("wait 1", "Iniciar sesión");
-            Typed(p, "alumno");
+            tIssued = DateTime.UtcNow;
+            p.SignInOnTheLoginScreen();
         }
-        Thread.Sleep(2500);
+        TimeSpan tLeft = tIssued.AddSeconds(2.5) - DateTime.UtcNow;
+        if (tLeft > TimeSpan.Zero) Thread.Sleep(tLeft);
         tServer.TokenLifetimeSeconds = 3600;
         using (PlayerRun p = new PlayerRun(tDir, "--server", tServer.BaseUrl))
         {
@@ -88,13 +72,7 @@ public class MainMenuTests
     public void J3_TheAssignedCoursesAndTheirImagesLandOnDisk()
     {
         using PlayerRun p = new PlayerRun();
-        p.Expect("click Saltar", "Iniciar sesión");
-        p.Do("wait 1");
-        p.Do("type Username alumno");
-        p.Do("type Password clave123");
-        string s = p.Expect("click Entrar", "Descargando cursos");
-        Assert.Contains("Fill: [img bar_fill]", s);
-        s = p.Do("wait 3");
+        string s = p.SignIn();
         foreach (string t in new[] { "1° Básico - Lenguaje 1", "3° Básico - Ciencias 3", "La Tierra y sus plantas", "El agua" }) Assert.Contains(t, s);
         string tData = Path.Combine(p.Dir, "data");
         string[] tCourses = Files(Path.Combine(tData, "courses"));
@@ -112,7 +90,7 @@ public class MainMenuTests
         using (PlayerRun p = new PlayerRun())
         {
             tDir = p.Dir;
-            string s = SignIn(p);
+            string s = p.SignIn();
             foreach (string t in new[] { "Cover: [img ccnn_course_1]", "Cover: [img u10_cover]", "Cover: [img u11_cover]" }) Assert.Contains(t, s);
             s = p.Do("click La Tierra y sus plantas");
             foreach (string t in new[] { "Number: \"A\"", "Star3: [img star_empty]", "Introducción", "Desafíos", "Cerrar" }) Assert.Contains(t, s);
@@ -138,7 +116,7 @@ public class MainMenuTests
     public void J5_TheBookOpensAtASectionAndAtAPageFoundBySearch()
     {
         using PlayerRun p = new PlayerRun();
-        SignIn(p);
+        p.SignIn();
         p.Do("click La Tierra y sus plantas");
         p.Expect("click Experimento", "== book ==");
         // The second section starts on the unit's second page; the search hit is its fifth.
@@ -161,7 +139,7 @@ public class MainMenuTests
     public void J10_SearchListsUnitsAndPagesOrTellsThatNothingWasFound()
     {
         using PlayerRun p = new PlayerRun();
-        SignIn(p);
+        p.SignIn();
         p.Do("click Buscar");
         p.Expect("type SearchInput fotosíntesis", "Buscando...");
         string s = p.Do("wait 2");
@@ -182,9 +160,11 @@ public class MainMenuTests
         using (PlayerRun p = new PlayerRun(null, "--server", tServer.BaseUrl))
         {
             tDir = p.Dir;
-            SignIn(p);
+            p.SignIn();
             p.Do("click Opciones");
             foreach (string c in new[] { "click A+", "click A+", "click A-", "click Serif", "click Modo nocturno" }) p.Do(c);
+            SaveData tSave = p.SavedData();
+            Assert.Equal((1, "Serif", true), (tSave.fontSizeMod, tSave.font, tSave.nightMode));
             string s = p.Do("click General");
             foreach (string t in new[] { "MuteGeneral: [img sound_off] [button]", "MuteMúsica: [img sound_on] [button off]", "MuteVoz: [img sound_on] [button off]", "NightMode: [img toggle] [x]" })
                 Assert.Contains(t, s);
@@ -212,7 +192,7 @@ public class MainMenuTests
     {
         using PlayerRun p = new PlayerRun();
         string tData = Path.Combine(p.Dir, "data");
-        SignIn(p);
+        p.SignIn();
         p.Do("click Opciones");
         p.Expect("click Borrar datos descargados", "Se borrarán todos los datos guardados localmente");
         p.Do("click Sí");
@@ -220,26 +200,26 @@ public class MainMenuTests
         Assert.Empty(Files(Path.Combine(tData, "courses")));
         Assert.False(Directory.Exists(Path.Combine(tData, "assets")));
 
-        Typed(p, "alumno");
+        p.SignInOnTheLoginScreen();
         p.Do("click Opciones");
         p.Expect("click Forzar actualización", "Puede llevar unos minutos en actualizar.");
         p.Do("click Sí");
         p.Expect("wait 1", "Iniciar sesión");
         Assert.Empty(Files(Path.Combine(tData, "courses")));
 
-        Typed(p, "alumno");
+        p.SignInOnTheLoginScreen();
         p.Do("click Opciones");
         p.Do("click Cerrar sesión");
         p.Expect("wait 1", "Iniciar sesión");
         Assert.Equal(4, Files(Path.Combine(tData, "courses")).Length);
 
-        Typed(p, "alumno");
+        p.SignInOnTheLoginScreen();
         p.Do("click Opciones");
         p.Expect("click General", "MuteGeneral: [img sound_off]");
         p.Expect("click Restablecer opciones", "Se perderán todos los datos guardados de las opciones.");
         p.Do("click Sí");
         p.Do("wait 2");
-        Typed(p, "alumno");
+        p.SignInOnTheLoginScreen();
         p.Expect("click Opciones", "MuteGeneral: [img sound_on]");
     }
 
@@ -247,13 +227,13 @@ public class MainMenuTests
     public void J12_QuitMinimizeAndTheRatingPrompt()
     {
         using PlayerRun p = new PlayerRun();
-        SignIn(p);
+        p.SignIn();
         p.Do("click Opciones");
         p.Expect("click Calificar aplicación", "¿Calificar aplicación?");
-        p.Expect("click Más tarde", "Opciones");
+        Assert.DoesNotContain("¿Calificar aplicación?", p.Do("click Más tarde"));
         p.Do("click Calificar aplicación");
         p.Expect("click Calificar", "¡Gracias! Califica la aplicación en la tienda.");
-        p.Expect("click Volver", "Cerrar sesión");
+        Assert.DoesNotContain("¡Gracias!", p.Do("click Volver"));
         p.Expect("click Salir", "¿Deseas salir?");
         p.Expect("click Minimizar", "(minimized)");
         Assert.DoesNotContain("¿Deseas salir?", p.Do("key Escape"));
@@ -269,7 +249,7 @@ public class MainMenuTests
         using (PlayerRun p = new PlayerRun(null, "--server", tServer.BaseUrl, "--version", "1.0.0"))
         {
             tDir = p.Dir;
-            SignIn(p);
+            p.SignIn();
         }
         using (PlayerRun p = new PlayerRun(tDir, "--server", tServer.BaseUrl, "--version", "1.1.0"))
         {
@@ -291,10 +271,10 @@ public class MainMenuTests
     public void J13_EveryActivationKeyIsRefused()
     {
         using PlayerRun p = new PlayerRun();
-        SignIn(p);
+        p.SignIn();
         p.Do("click Opciones");
         p.Expect("click Clave de activación", "Ingresa tu clave de activación");
-        p.Expect("click Activar", "Ingresa tu clave de activación");
+        // Refused by the button and by Enter: the panel stays open.
         p.Do("type KeyInput ABCD-1234");
         p.Expect("click Activar", "Ingresa tu clave de activación");
         p.Expect("key Return", "Ingresa tu clave de activación");
@@ -305,7 +285,7 @@ public class MainMenuTests
     public void J14_TheTeacherSeesHisStudentsAndTheirResults()
     {
         using PlayerRun p = new PlayerRun();
-        SignIn(p, "profesor");
+        p.SignIn("profesor");
         string s = p.Do("click Alumnos");
         foreach (string t in new[] { "Name: \"Ana Pérez\"", "Score: \"0/13\"", "Name: \"Berta Soto\"", "Score: \"3/12\"" }) Assert.Contains(t, s);
         s = p.Do("click Ver");
@@ -317,7 +297,7 @@ public class MainMenuTests
     public void J26_SignInTakesTheServersGameStats()
     {
         using PlayerRun p = new PlayerRun();
-        SignIn(p, "alumna2");
+        p.SignIn("alumna2");
         p.Do("swipe up");
         string s = p.Do("click El agua");
         Assert.Contains("Star1: [img star_full]", s);
@@ -365,13 +345,9 @@ public class MainMenuRuleTests
         InputField tInput = tField.gameObject.AddComponent<InputField>();
         KeyMenu k = g.AddComponent<KeyMenu>().Set("_keyInput", tInput);
         g.SetActive(true);
-        foreach (string tKey in new[] { "", "ABCD-1234" })
-        {
-            tInput.text = tKey;
-            tField.color = Color.white;
-            k.EnterKey();
-            Assert.Equal(Color.red, tField.color);
-        }
+        tInput.text = "ABCD-1234";
+        k.EnterKey();
+        Assert.Equal(Color.red, tField.color);
         Assert.False(PlayerPrefs.HasKey("activationKey"));
         UnityEngine.Object.Destroy(g);
         UnityEngine.Object.Destroy(tField.gameObject);

@@ -5,34 +5,12 @@ using Xunit;
 
 public class MissingGameTests
 {
-    static string Shown(string aScreen, string aName) => Regex.Match(aScreen, "(?m)^\\s*" + aName + ": \"([^\"]*)\"").Groups[1].Value;
-
-    /// <summary>Signs in as alumno, opens unit 10's games page, scrolls the list down and opens aName.</summary>
-    static PlayerRun FromBook(string aName)
-    {
-        PlayerRun p = new PlayerRun();
-        p.SignIn();
-        p.GamesPage();
-        p.Do("drag 540,500 540,1200");
-        p.Do("click " + aName);
-        p.Expect("wait 3", "Toca la pantalla para continuar");
-        p.Do("click 540,960");
-        return p;
-    }
-
-    static void Ends(PlayerRun p, int aStars)
-    {
-        Assert.Contains("Victory: \"" + new[] { "¡Bien!", "¡Muy bien!", "¡Excelente!" }[aStars - 1] + "\"", p.Screen);
-        for (int i = 1; i <= 3; i++) Assert.Equal(i <= aStars, p.Screen.Contains("Star" + i + ": [img star]"));
-        Assert.DoesNotContain("!!", p.Screen);
-    }
-
     [Fact]
     public void J22_TrueFalseSwipesAndAWrongCardComesBackFromTheBottom()
     {
         using PlayerRun p = PlayerRun.Game("truefalse");
         Dictionary<string, string> tSide = new Dictionary<string, string> { ["El Sol es una estrella."] = "right", ["Los peces respiran fuera del agua."] = "left" };
-        string Card() => Shown(p.Do("wait 1"), "Text");
+        string Card() { p.Do("wait 1"); return p.ShownText("Text"); }
         string Wrong(string aText) => tSide[aText] == "right" ? "left" : "right";
         // First card wrong: it goes under the other one, which is answered right.
         string tFirst = Card();
@@ -46,7 +24,7 @@ public class MissingGameTests
         Assert.Equal(tFirst, Card());
         p.Do("swipe " + tSide[tFirst]);
         p.Do("wait 1.5");
-        Ends(p, 2);
+        p.AssertTheGameEndedWithStars(2);
     }
 
     [Fact]
@@ -57,24 +35,25 @@ public class MissingGameTests
         {
             ["¿Qué planeta es el más cercano al Sol?"] = ("Mercurio", "Júpiter"), ["¿Cuántas patas tiene una araña?"] = ("Ocho", "Seis")
         };
-        string tFirst = Shown(p.Screen, "Question");
+        string tFirst = p.ShownText("Question");
         p.Do("click " + tAnswers[tFirst].wrong);
         Assert.Matches("\\[button off\\]\\n\\s+Label: \"" + tAnswers[tFirst].wrong + "\"", p.Screen);
-        Assert.Equal(tFirst, Shown(p.Screen, "Question"));
+        Assert.Equal(tFirst, p.ShownText("Question"));
         p.Do("click " + tAnswers[tFirst].right);
-        string tSecond = Shown(p.Do("wait 2"), "Question");
+        p.Do("wait 2");
+        string tSecond = p.ShownText("Question");
         Assert.NotEqual(tFirst, tSecond);
         Assert.DoesNotContain("[button off]", p.Screen);
         // A retry and a right answer: 5 + 10 of 20.
         p.Do("click " + tAnswers[tSecond].right);
         p.Do("wait 2");
-        Ends(p, 2);
+        p.AssertTheGameEndedWithStars(2);
     }
 
     [Fact]
     public void J24_PuzzleTurnsEveryPieceUprightInBothPicturesOfTheServersGame()
     {
-        using PlayerRun p = FromBook("Rompecabezas");
+        using PlayerRun p = PlayerRun.GameFromTheGamesPage("Rompecabezas", true);
         Dictionary<int, int> Turns(string s) => Regex.Matches(s, "Piece (\\d): .*\\n\\s+Holder: \\[img mask(?: turned (\\d+)°)?\\]")
             .ToDictionary(m => int.Parse(m.Groups[1].Value), m => m.Groups[2].Success ? int.Parse(m.Groups[2].Value) : 0);
         Dictionary<int, int> Turn(int k) { p.Do("click Piece " + k); return Turns(p.Do("wait 1.1")); }
@@ -97,7 +76,7 @@ public class MissingGameTests
             p.Do("wait 2");
         }
         // The first picture only as a retry: 5 + 10 of 20.
-        Ends(p, 2);
+        p.AssertTheGameEndedWithStars(2);
     }
 
     [Fact]
@@ -138,13 +117,13 @@ public class MissingGameTests
             }
         }
         Assert.NotEmpty(tMissed);
-        Ends(p, System.Math.Max(1, tScore * 3 / 20));
+        p.AssertTheGameEndedWithStars(System.Math.Max(1, tScore * 3 / 20));
     }
 
     [Fact]
     public void J27_NotificationsSortedBySwipingAndAWrongOneFallsAgain()
     {
-        using PlayerRun p = FromBook("Notificaciones");
+        using PlayerRun p = PlayerRun.GameFromTheGamesPage("Notificaciones", true);
         string[] tRight = { "g_leaf", "g_seed" };
         List<string> tIcons = Regex.Matches(p.Do("wait 3"), "Icon: \\[sprite (\\w+)\\]").Select(m => m.Groups[1].Value).ToList();
         Assert.Equal(new[] { "g_leaf", "g_seed", "g_stone", "g_volcano" }, tIcons.OrderBy(i => i));
@@ -154,7 +133,7 @@ public class MissingGameTests
         Assert.DoesNotContain("Victory", p.Screen);
         for (int i = 0; i < 4; i++) { p.Do("drag \"Notification " + (i + 1) + "\" " + Side(i, true)); p.Do("wait 0.5"); }
         // 0 + 5 + 10 × 3 of 40.
-        Ends(p, 2);
+        p.AssertTheGameEndedWithStars(2);
     }
 
     [Fact]
@@ -173,13 +152,12 @@ public class MissingGameTests
             }
         }
         Sort(true);
-        Ends(p, 2);
+        p.AssertTheGameEndedWithStars(2);
         p.Do("click Reiniciar");
-        p.Expect("wait 1", "Toca la pantalla para continuar");
-        p.Do("click 540,960");
+        p.TapTheGameHelpAway("wait 1");
         Assert.DoesNotContain("Victory", p.Screen);
         // Two new notifications in place of the docked ones, and no miss counted from before.
         Sort(false);
-        Ends(p, 3);
+        p.AssertTheGameEndedWithStars(3);
     }
 }

@@ -1,8 +1,13 @@
 // Runs the player as its own process, as a user would: typed commands in, screens out.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Net.Http;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
+using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 public sealed class PlayerRun : IDisposable
@@ -52,27 +57,77 @@ public sealed class PlayerRun : IDisposable
     {
         Expect("click Saltar", "Iniciar sesión");
         Do("wait 1");
+        return SignInOnTheLoginScreen(aUser);
+    }
+
+    /// <summary>On the login screen, enters aUser's name and password: the courses download and the index is up when it returns.</summary>
+    public string SignInOnTheLoginScreen(string aUser = "alumno")
+    {
         Do("type Username " + aUser);
         Do("type Password clave123");
-        Do("click Entrar");
-        return Expect("wait 3", "Juego de cartas");
+        Expect("click Entrar", "Descargando cursos");
+        Expect("wait 3", "Juego de cartas");
+        Assert.DoesNotContain("!!", Screen);
+        return Screen;
     }
 
-    /// <summary>From the index, opens unit 10's book at its games page (the section "Desafíos").</summary>
-    public string GamesPage()
+    /// <summary>Signs in as alumno, opens unit 10's book at its games page (the section "Desafíos"), scrolls the list
+    /// down when aScrollDown, starts the game aName and taps its help away.</summary>
+    public static PlayerRun GameFromTheGamesPage(string aName, bool aScrollDown = false, params string[] aArgs)
     {
-        Do("click La Tierra y sus plantas");
-        Do("click Desafíos");
-        return Expect("wait 2", "Completa la palabra");
+        PlayerRun p = new PlayerRun(null, aArgs);
+        p.SignIn();
+        p.Do("click La Tierra y sus plantas");
+        p.Do("click Desafíos");
+        p.Expect("wait 2", "Completa la palabra");
+        if (aScrollDown) p.Do("drag 540,500 540,1200");
+        p.Do("click " + aName);
+        p.TapTheGameHelpAway("wait 3");
+        return p;
     }
 
-    /// <summary>Starts a game scene on its backup data and taps its help away.</summary>
+    /// <summary>Starts a game scene on its backup data, its random draws from aSeed, and taps its help away.</summary>
     public static PlayerRun Game(string aScene, string aSeed = "0", bool aLog = false)
     {
-        PlayerRun p = new PlayerRun(null, "--scene", aScene, "--seed", aSeed, aLog ? "--log" : "--seed", aSeed);
-        p.Expect("wait 1", "Toca la pantalla para continuar");
-        Assert.DoesNotContain("Toca la pantalla", p.Do("click 540,960"));
+        PlayerRun p = new PlayerRun(null, aLog ? new[] { "--scene", aScene, "--seed", aSeed, "--log" } : new[] { "--scene", aScene, "--seed", aSeed });
+        p.TapTheGameHelpAway("wait 1");
         return p;
+    }
+
+    /// <summary>After aCommand the game's help shows; a tap takes it away.</summary>
+    public void TapTheGameHelpAway(string aCommand)
+    {
+        Expect(aCommand, "Toca la pantalla para continuar");
+        Assert.DoesNotContain("Toca la pantalla", Do("click 540,960"));
+    }
+
+    /// <summary>The game's end menu shows aStars of the three stars with their word, and no error.</summary>
+    public void AssertTheGameEndedWithStars(int aStars)
+    {
+        Assert.Contains("Victory: \"" + new[] { "¡Bien!", "¡Muy bien!", "¡Excelente!" }[aStars - 1] + "\"", Screen);
+        for (int i = 1; i <= 3; i++) Assert.Equal(i <= aStars, Screen.Contains("Star" + i + ": [img star]"));
+        Assert.DoesNotContain("!!", Screen);
+    }
+
+    /// <summary>The text the screen shows for the object named aName.</summary>
+    public string ShownText(string aName) => Regex.Match(Screen, "(?m)^\\s*" + aName + ": \"([^\"]*)\"").Groups[1].Value;
+
+    /// <summary>The app's SaveData as the run left it in its data folder.</summary>
+    public SaveData SavedData()
+    {
+        using FileStream tFile = File.OpenRead(Path.Combine(Dir, "data", "save.edu"));
+#pragma warning disable SYSLIB0011
+        return (SaveData)new BinaryFormatter().Deserialize(tFile);
+#pragma warning restore SYSLIB0011
+    }
+
+    /// <summary>The server's answer to GET aPath, asked with a token of aUser's own (password clave123).</summary>
+    public static JArray ServerGetWithToken(ServerStub aServer, string aUser, string aPath)
+    {
+        using HttpClient c = new HttpClient();
+        FormUrlEncodedContent tForm = new FormUrlEncodedContent(new Dictionary<string, string> { ["grant_type"] = "password", ["username"] = aUser, ["password"] = "clave123" });
+        c.DefaultRequestHeaders.Add("Authorization", "Bearer " + JObject.Parse(c.PostAsync(aServer.BaseUrl + "oauth/token", tForm).Result.Content.ReadAsStringAsync().Result)["access_token"]);
+        return JArray.Parse(c.GetStringAsync(aServer.BaseUrl + aPath).Result);
     }
 
     string Read()

@@ -5,16 +5,15 @@ using Xunit;
 
 public class TriviaTests
 {
-    static string Shown(string aScreen, string aName) => Regex.Match(aScreen, "(?m)^\\s*" + aName + ": \"([^\"]*)\"").Groups[1].Value;
     static string[] Books(string aScreen) => Regex.Matches(aScreen, "Book(\\w+)\\(Clone\\)").Select(m => m.Groups[1].Value).ToArray();
 
     /// <summary>Spins, checks the question belongs to the category shown, answers (right: the asset's options[0]) and waits for the feedback; returns the category name.</summary>
     static string Answer(PlayerRun p, bool aRight)
     {
         p.Do("click Girar");
-        string s = p.Do("wait 20");
-        string tQuestion = Shown(s, "QuestionText");
-        int tCat = int.Parse(Regex.Match(s, @"CategoryImage: \[img trivia_q_(\d)\]").Groups[1].Value);
+        p.Do("wait 20");
+        string tQuestion = p.ShownText("QuestionText");
+        int tCat = int.Parse(Regex.Match(p.Screen, @"CategoryImage: \[img trivia_q_(\d)\]").Groups[1].Value);
         CTriviaData.Question q = Scenes.Trivia.categories[tCat].questions.FirstOrDefault(x => x.question == tQuestion);
         Assert.True(q != null, tQuestion + " is no question of category " + tCat);
         p.Do("click " + q.options[aRight ? 0 : 1]);
@@ -30,27 +29,25 @@ public class TriviaTests
         using (PlayerRun p = new PlayerRun())
         {
             tDir = p.Dir;
-            string s = p.Do("scene trivia");
-            Assert.Equal(("1", "0", "5"), (Shown(s, "Level"), Shown(s, "Combo"), Shown(s, "Record")));
-            for (int i = 1; i <= 6; i++)
+            p.Do("scene trivia");
+            Assert.Equal(("1", "0", "5"), (p.ShownText("Level"), p.ShownText("Combo"), p.ShownText("Record")));
+            for (int i = 1; i <= 10; i++)
             {
                 string tCat = Answer(p, true);
-                s = p.Screen;
-                Assert.Equal(i.ToString(), Shown(s, "Combo"));
-                // Level 2 at combo 3 and 3 at 6, when the stacked books go; else one book more, the last of the answer's category.
-                Assert.Equal((1 + i / 3).ToString(), Shown(s, "Level"));
-                string[] tBooks = Books(s);
+                Assert.Equal(i.ToString(), p.ShownText("Combo"));
+                // Level 2 at combo 3, 3 at 6 and 4 at 9, when the stacked books go; past the last level it stays.
+                Assert.Equal((1 + Math.Min(i, 9) / 3).ToString(), p.ShownText("Level"));
+                // Else one book more, the last of the answer's category.
+                string[] tBooks = Books(p.Screen);
                 if (i % 3 == 0) Assert.Empty(tBooks);
-                else { Assert.Equal(i % 3, tBooks.Length); Assert.Equal(tCat, tBooks[^1]); }
-                Assert.Equal(Math.Max(i, 5).ToString(), Shown(s, "Record"));
+                else if (i < 9) { Assert.Equal(i % 3, tBooks.Length); Assert.Equal(tCat, tBooks[^1]); }
+                Assert.Equal(Math.Max(i, 5).ToString(), p.ShownText("Record"));
             }
             Assert.Contains("¡Nuevo récord!", p.Screen);
-            Answer(p, true);
             Answer(p, false);
-            s = p.Screen;
-            Assert.Equal(("1", "0", "7"), (Shown(s, "Level"), Shown(s, "Combo"), Shown(s, "Record")));
-            Assert.Empty(Books(s));
-            Assert.DoesNotContain("¡Nuevo récord!", s);
+            Assert.Equal(("1", "0", "10"), (p.ShownText("Level"), p.ShownText("Combo"), p.ShownText("Record")));
+            Assert.Empty(Books(p.Screen));
+            Assert.DoesNotContain("¡Nuevo récord!", p.Screen);
 
             p.Expect("click Volver", "¿Seguro que deseas volver al menu?");
             Assert.DoesNotContain("¿Seguro", p.Do("click No"));
@@ -58,17 +55,9 @@ public class TriviaTests
             p.Expect("click Sí", "== mainmenu ==");
         }
         using (PlayerRun p = new PlayerRun(tDir))
-            Assert.Equal("7", Shown(p.Do("scene trivia"), "Record"));
-    }
-
-    [Fact]
-    public void PastTheLastLevelTheLevelStaysAndAMissResetsIt()
-    {
-        using PlayerRun p = new PlayerRun();
-        p.Do("scene trivia");
-        for (int i = 0; i < 10; i++) Answer(p, true);
-        Assert.Equal(("4", "10"), (Shown(p.Screen, "Level"), Shown(p.Screen, "Combo")));
-        Answer(p, false);
-        Assert.Equal(("1", "0"), (Shown(p.Screen, "Level"), Shown(p.Screen, "Combo")));
+        {
+            p.Do("scene trivia");
+            Assert.Equal("10", p.ShownText("Record"));
+        }
     }
 }

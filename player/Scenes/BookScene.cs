@@ -42,8 +42,8 @@ public static partial class Scenes
         Button tMenuButton = B.Button(tTop, "MenuButton", "Menú");
         tMenuButton.gameObject.At(0.01f, 0.1f, 0.2f, 0.9f);
         GameObject tHeader = B.Node("Header", tTop).At(0.22f, 0, 1, 1);
-        tHeader.AddComponent<DropMenu>().Set("_title", Bk.Label(tHeader.transform, "PageTitle", 40, 0, 0.78f))
-            .Set("_number", Bk.Label(tHeader.transform, "PageNumber", 36, 0.8f, 1));
+        tHeader.AddComponent<DropMenu>().Set("_title", Label(tHeader.transform, "PageTitle", 0, 0, 0.78f, 1, 40))
+            .Set("_number", Label(tHeader.transform, "PageNumber", 0.8f, 0, 1, 1, 36));
 
         // Bottom bar: previous, the page icons, next.
         Transform tBottom = B.Image(tUI.transform, "BottomBar", "bottombar").gameObject.At(0, 0, 1, 0.08f).transform;
@@ -57,7 +57,7 @@ public static partial class Scenes
         tRow.pivot = new Vector2(0, 0.5f);
         // Padded by half the view on each side, so that any icon can be brought to the centre, where the selected one sits.
         int tPad = Mathf.RoundToInt(0.76f * Screen.width / 2 - 40);
-        Bk.Layout<HorizontalLayoutGroup>(tRow.gameObject, 10, TextAnchor.MiddleLeft, true).padding = new RectOffset(tPad, tPad, 0, 0);
+        B.Layout<HorizontalLayoutGroup>(tRow.gameObject, 10, TextAnchor.MiddleLeft, true).padding = new RectOffset(tPad, tPad, 0, 0);
         tRow.gameObject.AddComponent<ContentSizeFitter>().horizontalFit = ContentSizeFitter.FitMode.PreferredSize;
         ScrollRect tIconScroll = tIcons.AddComponent<ScrollRect>();
         tIconScroll.content = tRow;
@@ -99,17 +99,17 @@ public static partial class Scenes
         B.On(B.Button(tMenu.transform, "Close", "X").onClick, tMenu.Hide, false);
         tMenu.transform.Find("Close").gameObject.At(0.87f, 0.91f, 0.98f, 0.98f);
         GameObject tSections = B.Node("Sections", tMenu.transform).At(0.05f, 0.55f, 0.95f, 0.89f);
-        Bk.Layout<VerticalLayoutGroup>(tSections, 10, TextAnchor.UpperLeft, true);
+        B.Layout<VerticalLayoutGroup>(tSections, 10, TextAnchor.UpperLeft, true);
         B.Text(tMenu.transform, "ExtrasTitle", "Contenidos extra", 40).gameObject.At(0.05f, 0.48f, 0.95f, 0.54f);
         GameObject tExtras = B.Node("Extras", tMenu.transform).At(0.05f, 0.25f, 0.95f, 0.47f);
-        Bk.Layout<VerticalLayoutGroup>(tExtras, 10, TextAnchor.UpperLeft, true);
+        B.Layout<VerticalLayoutGroup>(tExtras, 10, TextAnchor.UpperLeft, true);
         GameObject tNoExtras = B.Text(tMenu.transform, "NoExtras", "Esta página no tiene contenidos extra", 32).gameObject.At(0.05f, 0.4f, 0.95f, 0.47f);
         B.Button(tMenu.transform, "MainMenu", "Menú principal", tBook.GoToMainMenu).gameObject.At(0.05f, 0.14f, 0.48f, 0.21f);
         B.Button(tMenu.transform, "Cards", "Cartas", tBook.GoToGame).gameObject.At(0.52f, 0.14f, 0.95f, 0.21f);
         B.Button(tMenu.transform, "Logout", "Cerrar sesión", tBook.Logout).gameObject.At(0.05f, 0.05f, 0.48f, 0.12f);
         B.On(B.Button(tMenu.transform, "Quit", "Salir").onClick, tClose.Show, false);
         tMenu.transform.Find("Quit").gameObject.At(0.52f, 0.05f, 0.95f, 0.12f);
-        FontData tCurrent = Bk.Font("SectionCurrent", 36, true), tOther = Bk.Font("Section", 36, false);
+        FontData tCurrent = Assets.Font("SectionCurrent", 36, true, true), tOther = Assets.Font("Section", 36, false, true);
         tTop.gameObject.AddComponent<CBookMenu>().Set("_menuButton", tMenuButton).Set("_menu", tMenu)
             .Set("_sectionsRoot", tSections.transform).Set("_extrasRoot", tExtras.transform).Set("_noExtras", tNoExtras)
             .Set("_sectionPrefab", B.Prefab(() =>
@@ -163,9 +163,9 @@ public static partial class Scenes
         tSentence.gameObject.At(0.05f, 0.6f, 0.95f, 0.95f);
         GameObject tBlank = B.Image(tExercise.transform, "Blank", "blank").gameObject.Size(200, 80);
         tBlank.AddComponent<Animator>();
-        Bk.Layout<HorizontalLayoutGroup>(tBlank, 0, TextAnchor.MiddleCenter, true);
+        B.Layout<HorizontalLayoutGroup>(tBlank, 0, TextAnchor.MiddleCenter, true);
         GameObject tOptions = B.Image(tExercise.transform, "Options", "options_bg").gameObject.At(0.05f, 0.05f, 0.95f, 0.3f);
-        Bk.Layout<HorizontalLayoutGroup>(tOptions, 20, TextAnchor.MiddleCenter, true);
+        B.Layout<HorizontalLayoutGroup>(tOptions, 20, TextAnchor.MiddleCenter, true);
         tOptions.AddComponent<CDropZone>();
         TextMeshProUGUI tFeedback = B.Text(tExercise.transform, "Feedback", "", 40);
         tFeedback.gameObject.At(0.05f, 0.32f, 0.75f, 0.42f);
@@ -179,7 +179,7 @@ public static partial class Scenes
                 GameObject g = B.Node("Word").Size(200, 80);
                 B.Image(g.transform, "Back", "word_item").gameObject.AddComponent<LayoutElement>().ignoreLayout = true;
                 TextMeshProUGUI t = B.Text(g.transform, "Text", "", 36);
-                Bk.Layout<HorizontalLayoutGroup>(g, 0, TextAnchor.MiddleCenter, true);
+                B.Layout<HorizontalLayoutGroup>(g, 0, TextAnchor.MiddleCenter, true);
                 g.AddComponent<LayoutElement>();
                 g.AddComponent<CanvasGroup>();
                 return g.AddComponent<CTextDraggable>().Set("_text", t);
@@ -200,13 +200,6 @@ public static partial class Scenes
     /// <summary>The book's parts and page prefabs.</summary>
     static class Bk
     {
-        public static TextMeshProUGUI Label(Transform aParent, string aName, float aSize, float x0, float x1)
-        {
-            TextMeshProUGUI t = B.Text(aParent, aName, "", aSize);
-            t.gameObject.At(x0, 0, x1, 1);
-            return t;
-        }
-
         public static UIElement Arrow(Transform aParent, string aName, string aSprite, UnityAction aClick, float x0)
         {
             UIElement e = B.Menu(aParent, aName, null, true);
@@ -215,31 +208,12 @@ public static partial class Scenes
             return e;
         }
 
-        // A layout group giving its children their preferred sizes.
-        public static T Layout<T>(GameObject g, float aSpacing, TextAnchor aAlign, bool aControlHeight) where T : HorizontalOrVerticalLayoutGroup
-        {
-            T l = g.AddComponent<T>();
-            l.spacing = aSpacing;
-            l.childAlignment = aAlign;
-            l.childControlWidth = true;
-            l.childControlHeight = aControlHeight;
-            l.childForceExpandWidth = l is VerticalLayoutGroup;
-            l.childForceExpandHeight = false;
-            return l;
-        }
-
         public static void Size(GameObject g, float aWidth, float aHeight)
         {
             LayoutElement e = g.AddComponent<LayoutElement>();
             e.preferredWidth = aWidth;
             e.preferredHeight = aHeight;
         }
-
-        public static FontData Font(string aName, int aSize, bool aBold) => Assets.Make<FontData>(f =>
-        {
-            f.name = aName; f.fontSize = aSize; f.bold = aBold; f.richText = true; f.color = Color.black;
-            f.useSavedConfig = f.useSavedColor = f.useSavedFont = f.useSavedFontSize = f.useNightColor = true;
-        });
 
         public static CBookMenu.ExtraButton Extra(string aType, string aLabel) => new CBookMenu.ExtraButton
         {
@@ -320,7 +294,7 @@ public static partial class Scenes
             Canvas tCanvas = g.AddComponent<Canvas>();
             TextMeshProUGUI tTitle = PageTitle(g);
             ScrollRect tScroll = Scroll(g.transform, "Scroll", 0, 0.93f, out RectTransform tTextRoot);
-            Layout<VerticalLayoutGroup>(tTextRoot.gameObject, 24, TextAnchor.UpperLeft, false).padding = new RectOffset(40, 40, 20, 20);
+            B.Layout<VerticalLayoutGroup>(tTextRoot.gameObject, 24, TextAnchor.UpperLeft, false).padding = new RectOffset(40, 40, 20, 20);
             BasicContent tPage = g.AddComponent<BasicContent>();
             UnityEvent tReach = new UnityEvent(), tLeave = new UnityEvent();
             B.On(tReach, tPage.HideBottomShadow);
@@ -341,7 +315,7 @@ public static partial class Scenes
             GameObject tAudio = B.Button(tFull.transform, "Audio", null, tPage.AudioButtonTouch, "audio_play").gameObject.At(0.82f, 0.02f, 0.98f, 0.13f);
             B.Button(tFull.transform, "Close", "Cerrar", tPage.HideFullscreenImage).gameObject.At(0.7f, 0.92f, 0.98f, 0.99f);
 
-            FontData tText = Font("PageText", 36, false), tHeading = Font("PageHeading", 44, true);
+            FontData tText = Assets.Font("PageText", 36, false, true), tHeading = Assets.Font("PageHeading", 44, true, true);
             g.AddComponent<XMLInterpreter>().Set("_textPrefab", TextEl("Paragraph", tText)).Set("_titlePrefab", TextEl("Heading", tHeading))
                 .Set("_imagePrefab", ImageEl<ImageElement>("Image")).Set("_touchPrefab", ImageEl<CTouchElement>("Touch")).Set("_tabsPrefab", TabsEl())
                 .Set("_sequencePrefab", SequenceEl("Sequence", false)).Set("_animationPrefab", SequenceEl("Animation", true)).Set("_sparkPrefab", SparkEl(tText))
@@ -508,7 +482,7 @@ public static partial class Scenes
             Image[] tStars = new Image[3];
             for (int i = 0; i < 3; i++) tStars[i] = B.Image(tContent.transform, "UnitStar" + (i + 1), "star_empty", false).gameObject.At(0.29f + 0.14f * i, 0.72f, 0.43f + 0.14f * i, 0.79f).GetComponent<Image>();
             ScrollRect tScroll = Scroll(tContent.transform, "Games", 0.2f, 0.7f, out RectTransform tList);
-            Layout<VerticalLayoutGroup>(tList.gameObject, 0, TextAnchor.UpperLeft, true);
+            B.Layout<VerticalLayoutGroup>(tList.gameObject, 0, TextAnchor.UpperLeft, true);
             GameContent tPage = g.AddComponent<GameContent>();
             B.Button(tContent.transform, "Play", "Jugar", tPage.Play).gameObject.At(0.25f, 0.1f, 0.75f, 0.18f);
             GameObject tSeparator = B.Image(null, "Separator", "separator", false).gameObject;

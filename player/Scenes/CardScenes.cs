@@ -121,9 +121,7 @@ public static partial class Scenes
         Transform r = B.Canvas("DeckCanvas").transform;
         B.Image(r, "Background", "deck_bg", false);
         GameObject tContent = B.Node("Content", r);
-        HorizontalLayoutGroup tRow = tContent.Add<HorizontalLayoutGroup>();
-        tRow.childControlWidth = tRow.childControlHeight = tRow.childForceExpandHeight = true;
-        tRow.childForceExpandWidth = false;
+        tContent.Add<HorizontalLayoutGroup>().childForceExpandWidth = false;
 
         // Side menu: buttons, the deck's five slots.
         GameObject tSide = B.Node("SideMenu", tContent.transform);

@@ -1,6 +1,5 @@
 // Scenes 7-12: one scene per mini-game type whose manager came with the app; the others are in MissingGameScenes.cs.
 using DoozyUI;
-using RhoTools.Audio;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
@@ -19,7 +18,11 @@ public static partial class Scenes
             case "draganddrop": DragAndDropScene(); break;
             case "dnd1": DragAndDrop1Scene(); break;
             case "dnd2": DragAndDrop2Scene(); break;
-            default: MissingGameScene(aType); break;
+            case "truefalse": TrueFalseScene(); break;
+            case "cat": CatScene(); break;
+            case "puzzle": PuzzleScene(); break;
+            case "memory": MemoryScene(); break;
+            case "notifications": NotificationsScene(); break;
         }
     }
 
@@ -54,16 +57,7 @@ public static partial class Scenes
         UIElement tPlay = B.Menu(tTop.transform, "PlayButtons", null, true);
         B.Button(tPlay.transform, "Pause", "Pausa", tUI.Pause).gameObject.At(0.78f, 0.15f, 0.98f, 0.85f);
 
-        // Feedback of each answer (animator, particles, sounds) and the unused game clock.
-        GameObject tFeedback = B.Node("Feedback", r);
-        GameObject tTime = B.Node("Time", tFeedback.transform).At(0.4f, 0.85f, 0.6f, 0.9f).Hide();
-        FeedbackSystem tFeedbackSystem = tFeedback.AddComponent<FeedbackSystem>()
-            .Set("_timeObject", tTime).Set("_timeText", B.Text(tTime.transform, "Text", "00"))
-            .Set("_feedbackAnimator", tFeedback.AddComponent<Animator>())
-            .Set("_positiveParticles", B.Node("Positive", tFeedback.transform).AddComponent<ParticleSystem>())
-            .Set("_negativeParticles", B.Node("Negative", tFeedback.transform).AddComponent<ParticleSystem>())
-            .Set("_audioPositive", GameSound("correct")).Set("_audioNegative", GameSound("incorrect"))
-            .Set("_progress", tProgress);
+        FeedbackSystem tFeedbackSystem = Feedback(r, tProgress);
 
         // Help: the prefab is put under the help root on start and shown again on pause; a tap goes on.
         UIElement tHelpRoot = B.Menu(r, "Help");
@@ -116,7 +110,7 @@ public static partial class Scenes
         tNo.gameObject.At(0.55f, 0.4f, 0.9f, 0.48f);
 
         tUI.Set("_stars", tStars).Set("_victoryStrings", new[] { "¡Bien!", "¡Muy bien!", "¡Excelente!" })
-            .Set("_victoryClips", new[] { GameClip("victory1"), GameClip("victory2"), GameClip("victory3") })
+            .Set("_victoryClips", new[] { B.Clip("victory1"), B.Clip("victory2"), B.Clip("victory3") })
             .Set("_victoryText", tVictory).Set("_feedbackSystem", tFeedbackSystem).Set("_endGameMenu", tEnd)
             .Set("_onlyOnPlayElements", new[] { tPlay }).Set("_topBar", tTop).Set("_gameRoot", tGameRoot).Set("_helpRoot", tHelpRoot.transform)
             .Set("_confirmationMenu", tConfirm).Set("_noCardUnlocked", tNoCard).Set("_summaryMenu", tSummary).Set("_cardMenu", tCards)
@@ -172,19 +166,29 @@ public static partial class Scenes
         m.KeyPrefab = B.Prefab(() =>
         {
             Button b = B.Button(null, "Key", null, null, "key");
-            FillKey k = b.gameObject.AddComponent<FillKey>().Set("_onClickAudio", GameSound("key"));
+            FillKey k = b.gameObject.AddComponent<FillKey>().Set("_onClickAudio", B.Sound("key"));
             k.Text = B.Text(b.transform, "Text", "", 48);
             B.On(b.onClick, k.OnClick);
             return b.gameObject;
         });
     }
 
+    // Feedback of each answer (animator, particles, sounds), the unused game clock and the progress bar, if any.
+    static FeedbackSystem Feedback(Transform aParent, Image aProgress)
+    {
+        GameObject g = B.Node("Feedback", aParent);
+        GameObject tTime = B.Node("Time", g.transform).At(0.4f, 0.85f, 0.6f, 0.9f).Hide();
+        return g.AddComponent<FeedbackSystem>().Set("_timeObject", tTime).Set("_timeText", B.Text(tTime.transform, "Text", "00"))
+            .Set("_feedbackAnimator", g.AddComponent<Animator>())
+            .Set("_positiveParticles", B.Node("Positive", g.transform).AddComponent<ParticleSystem>())
+            .Set("_negativeParticles", B.Node("Negative", g.transform).AddComponent<ParticleSystem>())
+            .Set("_audioPositive", B.Sound("correct")).Set("_audioNegative", B.Sound("incorrect")).Set("_progress", aProgress);
+    }
+
     static RectTransform FillRow(Transform aParent, string aName, float y0, float y1 = 0)
     {
         GameObject g = B.Node(aName, aParent).At(0.02f, y0, 0.98f, y1 > 0 ? y1 : y0 + 0.09f);
-        HorizontalLayoutGroup h = g.AddComponent<HorizontalLayoutGroup>();
-        h.spacing = 8;
-        h.childControlWidth = h.childControlHeight = h.childForceExpandWidth = h.childForceExpandHeight = true;
+        g.AddComponent<HorizontalLayoutGroup>().spacing = 8;
         return (RectTransform)g.transform;
     }
 
@@ -197,7 +201,7 @@ public static partial class Scenes
             {"text":"¿Cuántas patas tiene una araña?","options":["Seis","Ocho","Cuatro","Diez"],"correct":[2]},
             {"text":"¿Qué planeta está más cerca del Sol?","options":["Venus","Marte","Mercurio","Tierra"],"correct":[3]}]}
             """, "Las respuestas se marcan una tras otra: toca el botón cuando se marque la correcta.").transform;
-        m.Set("_onClickAudio", GameSound("click"));
+        m.Set("_onClickAudio", B.Sound("click"));
         m.Text = B.Text(g, "Question", "", 44);
         m.Text.gameObject.At(0.05f, 0.75f, 0.95f, 0.95f);
         m.Options = new MultipleChoiceOption[4];
@@ -228,9 +232,7 @@ public static partial class Scenes
         Image tPicture = B.Image(tMobile.transform, "Picture", null, false);
         tPicture.gameObject.At(0.3f, 0.62f, 0.7f, 0.84f);
         Transform tAnswers = B.Node("Answers", tMobile.transform).At(0.1f, 0.53f, 0.9f, 0.6f).transform;
-        HorizontalLayoutGroup h = tAnswers.gameObject.AddComponent<HorizontalLayoutGroup>();
-        h.spacing = 10;
-        h.childControlWidth = h.childControlHeight = h.childForceExpandWidth = h.childForceExpandHeight = true;
+        tAnswers.gameObject.AddComponent<HorizontalLayoutGroup>().spacing = 10;
         Transform tOptions = B.Node("Options", tMobile.transform).At(0.15f, 0.25f, 0.85f, 0.5f).transform;
         for (int i = 0; i < 2; i++)
         {
@@ -307,11 +309,7 @@ public static partial class Scenes
         Image tBackground = GameBackground(g);
         tBackground.gameObject.AddComponent<AspectRatioFitter>().aspectMode = AspectRatioFitter.AspectMode.FitInParent;
         GameObject tRow = B.Image(g, "Pictures", "tray").gameObject.At(0.05f, 0.12f, 0.95f, 0.3f);
-        HorizontalLayoutGroup h = tRow.AddComponent<HorizontalLayoutGroup>();
-        h.spacing = 20;
-        h.childAlignment = TextAnchor.MiddleCenter;
-        h.childControlWidth = h.childControlHeight = true;
-        h.childForceExpandWidth = h.childForceExpandHeight = false;
+        B.Layout<HorizontalLayoutGroup>(tRow, 20, TextAnchor.MiddleCenter, true);
         tRow.AddComponent<CDropZone>();
         B.Button(g, "Check", "Comprobar", m.CheckState).gameObject.At(0.3f, 0.02f, 0.7f, 0.1f);
         m.Set("_optionsRoot", tRow.transform).Set("_background", tBackground).Set("_helpText", tHelp)
@@ -366,16 +364,6 @@ public static partial class Scenes
         Transform tArea = B.Node("BackgroundArea", aGame).At(0.05f, 0.32f, 0.95f, 0.88f).transform;
         return B.Image(tArea, "Background", "background", false);
     }
-
-    static SimpleAudioEvent GameSound(string aName)
-    {
-        SimpleAudioEvent e = ScriptableObject.CreateInstance<SimpleAudioEvent>();
-        e.name = aName;
-        e.clips = new[] { GameClip(aName) };
-        return e;
-    }
-
-    static AudioClip GameClip(string aName) => AudioClip.Create(aName, 22050, 1, 44100, false);
 
     /// <summary>The card shown when a game unlocks one: TTCard's parts, with four sides of seven point marks.</summary>
     static GameObject GameCardPrefab() => B.Prefab(() =>

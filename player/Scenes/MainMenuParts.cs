@@ -313,9 +313,7 @@ public static partial class Scenes
     static GameObject List(Transform aParent, string aName, float aSpacing, bool aFit = true)
     {
         GameObject g = B.Node(aName, aParent);
-        VerticalLayoutGroup v = g.AddComponent<VerticalLayoutGroup>();
-        v.spacing = aSpacing;
-        v.childForceExpandHeight = false;
+        B.Layout<VerticalLayoutGroup>(g, aSpacing, TextAnchor.UpperLeft, true);
         if (!aFit) return g;
         RectTransform rt = (RectTransform)g.transform;
         rt.anchorMin = new Vector2(0, 1); rt.anchorMax = Vector2.one; rt.pivot = new Vector2(0.5f, 1);

@@ -9,18 +9,6 @@ public static partial class Scenes
 {
     static readonly Vector2 Board = new Vector2(9, 16);
 
-    static void MissingGameScene(string aType)
-    {
-        switch (aType)
-        {
-            case "truefalse": TrueFalseScene(); break;
-            case "cat": CatScene(); break;
-            case "puzzle": PuzzleScene(); break;
-            case "memory": MemoryScene(); break;
-            case "notifications": NotificationsScene(); break;
-        }
-    }
-
     // A deck of statement cards in the middle of the board; the top one is dragged right (true) or left (false).
     static void TrueFalseScene()
     {
@@ -33,8 +21,7 @@ public static partial class Scenes
         {
             GameObject g = new GameObject("Card");
             g.AddComponent<BoxCollider2D>().size = new Vector2(6, 8);
-            GameObject tFront = new GameObject("Front");
-            tFront.transform.SetParent(g.transform, false);
+            GameObject tFront = Child(g.transform, "Front");
             Piece(tFront.transform, "Background", "card_front", Vector3.zero);
             SpriteRenderer tImage = Piece(tFront.transform, "Image", null, new Vector3(0, 1.5f, -0.01f));
             TextMeshPro tText = Label(tFront.transform, "Text", "", new Vector3(0, -2, -0.01f), Color.black);
@@ -59,9 +46,7 @@ public static partial class Scenes
         TextMeshProUGUI tQuestion = B.Text(g, "Question", "", 48);
         tQuestion.gameObject.At(0.05f, 0.65f, 0.95f, 0.9f);
         GameObject tRoot = B.Node("Options", g).At(0.1f, 0.1f, 0.9f, 0.6f);
-        VerticalLayoutGroup v = tRoot.AddComponent<VerticalLayoutGroup>();
-        v.spacing = 30;
-        v.childControlWidth = v.childControlHeight = v.childForceExpandWidth = v.childForceExpandHeight = true;
+        tRoot.AddComponent<VerticalLayoutGroup>().spacing = 30;
         GameObject tRight = Particles("CorrectParticles"), tWrong = Particles("WrongParticles");
         CatGameOption tPrefab = B.Prefab(() =>
         {
@@ -103,7 +88,7 @@ public static partial class Scenes
                 new Animator.State { name = "Fall", seconds = 0.5f, message = "PlayHitFX", next = "Idle" }
             };
             PuzzlePiece p = b.gameObject.AddComponent<PuzzlePiece>().Set("rotatingTransforms", new[] { tHolder.transform }).Set("image", tPicture)
-                .Set("fx_rotatePiece", GameSound("rotate")).Set("fx_fallPiece", GameSound("fall")).Set("fx_hitPiece", GameSound("hit"));
+                .Set("fx_rotatePiece", B.Sound("rotate")).Set("fx_fallPiece", B.Sound("fall")).Set("fx_hitPiece", B.Sound("hit"));
             B.On(b.onClick, p.ClickRotate);
             return p;
         });
@@ -128,8 +113,7 @@ public static partial class Scenes
         {
             GameObject c = new GameObject("Card");
             c.AddComponent<BoxCollider2D>().size = new Vector2(3.4f, 3.6f);
-            GameObject tFront = new GameObject("Front");
-            tFront.transform.SetParent(c.transform, false);
+            GameObject tFront = Child(c.transform, "Front");
             Piece(tFront.transform, "Background", "card_front", Vector3.zero);
             SpriteRenderer tImage = Piece(tFront.transform, "Image", null, new Vector3(0, 0, -0.01f));
             GameObject tMatch = Piece(tFront.transform, "Match", "match", new Vector3(0, 0, -0.02f)).gameObject;
@@ -154,8 +138,7 @@ public static partial class Scenes
             n.AddComponent<BoxCollider2D>().size = new Vector2(7, 1.6f);
             Piece(n.transform, "Background", "notification_bg", Vector3.zero);
             SpriteRenderer tIcon = Piece(n.transform, "Icon", null, new Vector3(-2.8f, 0, -0.01f));
-            GameObject tTextObject = new GameObject("TextObject");
-            tTextObject.transform.SetParent(n.transform, false);
+            GameObject tTextObject = Child(n.transform, "TextObject");
             TextMeshPro tText = Label(tTextObject.transform, "Text", "", new Vector3(0.8f, 0, -0.01f), Color.black);
             return n.AddComponent<NotificationElement>().Set("_text", tText).Set("_image", tIcon).Set("_textObject", tTextObject);
         });
@@ -165,24 +148,27 @@ public static partial class Scenes
         m.Set("_elementPrefab", tPrefab).Set("_board", new GameObject("Board").transform).Set("_rightDock", tRight).Set("_leftDock", tLeft);
     }
 
-    // A sprite of the board (world space).
-    static SpriteRenderer Piece(Transform aParent, string aName, string aArt, Vector3 aPos)
+    // An object of the board (world space).
+    static GameObject Child(Transform aParent, string aName, Vector3 aPos = default)
     {
         GameObject g = new GameObject(aName);
         g.transform.SetParent(aParent, false);
         g.transform.localPosition = aPos;
-        SpriteRenderer s = g.AddComponent<SpriteRenderer>();
+        return g;
+    }
+
+    // A sprite of the board.
+    static SpriteRenderer Piece(Transform aParent, string aName, string aArt, Vector3 aPos)
+    {
+        SpriteRenderer s = Child(aParent, aName, aPos).AddComponent<SpriteRenderer>();
         if (aArt != null) s.sprite = B.Art(aArt);
         return s;
     }
 
-    // A text of the board (world space).
+    // A text of the board.
     static TextMeshPro Label(Transform aParent, string aName, string aText, Vector3 aPos, Color aColor)
     {
-        GameObject g = new GameObject(aName);
-        g.transform.SetParent(aParent, false);
-        g.transform.localPosition = aPos;
-        TextMeshPro t = g.AddComponent<TextMeshPro>();
+        TextMeshPro t = Child(aParent, aName, aPos).AddComponent<TextMeshPro>();
         t.text = aText;
         t.fontSize = 6;
         t.color = aColor;

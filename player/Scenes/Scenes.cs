@@ -91,10 +91,10 @@ public static partial class Scenes
             new BossData.Boss { name = "Rey", deck = new[] { 9, 10, 13, 14, 15 }, profile = B.Art("boss_king"), cardGift = 15 }
         });
 
-        static FontData Font(string aName, int aSize) => Make<FontData>(f =>
+        public static FontData Font(string aName, int aSize, bool aBold = false, bool aRichText = false) => Make<FontData>(f =>
         {
-            f.name = aName; f.fontSize = aSize; f.useSavedConfig = f.useSavedColor = f.useSavedFont = f.useSavedFontSize = f.useNightColor = true;
-            f.tmpOverflowMode = TextOverflowModes.Overflow; f.color = Color.black;
+            f.name = aName; f.fontSize = aSize; f.bold = aBold; f.richText = aRichText; f.color = Color.black;
+            f.useSavedConfig = f.useSavedColor = f.useSavedFont = f.useSavedFontSize = f.useNightColor = true;
         });
 
         public static T Make<T>(Action<T> aSet) where T : ScriptableObject

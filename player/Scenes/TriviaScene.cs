@@ -1,6 +1,5 @@
 // Scene 18: the trivia wheel (nothing in the code loads it; the player opens it by name), and its CTriviaData asset.
 using DoozyUI;
-using RhoTools.Audio;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
@@ -86,8 +85,7 @@ public static partial class Scenes
         TextMeshProUGUI tQuestionText = B.Text(tQuestion.transform, "QuestionText", "", 44);
         tQuestionText.gameObject.At(0.05f, 0.58f, 0.95f, 0.7f);
         GameObject tOptions = B.Node("Options", tQuestion.transform).At(0.1f, 0.15f, 0.9f, 0.55f);
-        VerticalLayoutGroup tLayout = tOptions.AddComponent<VerticalLayoutGroup>();
-        tLayout.spacing = 20;
+        tOptions.AddComponent<VerticalLayoutGroup>().spacing = 20;
         CTriviaOption tOptionPrefab = B.Prefab(() =>
         {
             GameObject o = B.Node("Option");
@@ -99,27 +97,11 @@ public static partial class Scenes
             .Set("_optionsRoot", tOptions.transform).Set("_questionImage", tQuestionImage).Set("_questionWatermark", tWatermark);
 
         // The confirm popup (hidden when it starts: CTriviaManager activates it in Awake).
-        UIElement tConfirmPanel = B.Menu(tRoot, "ConfirmMenu", null, true);
-        tConfirmPanel.startHidden = true;
-        B.Image(tConfirmPanel.transform, "Shade", "shade");
-        ConfirmMenu tConfirm = tConfirmPanel.gameObject.AddComponent<ConfirmMenu>();
-        B.Text(tConfirmPanel.transform, "Text", "", 40).gameObject.At(0.1f, 0.5f, 0.9f, 0.7f);
-        Button tOk = B.Button(tConfirmPanel.transform, "Ok", "OK");
-        tOk.gameObject.At(0.1f, 0.35f, 0.45f, 0.45f);
-        Button tNo = B.Button(tConfirmPanel.transform, "No", "No");
-        tNo.gameObject.At(0.55f, 0.35f, 0.9f, 0.45f);
-        B.On(tOk.onClick, tConfirm.OnClick, 0);
-        B.On(tNo.onClick, tConfirm.OnClick, 1);
-        tConfirm.Set("_textMesh", tConfirmPanel.transform.Find("Text").GetComponent<TextMeshProUGUI>()).Set("_okAnswerMesh", tOk.GetComponentInChildren<TextMeshProUGUI>())
-            .Set("_noAnswerMesh", tNo.GetComponentInChildren<TextMeshProUGUI>()).Set("_toggle", B.Toggle(tConfirmPanel.transform, "DontAsk", null).gameObject.Hide().GetComponent<Toggle>());
+        ConfirmMenu tConfirm = ConfirmPanel(tRoot);
+        tConfirm.GetComponent<UIElement>().startHidden = true;
 
         // Feedback HUD: only its answer feedback is used here.
-        GameObject tFeedback = B.Node("Feedback", tRoot);
-        FeedbackSystem tFeedbackSystem = tFeedback.AddComponent<FeedbackSystem>()
-            .Set("_timeText", B.Text(tFeedback.transform, "Time", "")).Set("_feedbackAnimator", tFeedback.AddComponent<Animator>())
-            .Set("_positiveParticles", B.Node("PositiveParticles", tFeedback.transform).AddComponent<ParticleSystem>())
-            .Set("_negativeParticles", B.Node("NegativeParticles", tFeedback.transform).AddComponent<ParticleSystem>())
-            .Set("_audioPositive", TriviaSound("fx_correct")).Set("_audioNegative", TriviaSound("fx_wrong"));
+        FeedbackSystem tFeedbackSystem = Feedback(tRoot, null);
 
         GameObject[] tBooks = new GameObject[3];
         for (int i = 0; i < 3; i++) tBooks[i] = TriviaBook(i);
@@ -132,7 +114,7 @@ public static partial class Scenes
             .Set("_comboMeterSprites", new[] { B.Art("trivia_meter_0"), B.Art("trivia_meter_1"), B.Art("trivia_meter_2") })
             .Set("_comboMeterAnimator", tMeter.gameObject.AddComponent<Animator>())
             .Set("_recordText", tRecord).Set("_newRecordText", tNewRecord)
-            .Set("_fxFail", TriviaClip("fx_fail")).Set("_fxLevelUp", TriviaClip("fx_level_up")).Set("_fxWheelSpin", TriviaClip("fx_wheel_spin"));
+            .Set("_fxFail", B.Clip("fx_fail")).Set("_fxLevelUp", B.Clip("fx_level_up")).Set("_fxWheelSpin", B.Clip("fx_wheel_spin"));
 
         new GameObject("Sequencer").AddComponent<StartSequencer>().Set("_objects", new[] { tMain }).Set("_onLoad", new UnityEvent());
     }
@@ -149,8 +131,4 @@ public static partial class Scenes
             .Set("anim", a).Set("fx", i.gameObject.AddComponent<AudioSource>());
         return i.gameObject;
     });
-
-    static AudioClip TriviaClip(string aName) => AudioClip.Create(aName, 22050, 1, 44100, false);
-
-    static SimpleAudioEvent TriviaSound(string aName) => Assets.Make<SimpleAudioEvent>(e => e.clips = new[] { TriviaClip(aName) });
 }

@@ -23,14 +23,14 @@ namespace DG.Tweening
             return t;
         }
 
-        // Made on first use and again if it was destroyed (e.g. by Engine.Reset).
+        // Made on first use, on a hidden object kept across scenes.
         static DOTweenComponent Driver
         {
             get
             {
                 if (_driver == null)
                 {
-                    GameObject g = new GameObject("[DOTween]") { hideFlags = HideFlags.HideAndDontSave };
+                    GameObject g = new GameObject("[DOTween]");
                     UnityEngine.Object.DontDestroyOnLoad(g);
                     _driver = g.AddComponent<DOTweenComponent>();
                 }

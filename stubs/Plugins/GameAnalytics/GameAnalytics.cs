@@ -1,5 +1,4 @@
-// Stand-in for the GameAnalytics SDK: each call is recorded in GameAnalytics.Events and printed with Debug.Log, nothing is sent.
-using System.Collections.Generic;
+// Stand-in for the GameAnalytics SDK: each call is printed with Debug.Log, nothing is sent.
 using System.Globalization;
 using UnityEngine;
 
@@ -9,9 +8,7 @@ namespace GameAnalyticsSDK
 
     public static class GameAnalytics
     {
-        public static readonly List<string> Events = new List<string>();
-
-        static void Record(string aEvent) { Events.Add(aEvent); Debug.Log("GameAnalytics: " + aEvent); }
+        static void Record(string aEvent) => Debug.Log("GameAnalytics: " + aEvent);
 
         public static void Initialize() => Record("initialize");
         public static void SetCustomDimension01(string customDimension) => Record("dimension01 " + customDimension);

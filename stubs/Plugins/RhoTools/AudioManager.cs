@@ -46,14 +46,14 @@ namespace RhoTools.Audio
             return s;
         }
 
-        // Made on first use and again if it was destroyed (e.g. by Engine.Reset).
+        // Made on first use, on a hidden object kept across scenes.
         static AudioPool Pool
         {
             get
             {
                 if (_pool == null)
                 {
-                    GameObject g = new GameObject("[AudioManager]") { hideFlags = HideFlags.HideAndDontSave };
+                    GameObject g = new GameObject("[AudioManager]");
                     Object.DontDestroyOnLoad(g);
                     _pool = g.AddComponent<AudioPool>();
                     _pool._musicSource = g.AddComponent<AudioSource>();

@@ -65,7 +65,6 @@ namespace SimpleJSON
         public static implicit operator string(JSONNode d) => d == null ? null : d.Value;
         public static implicit operator int(JSONNode d) => d == null ? 0 : d.AsInt;
         public static implicit operator float(JSONNode d) => d == null ? 0 : d.AsFloat;
-        public static implicit operator double(JSONNode d) => d == null ? 0 : d.AsDouble;
         public static implicit operator bool(JSONNode d) => d == null ? false : d.AsBool;
     }
 

@@ -33,11 +33,10 @@ namespace UnityEngine
             Transform tTf = tRoot.transform;
             Vector3 tPos = tSource.transform.position; Quaternion tRot = tSource.transform.rotation;
             Engine.SetScene(tRoot, aParent != null ? aParent.gameObject._scene : Engine.ActiveScene);
-            bool tWas = false;
             if (aParent != null) { tTf._parent = aParent; aParent._children.Add(tTf); }
             else tRoot._scene.roots.Add(tRoot);
             if (aWorldStays && aParent != null && !(tTf is RectTransform)) { tTf.position = tPos; tTf.rotation = tRot; }
-            Engine.ActivityChanged(tRoot, tWas);
+            Engine.ActivityChanged(tRoot, false);
             return aOriginal is GameObject ? (Object)tRoot : tMap[aOriginal];
         }
 
@@ -45,7 +44,7 @@ namespace UnityEngine
         {
             bool tRect = aSource.transform is RectTransform;
             GameObject g = new GameObject(aSource.name, tRect ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
-            g._activeSelf = aSource._activeSelf; g.tag = aSource.tag; g.layer = aSource.layer;
+            g._activeSelf = aSource._activeSelf; g.tag = aSource.tag;
             aMap[aSource] = g;
             aMap[aSource.transform] = g.transform;
             foreach (Component c in aSource._components)
@@ -65,14 +64,17 @@ namespace UnityEngine
             return g;
         }
 
-        static FieldInfo[] Fields(Type aType)
+        // Unity's serialized fields, base class first (JsonUtility's too).
+        internal static FieldInfo[] Fields(Type aType)
         {
-            if (_fields.TryGetValue(aType, out FieldInfo[] f)) return f;
-            List<FieldInfo> tList = new List<FieldInfo>();
-            for (Type t = aType; t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
-                tList.AddRange(t.GetFields(FIELDS).Where(x => !x.IsInitOnly && !x.IsLiteral && !x.IsNotSerialized
-                    && (x.IsPublic || x.IsDefined(typeof(SerializeField), true))));
-            return _fields[aType] = tList.ToArray();
+            lock (_fields)
+            {
+                if (_fields.TryGetValue(aType, out FieldInfo[] f)) return f;
+                List<FieldInfo> tList = new List<FieldInfo>();
+                for (Type t = aType; t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+                    tList.InsertRange(0, t.GetFields(FIELDS).Where(x => !x.IsInitOnly && !x.IsNotSerialized && (x.IsPublic || x.IsDefined(typeof(SerializeField), true))));
+                return _fields[aType] = tList.ToArray();
+            }
         }
 
         static void CopyFields(object aFrom, object aTo, Dictionary<Object, Object> aMap)
@@ -112,8 +114,10 @@ namespace UnityEngine
                 foreach (object e in l) n.Add(CopyValue(e, tElem, aMap));
                 return n;
             }
-            object c = t.IsValueType ? v : Activator.CreateInstance(v.GetType(), true);
-            if (!t.IsValueType || v.GetType().Namespace?.StartsWith("UnityEngine") != true) { c = t.IsValueType ? Activator.CreateInstance(v.GetType()) : c; CopyFields(v, c, aMap); }
+            // Engine structs (Vector3, Color, ...) are plain values; the rest are copied field by field.
+            if (t.IsValueType && v.GetType().Namespace?.StartsWith("UnityEngine") == true) return v;
+            object c = Activator.CreateInstance(v.GetType(), true);
+            CopyFields(v, c, aMap);
             return c;
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity player loop: scenes, lifecycle messages, coroutines, Invoke, Destroy and the frame step.
+// Stand-in for the Unity player loop: scenes, lifecycle messages, coroutines, Destroy and the frame step.
 // This is the host's side of the engine: the player registers scene builders here and runs frames.
 using System;
 using System.Collections;
@@ -13,16 +13,15 @@ namespace UnityEngine
 
     public static class Engine
     {
-        internal class SceneData { public string name; public int buildIndex; public readonly List<GameObject> roots = new List<GameObject>(); }
+        internal class SceneData { public string name; public readonly List<GameObject> roots = new List<GameObject>(); }
 
         /// <summary>Seconds of game time that one frame advances.</summary>
-        public static float FrameStep = 1f / 30f;
+        public const float FrameStep = 1f / 30f;
         public static string Version = "1.0.0";
         public static string DataPath = ".", PersistentDataPath = ".";
         public static bool InternetReachable = true;
         public static readonly List<string> OpenedUrls = new List<string>();
         public static readonly List<string> Errors = new List<string>();
-        public static readonly List<string> Logs = new List<string>();
         public static bool QuitRequested, Minimized;
         /// <summary>Engine systems that run once a frame after LateUpdate, before rendering (UI layout, tweens of plug-ins use their own MonoBehaviours).</summary>
         internal static event Action FrameLayout;
@@ -30,14 +29,12 @@ namespace UnityEngine
         public static Action<LogType, string> OnLog;
 
         static readonly Dictionary<int, (string name, Action build)> _scenes = new Dictionary<int, (string, Action)>();
-        static SceneData _active = new SceneData { name = "", buildIndex = -1 };
-        static readonly SceneData _kept = new SceneData { name = "DontDestroyOnLoad", buildIndex = -1 };
+        static SceneData _active = new SceneData { name = "" };
+        static readonly SceneData _kept = new SceneData { name = "DontDestroyOnLoad" };
         static int _assetDepth, _buildDepth;
         static readonly List<Behaviour> _startQueue = new List<Behaviour>();
         static readonly List<Coroutine> _coroutines = new List<Coroutine>();
-        static readonly List<(Object obj, float time)> _destroyQueue = new List<(Object, float)>();
-        class InvokeEntry { public MonoBehaviour mb; public string method; public float time, repeat; }
-        static readonly List<InvokeEntry> _invokes = new List<InvokeEntry>();
+        static readonly List<Object> _destroyQueue = new List<Object>();
         class SceneLoad { public int index; public AsyncOperation op; public int frames; }
         static readonly List<SceneLoad> _loads = new List<SceneLoad>();
 
@@ -46,33 +43,21 @@ namespace UnityEngine
 
         // ---- host API ----
         public static void RegisterScene(int buildIndex, string name, Action build) => _scenes[buildIndex] = (name, build);
-        public static IEnumerable<(int index, string name)> Scenes => _scenes.Select(s => (s.Key, s.Value.name));
         public static int SceneIndex(string aName) => _scenes.Where(s => s.Value.name == aName).Select(s => s.Key).DefaultIfEmpty(-1).First();
 
         /// <summary>Objects made inside this scope are assets (prefabs): in no scene, never updated.</summary>
         public static IDisposable Assets() { _assetDepth++; return new Scope(() => _assetDepth--); }
         class Scope : IDisposable { readonly Action _a; public Scope(Action a) { _a = a; } public void Dispose() => _a(); }
 
-        /// <summary>Forgets every scene object, queue and record (tests start from a clean engine).</summary>
-        public static void Reset()
-        {
-            foreach (GameObject g in _active.roots.Concat(_kept.roots).ToArray()) DestroyNow(g);
-            _kept.roots.Clear(); _active = new SceneData { name = "", buildIndex = -1 };
-            _startQueue.Clear(); _coroutines.Clear(); _destroyQueue.Clear(); _invokes.Clear(); _loads.Clear();
-            OpenedUrls.Clear(); Errors.Clear(); Logs.Clear(); QuitRequested = Minimized = false;
-            Time.Reset(); Input.Reset();
-        }
-
         /// <summary>Loads a scene at once (the host's first scene).</summary>
         public static void LoadSceneNow(int aIndex)
         {
             foreach (GameObject g in _active.roots.ToArray()) DestroyNow(g);
             if (!_scenes.TryGetValue(aIndex, out var tScene)) throw new ArgumentException("No scene " + aIndex + " in the build");
-            _active = new SceneData { name = tScene.name, buildIndex = aIndex };
+            _active = new SceneData { name = tScene.name };
             _buildDepth++;
             try { tScene.build(); }
             finally { _buildDepth--; }
-            Time.timeSinceLevelLoad = 0;
             foreach (GameObject g in _active.roots.ToArray()) if (g._activeSelf && !g._destroyed) Activate(g);
         }
 
@@ -87,21 +72,20 @@ namespace UnityEngine
             foreach (Behaviour b in UpdateList()) if (b._started && !b._destroyed && b.isActiveAndEnabled) Call(b, "Update");
             RunStarts();
             StepCoroutines(false);
-            RunInvokes();
             foreach (Behaviour b in UpdateList()) if (b._started && !b._destroyed && b.isActiveAndEnabled) Call(b, "LateUpdate");
             Safe(() => FrameLayout?.Invoke());
             RunSceneLoads();
             StepCoroutines(true);
-            foreach (var d in _destroyQueue.ToArray()) if (d.time <= Time.time) { _destroyQueue.Remove(d); DestroyNow(d.obj); }
-            Input.EndFrame();
+            Object[] tQueue = _destroyQueue.ToArray();
+            _destroyQueue.Clear();
+            foreach (Object o in tQueue) DestroyNow(o);
         }
 
         /// <summary>Host: the root objects of the open scene, then those kept across scenes.</summary>
-        public static GameObject[] RootObjects() => Roots().ToArray();
+        public static GameObject[] RootObjects() => _active.roots.Concat(_kept.roots).ToArray();
 
         // ---- scenes ----
-        internal static IEnumerable<GameObject> Roots() => _active.roots.Concat(_kept.roots).ToArray();
-        internal static IEnumerable<Component> SceneComponents(bool includeInactive) => Roots().SelectMany(r => r.All(includeInactive));
+        internal static IEnumerable<Component> SceneComponents(bool includeInactive) => RootObjects().SelectMany(r => r.All(includeInactive));
         static readonly Dictionary<Type, int> _order = new Dictionary<Type, int>();
         static int Order(Type t) => _order.TryGetValue(t, out int o) ? o : _order[t] = t.GetCustomAttribute<DefaultExecutionOrder>(true)?.order ?? 0;
         static List<Behaviour> UpdateList() => SceneComponents(false).OfType<Behaviour>().OrderBy(b => Order(b.GetType())).ToList();
@@ -115,11 +99,11 @@ namespace UnityEngine
         {
             foreach (SceneLoad l in _loads.ToArray())
             {
-                if (l.frames > 0) { l.frames--; l.op.progress = 0.9f; continue; }
+                if (l.frames > 0) { l.frames--; continue; }
                 if (!l.op.allowSceneActivation) continue;
                 _loads.Remove(l);
                 LoadSceneNow(l.index);
-                l.op.progress = 1; l.op.isDone = true;
+                l.op.isDone = true;
                 l.op.InvokeCompleted();
             }
         }
@@ -212,11 +196,11 @@ namespace UnityEngine
         }
 
         // ---- destroy ----
-        internal static void Destroy(Object o, float t)
+        internal static void Destroy(Object o)
         {
             if (o is null || o._destroyed) return;
             if (o is Transform) { Debug.LogError("Destroying the transform component is not allowed."); return; }
-            _destroyQueue.Add((o, Time.time + t));
+            _destroyQueue.Add(o);
         }
 
         internal static void DestroyNow(Object o)
@@ -265,11 +249,10 @@ namespace UnityEngine
             MethodInfo m = Find(o.GetType(), aName);
             if (m == null) return false;
             object r = Invoke(o, m, aValue);
-            if (r is IEnumerator e && o is MonoBehaviour mb && aName != "Start") StartCoroutine(mb, e);
+            if (r is IEnumerator e && o is MonoBehaviour mb) StartCoroutine(mb, e);
             return true;
         }
         internal static object Call(Object o, string aName) { MethodInfo m = Find(o.GetType(), aName); return m == null ? null : Invoke(o, m, null); }
-        internal static object Invoke(Object o, string aName, object aValue) { MethodInfo m = Find(o.GetType(), aName); return m == null ? null : Invoke(o, m, aValue); }
 
         static object Invoke(Object o, MethodInfo m, object aValue)
         {
@@ -289,18 +272,16 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
                 return null;
             }
-            Coroutine co = new Coroutine { owner = mb, routine = e };
+            Coroutine co = new Coroutine { owner = mb };
             co.stack.Push(e);
             _coroutines.Add(co);
             Step(co);
             return co;
         }
 
-        internal static void StopCoroutine(MonoBehaviour mb, Coroutine co, IEnumerator e, string aMethod)
+        internal static void StopCoroutine(MonoBehaviour mb, Coroutine co)
         {
-            foreach (Coroutine c in _coroutines.Where(c => c.owner == (object)mb && (co == null || c == co) && (e == null || c.routine == e)
-                && (aMethod == null || c.routine.GetType().Name.Contains("<" + aMethod + ">"))).ToArray())
-            { c.done = true; _coroutines.Remove(c); }
+            foreach (Coroutine c in _coroutines.Where(c => c.owner == (object)mb && (co == null || c == co)).ToArray()) Finish(c);
         }
 
         static void Step(Coroutine co)
@@ -356,22 +337,6 @@ namespace UnityEngine
                 if (tReady) Step(co);
             }
         }
-
-        // ---- Invoke ----
-        internal static void AddInvoke(MonoBehaviour mb, string aMethod, float aTime, float aRepeat) =>
-            _invokes.Add(new InvokeEntry { mb = mb, method = aMethod, time = Time.time + aTime, repeat = aRepeat });
-        internal static void CancelInvoke(MonoBehaviour mb, string aMethod) => _invokes.RemoveAll(i => i.mb == (object)mb && (aMethod == null || i.method == aMethod));
-        internal static bool IsInvoking(MonoBehaviour mb, string aMethod) => _invokes.Any(i => i.mb == (object)mb && i.method == aMethod);
-        static void RunInvokes()
-        {
-            foreach (InvokeEntry i in _invokes.ToArray())
-            {
-                if (i.mb._destroyed) { _invokes.Remove(i); continue; }
-                if (i.time > Time.time + 1e-4f || !i.mb.isActiveAndEnabled && i.repeat < 0 && !i.mb.gameObject.activeInHierarchy) continue;
-                if (i.repeat >= 0) i.time += Math.Max(i.repeat, FrameStep); else _invokes.Remove(i);
-                Call(i.mb, i.method, null);
-            }
-        }
     }
 
     public class YieldInstruction { }
@@ -379,7 +344,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator routine;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;
         internal bool done;
@@ -393,40 +357,22 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
         public object Current => null;
         public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
+        public void Reset() { }
     }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
+    public sealed class WaitForSecondsRealtime : YieldInstruction
     {
-        public float waitTime { get; set; }
-        float _until = -1;
+        internal float waitTime;
         public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting { get { if (_until < 0) _until = Time.unscaledTime + waitTime; return Time.unscaledTime < _until; } }
     }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> _predicate;
-        public WaitUntil(Func<bool> predicate) { _predicate = predicate; }
-        public override bool keepWaiting => !_predicate();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> _predicate;
-        public WaitWhile(Func<bool> predicate) { _predicate = predicate; }
-        public override bool keepWaiting => _predicate();
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress { get; internal set; }
-        public int priority { get; set; }
         public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed;
         internal void InvokeCompleted() { Action<AsyncOperation> c = completed; if (c != null) Engine.Safe(() => c(this)); }

@@ -9,7 +9,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     [Serializable]
     public class PersistentCall
@@ -37,7 +36,6 @@ namespace UnityEngine.Events
     {
         [SerializeField] internal List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
         readonly List<Delegate> _listeners = new List<Delegate>();
-        public int GetPersistentEventCount() => m_PersistentCalls.Count;
         public void RemoveAllListeners() => _listeners.Clear();
         internal void Add(Delegate d) => _listeners.Add(d);
         internal void Remove(Delegate d) => _listeners.Remove(d);
@@ -60,16 +58,7 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
-        public void RemoveListener(UnityAction<T0> call) => Remove(call);
         public void Invoke(T0 arg0) => InvokeAll(arg0);
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) => Add(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => Remove(call);
-        public void Invoke(T0 arg0, T1 arg1) => InvokeAll(arg0, arg1);
     }
 }
 
@@ -92,7 +81,6 @@ namespace UnityEditor.Events
         public static void AddVoidPersistentListener(UnityEventBase e, UnityAction call) =>
             e.m_PersistentCalls.Add(new PersistentCall { target = (Object)call.Target, methodName = call.Method.Name, noArgument = true });
         public static void AddIntPersistentListener(UnityEventBase e, UnityAction<int> call, int argument) => Add(e, call, argument, true);
-        public static void AddFloatPersistentListener(UnityEventBase e, UnityAction<float> call, float argument) => Add(e, call, argument, true);
         public static void AddBoolPersistentListener(UnityEventBase e, UnityAction<bool> call, bool argument) => Add(e, call, argument, true);
         public static void AddStringPersistentListener(UnityEventBase e, UnityAction<string> call, string argument) => Add(e, call, argument, true);
         public static void AddObjectPersistentListener<T>(UnityEventBase e, UnityAction<T> call, T argument) where T : Object =>

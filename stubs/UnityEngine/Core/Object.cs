@@ -7,7 +7,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideAndDontSave = 61, DontSave = 52 }
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
     public enum Space { World, Self }
 
@@ -17,7 +16,6 @@ namespace UnityEngine
         internal int _id = ++_nextId;
         internal bool _destroyed;
         string _name;
-        public HideFlags hideFlags;
 
         public string name { get => GetName(); set => SetName(value); }
         internal virtual string GetName() => _name ?? "";
@@ -36,9 +34,7 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => !(o is null) && !o._destroyed;
 
-        public static void Destroy(Object o) => Engine.Destroy(o, 0);
-        public static void Destroy(Object o, float t) => Engine.Destroy(o, t);
-        public static void DestroyImmediate(Object o) => Engine.DestroyNow(o);
+        public static void Destroy(Object o) => Engine.Destroy(o);
         public static void DontDestroyOnLoad(Object o) => Engine.KeepOnLoad(o);
 
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, true);
@@ -52,13 +48,9 @@ namespace UnityEngine
             if (t != null) { t.position = position; t.rotation = rotation; }
             return tCopy;
         }
-        public static Object Instantiate(Object original) => Cloner.Clone(original, null, true);
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, parent, false);
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => Engine.SceneComponents(false).OfType<T>().ToArray();
-        public static Object FindObjectOfType(Type aType) => FindObjectsOfType(aType).FirstOrDefault();
-        public static Object[] FindObjectsOfType(Type aType) => Engine.SceneComponents(false).Where(aType.IsInstanceOfType).ToArray();
     }
 
     public sealed class GameObject : Object
@@ -68,7 +60,6 @@ namespace UnityEngine
         internal bool _activeSelf = true;
         internal Engine.SceneData _scene;
         public string tag = "Untagged";
-        public int layer;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, Type.EmptyTypes) { }
@@ -87,7 +78,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public bool activeSelf => _activeSelf;
         public bool activeInHierarchy => _activeSelf && !_destroyed && _scene != null && (_transform._parent == null || _transform._parent._go.activeInHierarchy);
-        public bool isStatic;
         public SceneManagement.Scene scene => new SceneManagement.Scene(_scene);
 
         public void SetActive(bool value)
@@ -121,14 +111,9 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type aType) => _components.FirstOrDefault(c => !c._destroyed && aType.IsInstanceOfType(c));
-        public bool TryGetComponent<T>(out T c) { c = GetComponent<T>(); return c != null; }
         public T[] GetComponents<T>() => _components.Where(c => !c._destroyed).OfType<T>().ToArray();
-        public void GetComponents<T>(List<T> aList) { aList.Clear(); aList.AddRange(GetComponents<T>()); }
-        public Component[] GetComponents(Type aType) => _components.Where(c => !c._destroyed && aType.IsInstanceOfType(c)).ToArray();
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-        public Component GetComponentInChildren(Type aType, bool includeInactive = false) => (Component)All(includeInactive).FirstOrDefault(aType.IsInstanceOfType);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => All(includeInactive).OfType<T>().ToArray();
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> aList) { aList.Clear(); aList.AddRange(GetComponentsInChildren<T>(includeInactive)); }
         public T GetComponentInParent<T>(bool includeInactive = false) => GetComponentsInParent<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInParent<T>(bool includeInactive = false)
         {
@@ -149,7 +134,6 @@ namespace UnityEngine
 
         public bool CompareTag(string aTag) => tag == aTag;
 
-        public void SendMessage(string aMethod) => SendMessage(aMethod, null, SendMessageOptions.RequireReceiver);
         public void SendMessage(string aMethod, SendMessageOptions aOptions) => SendMessage(aMethod, null, aOptions);
         public void SendMessage(string aMethod, object aValue, SendMessageOptions aOptions = SendMessageOptions.RequireReceiver)
         {
@@ -159,24 +143,7 @@ namespace UnityEngine
             if (!tFound && aOptions == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + aMethod + " has no receiver!");
         }
-        public void BroadcastMessage(string aMethod, object aValue = null, SendMessageOptions aOptions = SendMessageOptions.RequireReceiver)
-        {
-            foreach (MonoBehaviour b in All(false).OfType<MonoBehaviour>()) Engine.Call(b, aMethod, aValue);
-        }
 
-        public static GameObject Find(string aName)
-        {
-            foreach (GameObject tRoot in Engine.Roots())
-            {
-                if (!tRoot.activeInHierarchy) continue;
-                if (aName.Contains("/")) { Transform t = aName.StartsWith("/") ? (tRoot.name == aName.Split('/')[1] ? tRoot.transform.Find(string.Join("/", aName.Split('/').Skip(2))) : null) : tRoot.transform.Find(aName) ?? (aName.StartsWith(tRoot.name + "/") ? tRoot.transform.Find(aName.Substring(tRoot.name.Length + 1)) : null); if (t != null && t.gameObject.activeInHierarchy) return t.gameObject; continue; }
-                foreach (Transform t in tRoot.GetComponentsInChildren<Transform>())
-                    if (t.name == aName) return t.gameObject;
-            }
-            return null;
-        }
-        public static GameObject FindWithTag(string aTag) => Engine.Roots().SelectMany(r => r.GetComponentsInChildren<Transform>()).Select(t => t.gameObject).FirstOrDefault(g => g.tag == aTag);
-        public static GameObject FindGameObjectWithTag(string aTag) => FindWithTag(aTag);
     }
 
     public class Component : Object
@@ -184,25 +151,17 @@ namespace UnityEngine
         internal GameObject _go;
         public GameObject gameObject => _go;
         public Transform transform => _go?._transform;
-        public string tag { get => _go.tag; set => _go.tag = value; }
         internal override string GetName() => _go?.name ?? "";
         internal override void SetName(string aName) { if (_go != null) _go.name = aName; }
 
         public T GetComponent<T>() => _go.GetComponent<T>();
-        public Component GetComponent(Type aType) => _go.GetComponent(aType);
-        public bool TryGetComponent<T>(out T c) => _go.TryGetComponent(out c);
         public T[] GetComponents<T>() => _go.GetComponents<T>();
-        public void GetComponents<T>(List<T> aList) => _go.GetComponents(aList);
         public T GetComponentInChildren<T>(bool includeInactive = false) => _go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _go.GetComponentsInChildren<T>(includeInactive);
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> aList) => _go.GetComponentsInChildren(includeInactive, aList);
         public T GetComponentInParent<T>(bool includeInactive = false) => _go.GetComponentInParent<T>(includeInactive);
         public T[] GetComponentsInParent<T>(bool includeInactive = false) => _go.GetComponentsInParent<T>(includeInactive);
         public bool CompareTag(string aTag) => _go.CompareTag(aTag);
-        public void SendMessage(string aMethod) => _go.SendMessage(aMethod);
-        public void SendMessage(string aMethod, object aValue, SendMessageOptions aOptions = SendMessageOptions.RequireReceiver) => _go.SendMessage(aMethod, aValue, aOptions);
         public void SendMessage(string aMethod, SendMessageOptions aOptions) => _go.SendMessage(aMethod, null, aOptions);
-        public void BroadcastMessage(string aMethod, object aValue = null, SendMessageOptions aOptions = SendMessageOptions.RequireReceiver) => _go.BroadcastMessage(aMethod, aValue, aOptions);
     }
 
     public class Behaviour : Component
@@ -219,23 +178,9 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout = true;
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            object r = Engine.Invoke(this, methodName, value);
-            return r is IEnumerator e ? StartCoroutine(e) : null;
-        }
-        public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(this, routine, null, null);
-        public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutine(this, null, routine, null);
-        public void StopCoroutine(string methodName) => Engine.StopCoroutine(this, null, null, methodName);
-        public void StopAllCoroutines() => Engine.StopCoroutine(this, null, null, null);
-        public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, -1);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.AddInvoke(this, methodName, time, repeatRate);
-        public void CancelInvoke() => Engine.CancelInvoke(this, null);
-        public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
-        public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
+        public void StopCoroutine(Coroutine routine) { if (routine != null) Engine.StopCoroutine(this, routine); }
+        public void StopAllCoroutines() => Engine.StopCoroutine(this, null);
         public static void print(object message) => Debug.Log(message);
     }
 
@@ -246,8 +191,8 @@ namespace UnityEngine
         {
             ScriptableObject s = (ScriptableObject)Activator.CreateInstance(aType, true);
             s.name = "";
-            Engine.Invoke(s, "Awake", null);
-            Engine.Invoke(s, "OnEnable", null);
+            Engine.Call(s, "Awake");
+            Engine.Call(s, "OnEnable");
             return s;
         }
     }

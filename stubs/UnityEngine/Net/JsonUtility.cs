@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.Serialization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
@@ -62,17 +61,10 @@ namespace UnityEngine
             using (JsonReader r = tRoot.CreateReader()) _serializer.Populate(r, objectToOverwrite);
         }
 
-        // Unity's serialized fields, base class first.
-        internal static FieldInfo[] Fields(Type aType)
+        // Unity's serialized fields (see Cloner) of the types it writes.
+        static FieldInfo[] Fields(Type aType)
         {
-            lock (_fields)
-            {
-                if (_fields.TryGetValue(aType, out FieldInfo[] f)) return f;
-                List<Type> tChain = new List<Type>();
-                for (Type t = aType; t != null && t != typeof(object) && t != typeof(Object); t = t.BaseType) tChain.Insert(0, t);
-                return _fields[aType] = tChain.SelectMany(t => t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    .Where(x => !x.IsInitOnly && !x.IsNotSerialized && (x.IsPublic || x.IsDefined(typeof(SerializeField), true)) && Supported(x.FieldType, true)).ToArray();
-            }
+            lock (_fields) return _fields.TryGetValue(aType, out FieldInfo[] f) ? f : _fields[aType] = Cloner.Fields(aType).Where(x => Supported(x.FieldType, true)).ToArray();
         }
 
         static Type Element(Type t) => t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;

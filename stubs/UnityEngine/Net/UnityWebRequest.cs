@@ -60,7 +60,7 @@ namespace UnityEngine.Networking
             else tData = Send(tUri);
             downloadHandler?.Receive(tData, this);
             isDone = true;
-            return new UnityWebRequestAsyncOperation(this);
+            return new UnityWebRequestAsyncOperation();
         }
 
         byte[] Send(Uri aUri)
@@ -93,8 +93,7 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        public UnityWebRequest webRequest { get; }
-        internal UnityWebRequestAsyncOperation(UnityWebRequest aRequest) { webRequest = aRequest; isDone = true; progress = 1; }
+        internal UnityWebRequestAsyncOperation() { isDone = true; }
     }
 
     public abstract class DownloadHandler
@@ -113,20 +112,6 @@ namespace UnityEngine.Networking
     }
 
     public sealed class DownloadHandlerBuffer : DownloadHandler { }
-
-    public sealed class DownloadHandlerTexture : DownloadHandler
-    {
-        Texture2D _texture;
-        // Null when the bytes are not an image (an error page, say).
-        public Texture2D texture => _texture;
-        internal override void Receive(byte[] aData, UnityWebRequest aRequest)
-        {
-            base.Receive(aData, aRequest);
-            Texture2D t = new Texture2D(2, 2);
-            if (aData != null && t.LoadImage(aData)) _texture = t;
-        }
-        public static Texture2D GetContent(UnityWebRequest www) => Content<DownloadHandlerTexture>(www).texture;
-    }
 
     public sealed class DownloadHandlerAudioClip : DownloadHandler
     {
@@ -157,11 +142,6 @@ namespace UnityEngine.Networking
             }
             return null;
         }
-    }
-
-    public static class UnityWebRequestTexture
-    {
-        public static UnityWebRequest GetTexture(string uri) => new UnityWebRequest(uri, "GET") { downloadHandler = new DownloadHandlerTexture() };
     }
 
     public static class UnityWebRequestMultimedia

@@ -19,7 +19,6 @@ namespace UnityEngine
         // As Unity's: the network error, or "404 Not Found" for an HTTP error; null on success.
         public string error => _request.isNetworkError ? _request.error : _request.isHttpError ? _request.error.Substring("HTTP/1.1 ".Length) : null;
         public byte[] bytes => _request.downloadHandler.data;
-        public string text => _request.downloadHandler.text;
 
         // A new texture each time, as in Unity.
         public Texture2D texture { get { Texture2D t = new Texture2D(2, 2); t.LoadImage(bytes); return t; } }

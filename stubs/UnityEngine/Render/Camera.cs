@@ -4,10 +4,8 @@ namespace UnityEngine
     public sealed class Camera : Behaviour
     {
         public bool orthographic = true;
-        public float orthographicSize = 5, fieldOfView = 60;
+        public float orthographicSize = 5;
         public float aspect => (float)Screen.width / Screen.height;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
 
         // The first enabled camera tagged MainCamera in the open scenes, or else the first enabled camera.
         public static Camera main
@@ -25,8 +23,8 @@ namespace UnityEngine
             }
         }
 
-        // Half the view height at distance d in front of the camera.
-        float HalfHeight(float d) => orthographic ? orthographicSize : d * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+        // Half the view height at distance d in front of the camera (perspective: Unity's default 60 degree field of view).
+        float HalfHeight(float d) => orthographic ? orthographicSize : d * Mathf.Tan(30 * Mathf.Deg2Rad);
 
         // z is the distance in front of the camera, as in Unity.
         public Vector3 ViewportToWorldPoint(Vector3 v)

@@ -18,12 +18,8 @@ namespace UnityEngine
 
         T Get<T>(string aName, T aDefault) => _props.TryGetValue(aName, out object v) ? (T)v : aDefault;
         public void SetFloat(string name, float value) => _props[name] = value;
-        public float GetFloat(string name) => Get(name, 0f);
-        public void SetColor(string name, Color value) => _props[name] = value;
-        public Color GetColor(string name) => Get(name, Color.white);
         public void SetTexture(string name, Texture value) => _props[name] = value;
         public Texture GetTexture(string name) => Get<Texture>(name, null);
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
         public Vector2 mainTextureScale { get => Get("_MainTex_Scale", Vector2.one); set => _props["_MainTex_Scale"] = value; }
     }

@@ -1,18 +1,17 @@
-// Stand-in for Unity's 2D colliders: a box (offset, size) in the object's local space; bounds and OverlapPoint follow its transform.
+// Stand-in for Unity's 2D colliders: a box (size, centred) in the object's local space; bounds and OverlapPoint follow its transform.
 namespace UnityEngine
 {
     public class Collider2D : Behaviour
     {
-        public Vector2 offset;
         internal virtual Vector2 Box => Vector2.zero;
 
-        public Bounds bounds => Renderer.WorldBox(transform, offset, Box);
+        public Bounds bounds => Renderer.WorldBox(transform, Vector3.zero, Box);
         // A disabled or inactive collider is not in the physics world, so it overlaps nothing.
         public bool OverlapPoint(Vector2 point)
         {
             if (!isActiveAndEnabled) return false;
             Vector3 l = transform.InverseTransformPoint(new Vector3(point.x, point.y, transform.position.z));
-            return Mathf.Abs(l.x - offset.x) <= Box.x * 0.5f && Mathf.Abs(l.y - offset.y) <= Box.y * 0.5f;
+            return Mathf.Abs(l.x) <= Box.x * 0.5f && Mathf.Abs(l.y) <= Box.y * 0.5f;
         }
     }
 

@@ -9,11 +9,7 @@ namespace UnityEngine
 
         public Material sharedMaterial { get => m_Material; set => m_Material = value; }
         // As in Unity, the first read makes this renderer its own copy of the shared material.
-        public Material material
-        {
-            get { if (m_Material != null && m_Material != _instance) m_Material = _instance = new Material(m_Material); return m_Material; }
-            set => m_Material = _instance = value;
-        }
+        public Material material { get { if (m_Material != null && m_Material != _instance) m_Material = _instance = new Material(m_Material); return m_Material; } }
         public Bounds bounds => LocalBounds(out Bounds b) ? WorldBox(transform, b.center, b.size) : new Bounds(transform.position, Vector3.zero);
         internal virtual bool LocalBounds(out Bounds b) { b = default; return false; }
 

@@ -52,7 +52,7 @@ namespace UnityEngine
     {
         Texture2D _texture;
         Rect _rect;
-        Vector2 _pivot;
+        Vector2 _pivot;     // in pixels from the rect's bottom left, as Unity gives it
         float _ppu;
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100) =>
@@ -60,7 +60,6 @@ namespace UnityEngine
 
         public Texture2D texture => _texture;
         public Rect rect => _rect;
-        public Vector2 pivot => _pivot;     // in pixels from the rect's bottom left, as Unity gives it
         public float pixelsPerUnit => _ppu;
         public Bounds bounds => new Bounds((_rect.size * 0.5f - _pivot) / _ppu, _rect.size / _ppu);
     }

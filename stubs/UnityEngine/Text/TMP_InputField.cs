@@ -9,34 +9,19 @@ namespace TMPro
     public class TMP_InputField : Selectable
     {
         public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
-        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
 
         [SerializeField] string m_Text = "";
         [SerializeField] TMP_Text m_TextComponent;
         [SerializeField] Graphic m_Placeholder;
         [SerializeField] ContentType m_ContentType;
-        [field: SerializeField] public int characterLimit { get; set; }
-        [field: SerializeField] public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
         [field: SerializeField] public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
 
         public TMP_Text textComponent { get => m_TextComponent; set { m_TextComponent = value; Show(); } }
         public Graphic placeholder { get => m_Placeholder; set { m_Placeholder = value; Show(); } }
         public ContentType contentType { get => m_ContentType; set { m_ContentType = value; Show(); } }
 
-        public string text
-        {
-            get => m_Text;
-            set
-            {
-                string v = value ?? "";
-                if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
-                if (v == m_Text) return;
-                m_Text = v;
-                Show();
-                onValueChanged.Invoke(v);
-            }
-        }
+        public string text { get => m_Text; set { m_Text = value ?? ""; Show(); } }
 
         void Show()
         {

@@ -5,12 +5,11 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    public abstract class TMP_Text : MaskableGraphic, ILayoutElement
+    public abstract class TMP_Text : MaskableGraphic
     {
         [SerializeField] string m_text = "";
         [SerializeField] float m_fontSize = 36;
         public virtual string text { get => m_text; set => m_text = value ?? ""; }
-        public void SetText(string aText) => text = aText;
         [field: SerializeField] public TMP_FontAsset font { get; set; }
         [field: SerializeField] public FontStyles fontStyle { get; set; }
         // While auto sizing, the size the text was fitted at (as TMP reports it).
@@ -50,18 +49,10 @@ namespace TMPro
         public void ForceMeshUpdate() => _layout = null;
         public TMP_TextInfo textInfo { get { TextLayout l = Layout; return _info ??= new TMP_TextInfo(l); } }
         public float renderedWidth => Layout.width;
-        public float renderedHeight => Layout.height;
 
         float BaseSize => enableAutoSizing ? fontSizeMax : m_fontSize;
-        public virtual float minWidth => 0;
-        public virtual float preferredWidth => Make(BaseSize, false, Area).width;
-        public virtual float flexibleWidth => -1;
-        public virtual float minHeight => 0;
-        public virtual float preferredHeight => Make(BaseSize, true, Area).height;
-        public virtual float flexibleHeight => -1;
-        public virtual int layoutPriority => 0;
-        public virtual void CalculateLayoutInputHorizontal() { }
-        public virtual void CalculateLayoutInputVertical() { }
+        public override float preferredWidth => Make(BaseSize, false, Area).width;
+        public override float preferredHeight => Make(BaseSize, true, Area).height;
     }
 
     public class TextMeshProUGUI : TMP_Text { }
@@ -75,17 +66,16 @@ namespace TMPro
 
     public class TMP_TextInfo
     {
-        public int characterCount, lineCount, linkCount;
+        public int linkCount;
         public TMP_LinkInfo[] linkInfo;
         internal Rect[] boxes;
 
         internal TMP_TextInfo(TextLayout l)
         {
-            characterCount = l.visible.Length; lineCount = l.lineCount; linkCount = l.links.Count; boxes = l.boxes;
+            linkCount = l.links.Count; boxes = l.boxes;
             linkInfo = l.links.ConvertAll(k => new TMP_LinkInfo
             {
-                linkIdFirstCharacterIndex = k.idStart, linkIdLength = k.id.Length, linkID = k.id.ToCharArray(),
-                linkTextfirstCharacterIndex = k.first, linkTextLength = k.length, _text = k.text
+                linkIdLength = k.id.Length, linkID = k.id.ToCharArray(), linkTextfirstCharacterIndex = k.first, linkTextLength = k.length
             }).ToArray();
         }
     }
@@ -93,11 +83,8 @@ namespace TMPro
     // linkID is a public char[] as in the TMP version the code was written for.
     public struct TMP_LinkInfo
     {
-        public int linkIdFirstCharacterIndex, linkIdLength, linkTextfirstCharacterIndex, linkTextLength;
+        public int linkIdLength, linkTextfirstCharacterIndex, linkTextLength;
         public char[] linkID;
-        internal string _text;
-        public string GetLinkID() => new string(linkID, 0, linkIdLength);
-        public string GetLinkText() => _text;
     }
 
     public static class TMP_TextUtilities

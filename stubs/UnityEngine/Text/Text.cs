@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.UI.Text (legacy text): its settings, measured by TextLayout for layout (preferred size).
 namespace UnityEngine.UI
 {
-    public class Text : MaskableGraphic, ILayoutElement
+    public class Text : MaskableGraphic
     {
         [SerializeField] string m_Text = "";
         public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
@@ -25,14 +25,7 @@ namespace UnityEngine.UI
                 aWrap && horizontalOverflow == HorizontalWrapMode.Wrap ? r.width : float.PositiveInfinity, r, TextLayout.Align(alignment));
         }
 
-        public virtual float minWidth => 0;
-        public virtual float preferredWidth => Make(false).width;
-        public virtual float flexibleWidth => -1;
-        public virtual float minHeight => 0;
-        public virtual float preferredHeight => Make(true).height;
-        public virtual float flexibleHeight => -1;
-        public virtual int layoutPriority => 0;
-        public virtual void CalculateLayoutInputHorizontal() { }
-        public virtual void CalculateLayoutInputVertical() { }
+        public override float preferredWidth => Make(false).width;
+        public override float preferredHeight => Make(true).height;
     }
 }

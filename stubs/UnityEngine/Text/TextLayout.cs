@@ -9,11 +9,9 @@ namespace UnityEngine
 {
     internal sealed class TextLayout
     {
-        internal struct Link { public string id, text; public int idStart, first, length; }
+        internal struct Link { public string id; public int first, length; }
 
-        public string visible;
         public Rect[] boxes;      // each visible character's box, in the rect's local space
-        public int lineCount;
         public float width, height, size;
         public readonly List<Link> links = new List<Link>();
 
@@ -27,7 +25,6 @@ namespace UnityEngine
             StringBuilder v = new StringBuilder();
             List<float> f = new List<float>();
             Parse(aText ?? "", aRich, aStyle, v, f, t.links);
-            t.visible = v.ToString();
             float cw = 0.5f * aSize * aUnit, lh = 1.2f * aSize * aUnit, adv = lh * aLineMul + aGap * aUnit;
             int n = v.Length, ls = 0;
             float[] x = new float[n];
@@ -52,11 +49,11 @@ namespace UnityEngine
                 }
                 x[i] = cx; line[i] = starts.Count - 1; cx += w;
             }
-            t.lineCount = n == 0 ? 0 : starts.Count;
+            int tLines = n == 0 ? 0 : starts.Count;
             float[] lw = new float[starts.Count];
             for (int i = 0; i < n; i++) if (!char.IsWhiteSpace(v[i])) lw[line[i]] = Mathf.Max(lw[line[i]], x[i] + cw * f[i]);
             foreach (float w in lw) t.width = Mathf.Max(t.width, w);
-            t.height = t.lineCount == 0 ? 0 : lh + (t.lineCount - 1) * adv;
+            t.height = tLines == 0 ? 0 : lh + (tLines - 1) * adv;
             float tTop = aRect.yMax - (1 - aAlign.y) * (aRect.height - t.height);
             t.boxes = new Rect[n];
             for (int i = 0; i < n; i++)
@@ -81,9 +78,7 @@ namespace UnityEngine
                         if (tName == "br") { v.Append('\n'); f.Add(1); }
                         else if (tName == "link" && tag[0] != '/')
                         {
-                            string tId = tag.Length > 5 ? tag.Substring(5).Trim() : "";
-                            int tIdStart = i + 6 + (tId.StartsWith("\"") || tId.StartsWith("'") ? 1 : 0);
-                            aLinks.Add(new Link { id = tId.Trim('"', '\''), idStart = tIdStart, first = v.Length });
+                            aLinks.Add(new Link { id = (tag.Length > 5 ? tag.Substring(5).Trim() : "").Trim('"', '\''), first = v.Length });
                             tOpen = aLinks.Count - 1;
                         }
                         else if (tName == "link") tOpen = Close(aLinks, tOpen, v);
@@ -106,7 +101,6 @@ namespace UnityEngine
             if (aOpen < 0) return -1;
             Link l = aLinks[aOpen];
             l.length = v.Length - l.first;
-            l.text = v.ToString(l.first, l.length);
             aLinks[aOpen] = l;
             return -1;
         }

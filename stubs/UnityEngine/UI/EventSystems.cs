@@ -22,15 +22,7 @@ namespace UnityEngine.EventSystems
     public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
     public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
 
-    public abstract class AbstractEventData
-    {
-        protected bool m_Used;
-        public virtual void Reset() => m_Used = false;
-        public virtual void Use() => m_Used = true;
-        public virtual bool used => m_Used;
-    }
-
-    public class BaseEventData : AbstractEventData
+    public class BaseEventData
     {
         public BaseEventData(EventSystem eventSystem) { }
     }
@@ -39,7 +31,6 @@ namespace UnityEngine.EventSystems
     {
         public GameObject gameObject;
         public int depth, sortingOrder;
-        public Vector3 worldPosition;
         public Vector2 screenPosition;
         internal Camera camera;
     }
@@ -47,22 +38,17 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public enum InputButton { Left = 0, Right = 1, Middle = 2 }
-        GameObject m_PointerPress;
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public List<GameObject> hovered = new List<GameObject>();
         public GameObject pointerEnter { get; set; }
-        public GameObject lastPress { get; private set; }
-        public GameObject rawPointerPress { get; set; }
         public GameObject pointerDrag { get; set; }
-        public GameObject pointerPress { get => m_PointerPress; set { if (m_PointerPress == value) return; lastPress = m_PointerPress; m_PointerPress = value; } }
+        public GameObject pointerPress { get; set; }
         public RaycastResult pointerCurrentRaycast { get; set; }
         public RaycastResult pointerPressRaycast { get; set; }
         public bool eligibleForClick { get; set; }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }
-        public float clickTime { get; set; }
-        public int clickCount { get; set; }
         public bool useDragThreshold { get; set; }
         public bool dragging { get; set; }
         public InputButton button { get; set; }
@@ -127,16 +113,14 @@ namespace UnityEngine.EventSystems
     public class EventSystem : UIBehaviour
     {
         static readonly List<EventSystem> s_Systems = new List<EventSystem>();
-        public static EventSystem current { get => s_Systems.Count > 0 ? s_Systems[0] : null; set { if (value == null) return; s_Systems.Remove(value); s_Systems.Insert(0, value); } }
+        public static EventSystem current => s_Systems.Count > 0 ? s_Systems[0] : null;
 
-        [SerializeField] int m_DragThreshold = 10;
+        const int DragThreshold = 10;
         GameObject m_CurrentSelected;
         bool m_Selecting;
         PointerEventData m_Pointer;
-        public int pixelDragThreshold { get => m_DragThreshold; set => m_DragThreshold = value; }
         public GameObject currentSelectedGameObject => m_CurrentSelected;
         public bool alreadySelecting => m_Selecting;
-        public bool IsPointerOverGameObject() => m_Pointer?.pointerEnter != null;
 
         protected override void OnEnable() => s_Systems.Add(this);
         protected override void OnDisable() => s_Systems.Remove(this);
@@ -157,7 +141,7 @@ namespace UnityEngine.EventSystems
         }
 
         // Every active, enabled raycast-target Graphic of the open scenes under the point, topmost first: overlay canvases above
-        // the others, then the higher sorting order (root canvas, or a sub-canvas overriding it), then the later drawn.
+        // the others, then the higher sorting order of the root canvas (no canvas here overrides sorting), then the later drawn.
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             raycastResults.Clear();
@@ -172,31 +156,23 @@ namespace UnityEngine.EventSystems
                 Canvas tRoot = tCanvas.rootCanvas;
                 Camera tCam = tRoot.renderMode == RenderMode.ScreenSpaceOverlay ? null : tRoot.worldCamera;
                 if (!RectTransformUtility.RectangleContainsScreenPoint(g.rectTransform, eventData.position, tCam) || !RaycastValid(g.transform, eventData.position, tCam)) continue;
-                Canvas tSort = g.GetComponentsInParent<Canvas>().FirstOrDefault(x => x.overrideSorting) ?? tRoot;
-                RectTransformUtility.ScreenPointToWorldPointInRectangle(g.rectTransform, eventData.position, tCam, out Vector3 tWorld);
-                tHits.Add((new RaycastResult { gameObject = g.gameObject, depth = tDepth, sortingOrder = tSort.sortingOrder, screenPosition = eventData.position, worldPosition = tWorld, camera = tCam },
+                tHits.Add((new RaycastResult { gameObject = g.gameObject, depth = tDepth, sortingOrder = tRoot.sortingOrder, screenPosition = eventData.position, camera = tCam },
                     tRoot.renderMode == RenderMode.ScreenSpaceOverlay ? 1 : 0));
             }
             raycastResults.AddRange(tHits.OrderByDescending(h => h.tier).ThenByDescending(h => h.r.sortingOrder).ThenByDescending(h => h.r.depth).Select(h => h.r));
         }
 
         // Unity's Graphic.Raycast filters: every canvas above enabled; CanvasGroups blocking raycasts and Masks/RectMask2Ds not
-        // containing the point reject it, up to a canvas that overrides sorting.
+        // containing the point reject it.
         static bool RaycastValid(Transform aFrom, Vector2 aPoint, Camera aCam)
         {
-            bool tFilters = true, tIgnoreGroups = false;
             for (Transform t = aFrom; t != null; t = t.parent)
-            {
-                bool tStop = false;
                 foreach (Component c in t.GetComponents<Component>())
                 {
-                    if (c is Canvas cv) { if (!cv.enabled) return false; tStop |= cv.overrideSorting; }
-                    else if (!tFilters) continue;
-                    else if (c is CanvasGroup cg && cg.enabled && !tIgnoreGroups) { if (!cg.blocksRaycasts) return false; tIgnoreGroups = cg.ignoreParentGroups; }
+                    if (c is Canvas cv) { if (!cv.enabled) return false; }
+                    else if (c is CanvasGroup cg && cg.enabled && !cg.blocksRaycasts) return false;
                     else if ((c is Mask || c is RectMask2D) && ((Behaviour)c).isActiveAndEnabled && !RectTransformUtility.RectangleContainsScreenPoint((RectTransform)t, aPoint, aCam)) return false;
                 }
-                if (tStop) tFilters = false;
-            }
             return true;
         }
 
@@ -205,7 +181,6 @@ namespace UnityEngine.EventSystems
             if (current != this) return;
             Vector2 tPos = Input.mousePosition;
             PointerEventData d = m_Pointer ??= new PointerEventData(this) { position = tPos };
-            d.Reset();
             d.delta = tPos - d.position;
             d.position = tPos;
             d.button = PointerEventData.InputButton.Left;
@@ -224,11 +199,7 @@ namespace UnityEngine.EventSystems
             d.eligibleForClick = true; d.delta = Vector2.zero; d.dragging = false; d.useDragThreshold = true;
             d.pressPosition = d.position; d.pointerPressRaycast = d.pointerCurrentRaycast;
             if (ExecuteEvents.GetEventHandler<ISelectHandler>(aOver) != m_CurrentSelected) SetSelectedGameObject(null, d);
-            GameObject tPressed = ExecuteEvents.ExecuteHierarchy(aOver, d, ExecuteEvents.pointerDownHandler) ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(aOver);
-            float tTime = Time.unscaledTime;
-            d.clickCount = tPressed == d.lastPress && tTime - d.clickTime < 0.3f ? d.clickCount + 1 : 1;
-            d.clickTime = tTime;
-            d.pointerPress = tPressed; d.rawPointerPress = aOver;
+            d.pointerPress = ExecuteEvents.ExecuteHierarchy(aOver, d, ExecuteEvents.pointerDownHandler) ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(aOver);
             d.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(aOver);
             if (d.pointerDrag != null) ExecuteEvents.Execute(d.pointerDrag, d, ExecuteEvents.initializePotentialDrag);
         }
@@ -239,7 +210,7 @@ namespace UnityEngine.EventSystems
             GameObject tClick = ExecuteEvents.GetEventHandler<IPointerClickHandler>(aOver);
             if (d.pointerPress != null && d.pointerPress == tClick && d.eligibleForClick) ExecuteEvents.Execute(d.pointerPress, d, ExecuteEvents.pointerClickHandler);
             else if (d.pointerDrag != null && d.dragging) ExecuteEvents.ExecuteHierarchy(aOver, d, ExecuteEvents.dropHandler);
-            d.eligibleForClick = false; d.pointerPress = null; d.rawPointerPress = null;
+            d.eligibleForClick = false; d.pointerPress = null;
             if (d.pointerDrag != null && d.dragging) ExecuteEvents.Execute(d.pointerDrag, d, ExecuteEvents.endDragHandler);
             d.dragging = false; d.pointerDrag = null;
             if (aOver != d.pointerEnter) { EnterExit(d, null); EnterExit(d, aOver); }
@@ -274,7 +245,7 @@ namespace UnityEngine.EventSystems
         void Drag(PointerEventData d)
         {
             if (!d.IsPointerMoving() || d.pointerDrag == null) return;
-            if (!d.dragging && (!d.useDragThreshold || (d.pressPosition - d.position).sqrMagnitude >= (float)m_DragThreshold * m_DragThreshold))
+            if (!d.dragging && (!d.useDragThreshold || (d.pressPosition - d.position).sqrMagnitude >= DragThreshold * DragThreshold))
             {
                 ExecuteEvents.Execute(d.pointerDrag, d, ExecuteEvents.beginDragHandler);
                 d.dragging = true;
@@ -283,7 +254,7 @@ namespace UnityEngine.EventSystems
             if (d.pointerPress != d.pointerDrag)
             {
                 ExecuteEvents.Execute(d.pointerPress, d, ExecuteEvents.pointerUpHandler);
-                d.eligibleForClick = false; d.pointerPress = null; d.rawPointerPress = null;
+                d.eligibleForClick = false; d.pointerPress = null;
             }
             ExecuteEvents.Execute(d.pointerDrag, d, ExecuteEvents.dragHandler);
         }
@@ -298,7 +269,7 @@ namespace UnityEngine.EventSystems
         [Serializable] public class TriggerEvent : UnityEvent<BaseEventData> { }
         [Serializable] public class Entry { public EventTriggerType eventID = EventTriggerType.PointerClick; public TriggerEvent callback = new TriggerEvent(); }
         [SerializeField] List<Entry> m_Delegates;
-        public List<Entry> triggers { get => m_Delegates ??= new List<Entry>(); set => m_Delegates = value; }
+        public List<Entry> triggers => m_Delegates ??= new List<Entry>();
 
         void Execute(EventTriggerType id, BaseEventData eventData) { foreach (Entry e in triggers.ToArray()) if (e.eventID == id) e.callback?.Invoke(eventData); }
         public virtual void OnPointerEnter(PointerEventData eventData) => Execute(EventTriggerType.PointerEnter, eventData);

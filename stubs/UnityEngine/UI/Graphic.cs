@@ -20,38 +20,41 @@ namespace UnityEngine.UI
         // The nearest active and enabled Canvas above (or on) this object.
         public Canvas canvas => GetComponentsInParent<Canvas>().FirstOrDefault(c => c.isActiveAndEnabled);
         public RectTransform rectTransform => transform as RectTransform;
-        public virtual void SetAllDirty() { }
-        public virtual void SetLayoutDirty() { }
-        public virtual void SetVerticesDirty() { }
     }
 
-    public abstract class MaskableGraphic : Graphic
+    // The graphics here (Image, Text, TMP_Text) all give layout their preferred size, with no minimum and no flexible size.
+    public abstract class MaskableGraphic : Graphic, ILayoutElement
     {
-        [SerializeField] bool m_Maskable = true;
-        public bool maskable { get => m_Maskable; set => m_Maskable = value; }
+        public virtual void CalculateLayoutInputHorizontal() { }
+        public virtual void CalculateLayoutInputVertical() { }
+        public virtual float minWidth => 0;
+        public abstract float preferredWidth { get; }
+        public virtual float flexibleWidth => -1;
+        public virtual float minHeight => 0;
+        public abstract float preferredHeight { get; }
+        public virtual float flexibleHeight => -1;
+        public virtual int layoutPriority => 0;
     }
 
-    public class Image : MaskableGraphic, ILayoutElement
+    public class Image : MaskableGraphic
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
         [SerializeField] Sprite m_Sprite;
         [SerializeField] Type m_Type;
         [SerializeField] bool m_PreserveAspect;
         [SerializeField] float m_FillAmount = 1;
-        Sprite m_OverrideSprite;
 
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
-        public Sprite overrideSprite { get => m_OverrideSprite != null ? m_OverrideSprite : m_Sprite; set => m_OverrideSprite = value; }
         public Type type { get => m_Type; set => m_Type = value; }
         public bool preserveAspect { get => m_PreserveAspect; set => m_PreserveAspect = value; }
         public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
 
         // Sprite pixels per canvas unit, as Unity's Image.pixelsPerUnit.
-        float PixelsPerUnit => (overrideSprite != null ? overrideSprite.pixelsPerUnit : 100) / (canvas != null ? canvas.referencePixelsPerUnit : 100);
+        float PixelsPerUnit => (m_Sprite != null ? m_Sprite.pixelsPerUnit : 100) / (canvas != null ? canvas.referencePixelsPerUnit : 100);
 
         public void SetNativeSize()
         {
-            Sprite s = overrideSprite;
+            Sprite s = m_Sprite;
             if (s == null) return;
             rectTransform.anchorMax = rectTransform.anchorMin;
             rectTransform.sizeDelta = new Vector2(s.rect.width, s.rect.height) / PixelsPerUnit;
@@ -60,19 +63,12 @@ namespace UnityEngine.UI
         // Preferred size is the sprite's size (sliced and tiled: their borders, none on these sprites).
         float Preferred(bool aWidth)
         {
-            Sprite s = overrideSprite;
+            Sprite s = m_Sprite;
             if (s == null || m_Type == Type.Sliced || m_Type == Type.Tiled) return 0;
             return (aWidth ? s.rect.width : s.rect.height) / PixelsPerUnit;
         }
-        public virtual void CalculateLayoutInputHorizontal() { }
-        public virtual void CalculateLayoutInputVertical() { }
-        public virtual float minWidth => 0;
-        public virtual float preferredWidth => Preferred(true);
-        public virtual float flexibleWidth => -1;
-        public virtual float minHeight => 0;
-        public virtual float preferredHeight => Preferred(false);
-        public virtual float flexibleHeight => -1;
-        public virtual int layoutPriority => 0;
+        public override float preferredWidth => Preferred(true);
+        public override float preferredHeight => Preferred(false);
     }
 
     // Mask and RectMask2D clip raycasts of their children (and of the mask's own graphic) to their rect.
@@ -90,33 +86,21 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : UIBehaviour { }
 
-    // Sets its (root) Canvas's scaleFactor and referencePixelsPerUnit from the screen, as Unity's does on enable and each frame.
+    // Sets its (root) Canvas's scaleFactor and referencePixelsPerUnit from the screen, as Unity's does on enable and each frame,
+    // with Unity's defaults for what nothing sets here: scale factor 1, 100 pixels per unit, match 0 (width), points at 96 DPI.
     [RequireComponent(typeof(Canvas))]
     public class CanvasScaler : UIBehaviour
     {
         public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
         public enum ScreenMatchMode { MatchWidthOrHeight = 0, Expand = 1, Shrink = 2 }
-        public enum Unit { Centimeters, Millimeters, Inches, Points, Picas }
 
         [SerializeField] ScaleMode m_UiScaleMode;
-        [SerializeField] float m_ReferencePixelsPerUnit = 100;
-        [SerializeField] float m_ScaleFactor = 1;
         [SerializeField] Vector2 m_ReferenceResolution = new Vector2(800, 600);
         [SerializeField] ScreenMatchMode m_ScreenMatchMode;
-        [SerializeField] float m_MatchWidthOrHeight;
-        [SerializeField] Unit m_PhysicalUnit = Unit.Points;
-        [SerializeField] float m_FallbackScreenDPI = 96;
-        [SerializeField] float m_DefaultSpriteDPI = 96;
 
         public ScaleMode uiScaleMode { get => m_UiScaleMode; set => m_UiScaleMode = value; }
-        public float referencePixelsPerUnit { get => m_ReferencePixelsPerUnit; set => m_ReferencePixelsPerUnit = value; }
-        public float scaleFactor { get => m_ScaleFactor; set => m_ScaleFactor = Mathf.Max(0.01f, value); }
         public Vector2 referenceResolution { get => m_ReferenceResolution; set => m_ReferenceResolution = value; }
         public ScreenMatchMode screenMatchMode { get => m_ScreenMatchMode; set => m_ScreenMatchMode = value; }
-        public float matchWidthOrHeight { get => m_MatchWidthOrHeight; set => m_MatchWidthOrHeight = value; }
-        public Unit physicalUnit { get => m_PhysicalUnit; set => m_PhysicalUnit = value; }
-        public float fallbackScreenDPI { get => m_FallbackScreenDPI; set => m_FallbackScreenDPI = value; }
-        public float defaultSpriteDPI { get => m_DefaultSpriteDPI; set => m_DefaultSpriteDPI = Mathf.Max(1, value); }
 
         protected override void OnEnable() => Handle();
         protected virtual void Update() => Handle();
@@ -128,19 +112,13 @@ namespace UnityEngine.UI
             if (c == null || !c.isRootCanvas || c.renderMode == RenderMode.WorldSpace) return;
             switch (m_UiScaleMode)
             {
-                case ScaleMode.ConstantPixelSize: Set(m_ScaleFactor, m_ReferencePixelsPerUnit); break;
+                case ScaleMode.ConstantPixelSize: Set(1, 100); break;
                 case ScaleMode.ScaleWithScreenSize:
-                    Vector2 s = new Vector2(Screen.width, Screen.height);
-                    float tScale = m_ScreenMatchMode == ScreenMatchMode.Expand ? Mathf.Min(s.x / m_ReferenceResolution.x, s.y / m_ReferenceResolution.y)
-                        : m_ScreenMatchMode == ScreenMatchMode.Shrink ? Mathf.Max(s.x / m_ReferenceResolution.x, s.y / m_ReferenceResolution.y)
-                        : Mathf.Pow(2, Mathf.Lerp(Mathf.Log(s.x / m_ReferenceResolution.x, 2), Mathf.Log(s.y / m_ReferenceResolution.y, 2), m_MatchWidthOrHeight));
-                    Set(tScale, m_ReferencePixelsPerUnit);
+                    float x = Screen.width / m_ReferenceResolution.x, y = Screen.height / m_ReferenceResolution.y;
+                    Set(m_ScreenMatchMode == ScreenMatchMode.Expand ? Mathf.Min(x, y) : m_ScreenMatchMode == ScreenMatchMode.Shrink ? Mathf.Max(x, y) : x, 100);
                     break;
                 case ScaleMode.ConstantPhysicalSize:
-                    float tDpi = Screen.dpi == 0 ? m_FallbackScreenDPI : Screen.dpi;
-                    float tTarget = m_PhysicalUnit == Unit.Centimeters ? 2.54f : m_PhysicalUnit == Unit.Millimeters ? 25.4f
-                        : m_PhysicalUnit == Unit.Inches ? 1 : m_PhysicalUnit == Unit.Points ? 72 : 6;
-                    Set(tDpi / tTarget, m_ReferencePixelsPerUnit * tTarget / m_DefaultSpriteDPI);
+                    Set((Screen.dpi == 0 ? 96 : Screen.dpi) / 72, 100 * 72 / 96f);
                     break;
             }
         }

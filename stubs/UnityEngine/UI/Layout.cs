@@ -49,8 +49,6 @@ namespace UnityEngine.UI
         public static float GetPreferredSize(RectTransform rect, int axis) =>
             Mathf.Max(GetMinSize(rect, axis), GetLayoutProperty(rect, e => axis == 0 ? e.preferredWidth : e.preferredHeight, 0));
         public static float GetFlexibleSize(RectTransform rect, int axis) => GetLayoutProperty(rect, e => axis == 0 ? e.flexibleWidth : e.flexibleHeight, 0);
-        public static float GetPreferredWidth(RectTransform rect) => GetPreferredSize(rect, 0);
-        public static float GetPreferredHeight(RectTransform rect) => GetPreferredSize(rect, 1);
 
         internal static T[] Enabled<T>(Component c) => c == null ? new T[0] : c.GetComponents<T>().Where(x => Live(x)).ToArray();
     }
@@ -70,9 +68,6 @@ namespace UnityEngine.UI
             Calculate(layoutRoot, e => e.CalculateLayoutInputVertical());
             Control(layoutRoot, c => c.SetLayoutVertical());
         }
-
-        // Unity rebuilds on the next canvas update; the frame pass does it here.
-        public static void MarkLayoutForRebuild(RectTransform rect) { }
 
         static void Calculate(RectTransform rect, Action<ILayoutElement> aAction)
         {
@@ -120,7 +115,7 @@ namespace UnityEngine.UI
         static int Signature(RectTransform rect) { HashCode h = new HashCode(); Sign(rect, ref h); return h.ToHashCode(); }
         static void Sign(RectTransform rect, ref HashCode h)
         {
-            h.Add(rect.GetInstanceID()); h.Add(rect.rect.size); h.Add(rect.localScale);
+            h.Add(rect.GetInstanceID()); h.Add(rect.rect.size);
             h.Add(LayoutGroup.Ignored(rect));
             for (int axis = 0; axis < 2; axis++)
             {
@@ -205,14 +200,14 @@ namespace UnityEngine.UI
         }
 
         // Anchors the child to the parent's top-left and places it pos from that edge on the axis (size too when given).
-        protected void SetChildAlongAxis(RectTransform rect, int axis, float pos, float size = -1, float scaleFactor = 1)
+        protected void SetChildAlongAxis(RectTransform rect, int axis, float pos, float size = -1)
         {
             if (rect == null) return;
             rect.anchorMin = Vector2.up; rect.anchorMax = Vector2.up;
             Vector2 s = rect.sizeDelta, a = rect.anchoredPosition, p = rect.pivot;
             if (size >= 0) { if (axis == 0) s.x = size; else s.y = size; rect.sizeDelta = s; }
             else size = axis == 0 ? s.x : s.y;
-            if (axis == 0) a.x = pos + size * p.x * scaleFactor; else a.y = -pos - size * (1 - p.y) * scaleFactor;
+            if (axis == 0) a.x = pos + size * p.x; else a.y = -pos - size * (1 - p.y);
             rect.anchoredPosition = a;
         }
     }
@@ -222,16 +217,13 @@ namespace UnityEngine.UI
         [SerializeField] protected float m_Spacing;
         [SerializeField] protected bool m_ChildForceExpandWidth = true, m_ChildForceExpandHeight = true;
         [SerializeField] protected bool m_ChildControlWidth = true, m_ChildControlHeight = true;
-        [SerializeField] protected bool m_ChildScaleWidth, m_ChildScaleHeight;
         public float spacing { get => m_Spacing; set => m_Spacing = value; }
         public bool childForceExpandWidth { get => m_ChildForceExpandWidth; set => m_ChildForceExpandWidth = value; }
         public bool childForceExpandHeight { get => m_ChildForceExpandHeight; set => m_ChildForceExpandHeight = value; }
         public bool childControlWidth { get => m_ChildControlWidth; set => m_ChildControlWidth = value; }
         public bool childControlHeight { get => m_ChildControlHeight; set => m_ChildControlHeight = value; }
-        public bool childScaleWidth { get => m_ChildScaleWidth; set => m_ChildScaleWidth = value; }
-        public bool childScaleHeight { get => m_ChildScaleHeight; set => m_ChildScaleHeight = value; }
         internal override int Settings => HashCode.Combine(base.Settings, m_Spacing, m_ChildForceExpandWidth, m_ChildForceExpandHeight,
-            m_ChildControlWidth, m_ChildControlHeight, m_ChildScaleWidth, m_ChildScaleHeight);
+            m_ChildControlWidth, m_ChildControlHeight);
 
         void GetChildSizes(RectTransform child, int axis, bool controlSize, bool forceExpand, out float min, out float preferred, out float flexible)
         {
@@ -240,20 +232,16 @@ namespace UnityEngine.UI
             if (forceExpand) flexible = Mathf.Max(flexible, 1);
         }
 
-        float Scale(RectTransform child, int axis, bool useScale) => !useScale ? 1 : axis == 0 ? child.localScale.x : child.localScale.y;
-
         protected void CalcAlongAxis(int axis, bool isVertical)
         {
             float tPadding = axis == 0 ? padding.horizontal : padding.vertical;
-            bool tControl = axis == 0 ? m_ChildControlWidth : m_ChildControlHeight, tScale = axis == 0 ? m_ChildScaleWidth : m_ChildScaleHeight;
+            bool tControl = axis == 0 ? m_ChildControlWidth : m_ChildControlHeight;
             bool tExpand = axis == 0 ? m_ChildForceExpandWidth : m_ChildForceExpandHeight;
             float tMin = tPadding, tPreferred = tPadding, tFlexible = 0;
             bool tAlongOther = isVertical ^ (axis == 1);
             foreach (RectTransform child in rectChildren)
             {
                 GetChildSizes(child, axis, tControl, tExpand, out float min, out float preferred, out float flexible);
-                float f = Scale(child, axis, tScale);
-                min *= f; preferred *= f; flexible *= f;
                 if (tAlongOther)
                 {
                     tMin = Mathf.Max(min + tPadding, tMin);
@@ -269,7 +257,7 @@ namespace UnityEngine.UI
         protected void SetChildrenAlongAxis(int axis, bool isVertical)
         {
             float tSize = axis == 0 ? rectTransform.rect.width : rectTransform.rect.height;
-            bool tControl = axis == 0 ? m_ChildControlWidth : m_ChildControlHeight, tScale = axis == 0 ? m_ChildScaleWidth : m_ChildScaleHeight;
+            bool tControl = axis == 0 ? m_ChildControlWidth : m_ChildControlHeight;
             bool tExpand = axis == 0 ? m_ChildForceExpandWidth : m_ChildForceExpandHeight;
             float tAlign = GetAlignmentOnAxis(axis);
             float tPadding = axis == 0 ? padding.horizontal : padding.vertical;
@@ -279,11 +267,10 @@ namespace UnityEngine.UI
                 foreach (RectTransform child in rectChildren)
                 {
                     GetChildSizes(child, axis, tControl, tExpand, out float min, out float preferred, out float flexible);
-                    float f = Scale(child, axis, tScale);
                     float tRequired = Mathf.Clamp(tInner, min, flexible > 0 ? tSize : preferred);
-                    float tStart = GetStartOffset(axis, tRequired * f);
-                    if (tControl) SetChildAlongAxis(child, axis, tStart, tRequired, f);
-                    else SetChildAlongAxis(child, axis, tStart + (tRequired - (axis == 0 ? child.sizeDelta.x : child.sizeDelta.y)) * tAlign, -1, f);
+                    float tStart = GetStartOffset(axis, tRequired);
+                    if (tControl) SetChildAlongAxis(child, axis, tStart, tRequired);
+                    else SetChildAlongAxis(child, axis, tStart + (tRequired - (axis == 0 ? child.sizeDelta.x : child.sizeDelta.y)) * tAlign);
                 }
                 return;
             }
@@ -299,11 +286,10 @@ namespace UnityEngine.UI
             foreach (RectTransform child in rectChildren)
             {
                 GetChildSizes(child, axis, tControl, tExpand, out float min, out float preferred, out float flexible);
-                float f = Scale(child, axis, tScale);
                 float tChild = Mathf.Lerp(min, preferred, tLerp) + flexible * tFlexMultiplier;
-                if (tControl) SetChildAlongAxis(child, axis, tPos, tChild, f);
-                else SetChildAlongAxis(child, axis, tPos + (tChild - (axis == 0 ? child.sizeDelta.x : child.sizeDelta.y)) * tAlign, -1, f);
-                tPos += tChild * f + spacing;
+                if (tControl) SetChildAlongAxis(child, axis, tPos, tChild);
+                else SetChildAlongAxis(child, axis, tPos + (tChild - (axis == 0 ? child.sizeDelta.x : child.sizeDelta.y)) * tAlign);
+                tPos += tChild + spacing;
             }
         }
     }
@@ -326,22 +312,16 @@ namespace UnityEngine.UI
 
     public class GridLayoutGroup : LayoutGroup
     {
-        public enum Corner { UpperLeft = 0, UpperRight = 1, LowerLeft = 2, LowerRight = 3 }
-        public enum Axis { Horizontal = 0, Vertical = 1 }
         public enum Constraint { Flexible = 0, FixedColumnCount = 1, FixedRowCount = 2 }
-        [SerializeField] protected Corner m_StartCorner;
-        [SerializeField] protected Axis m_StartAxis;
         [SerializeField] protected Vector2 m_CellSize = new Vector2(100, 100);
         [SerializeField] protected Vector2 m_Spacing;
         [SerializeField] protected Constraint m_Constraint;
         [SerializeField] protected int m_ConstraintCount = 2;
-        public Corner startCorner { get => m_StartCorner; set => m_StartCorner = value; }
-        public Axis startAxis { get => m_StartAxis; set => m_StartAxis = value; }
         public Vector2 cellSize { get => m_CellSize; set => m_CellSize = value; }
         public Vector2 spacing { get => m_Spacing; set => m_Spacing = value; }
         public Constraint constraint { get => m_Constraint; set => m_Constraint = value; }
         public int constraintCount { get => m_ConstraintCount; set => m_ConstraintCount = Mathf.Max(1, value); }
-        internal override int Settings => HashCode.Combine(base.Settings, m_StartCorner, m_StartAxis, m_CellSize, m_Spacing, m_Constraint, m_ConstraintCount);
+        internal override int Settings => HashCode.Combine(base.Settings, m_CellSize, m_Spacing, m_Constraint, m_ConstraintCount);
 
         int Count => rectChildren.Count;
         int CellsThatFit(float aSize, float aPadding, float aCell, float aSpacing) =>
@@ -368,7 +348,7 @@ namespace UnityEngine.UI
             SetLayoutInputForAxis(tSpace, tSpace, -1, 1);
         }
 
-        // Horizontal pass sizes the cells; vertical pass places them.
+        // Horizontal pass sizes the cells; vertical pass places them, row by row from the upper left.
         public override void SetLayoutHorizontal()
         {
             foreach (RectTransform r in rectChildren) { r.anchorMin = Vector2.up; r.anchorMax = Vector2.up; r.sizeDelta = m_CellSize; }
@@ -384,27 +364,12 @@ namespace UnityEngine.UI
                 tX = CellsThatFit(rectTransform.rect.width, padding.horizontal, m_CellSize.x, m_Spacing.x);
                 tY = CellsThatFit(rectTransform.rect.height, padding.vertical, m_CellSize.y, m_Spacing.y);
             }
-            int tCornerX = (int)m_StartCorner % 2, tCornerY = (int)m_StartCorner / 2;
-            int tPerMain, tActualX, tActualY;
-            if (m_StartAxis == Axis.Horizontal)
-            {
-                tPerMain = tX;
-                tActualX = Mathf.Clamp(tX, 1, Count);
-                tActualY = Mathf.Clamp(tY, 1, Mathf.CeilToInt(Count / (float)tPerMain));
-            }
-            else
-            {
-                tPerMain = tY;
-                tActualY = Mathf.Clamp(tY, 1, Count);
-                tActualX = Mathf.Clamp(tX, 1, Mathf.CeilToInt(Count / (float)tPerMain));
-            }
+            int tActualX = Mathf.Clamp(tX, 1, Count), tActualY = Mathf.Clamp(tY, 1, Mathf.CeilToInt(Count / (float)tX));
             float tStartX = GetStartOffset(0, tActualX * m_CellSize.x + (tActualX - 1) * m_Spacing.x);
             float tStartY = GetStartOffset(1, tActualY * m_CellSize.y + (tActualY - 1) * m_Spacing.y);
             for (int i = 0; i < Count; i++)
             {
-                int x = m_StartAxis == Axis.Horizontal ? i % tPerMain : i / tPerMain, y = m_StartAxis == Axis.Horizontal ? i / tPerMain : i % tPerMain;
-                if (tCornerX == 1) x = tActualX - 1 - x;
-                if (tCornerY == 1) y = tActualY - 1 - y;
+                int x = i % tX, y = i / tX;
                 SetChildAlongAxis(rectChildren[i], 0, tStartX + (m_CellSize.x + m_Spacing.x) * x, m_CellSize.x);
                 SetChildAlongAxis(rectChildren[i], 1, tStartY + (m_CellSize.y + m_Spacing.y) * y, m_CellSize.y);
             }

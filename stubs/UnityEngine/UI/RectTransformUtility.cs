@@ -4,34 +4,10 @@ namespace UnityEngine
 {
     public static class RectTransformUtility
     {
-        internal static bool OnScreenCanvas(Transform t) => t.root.GetComponent<Canvas>() is Canvas c && c.renderMode != RenderMode.WorldSpace;
+        static bool OnScreenCanvas(Transform t) => t.root.GetComponent<Canvas>() is Canvas c && c.renderMode != RenderMode.WorldSpace;
 
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint) => RectangleContainsScreenPoint(rect, screenPoint, null);
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
-        {
-            if (rect == null) return false;
-            if (!OnScreenCanvas(rect) && cam != null)
-            {
-                Vector3[] c = new Vector3[4];
-                rect.GetWorldCorners(c);
-                Rect tScreen = Rect.MinMaxRect(float.MaxValue, float.MaxValue, float.MinValue, float.MinValue);
-                foreach (Vector3 w in c)
-                {
-                    Vector3 s = cam.WorldToScreenPoint(w);
-                    tScreen.xMin = Mathf.Min(tScreen.xMin, s.x); tScreen.yMin = Mathf.Min(tScreen.yMin, s.y);
-                    tScreen.xMax = Mathf.Max(tScreen.xMax, s.x); tScreen.yMax = Mathf.Max(tScreen.yMax, s.y);
-                }
-                return tScreen.Contains(screenPoint);
-            }
-            return ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out Vector2 tLocal) && rect.rect.Contains(tLocal);
-        }
-
-        public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
-        {
-            bool tHit = ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out Vector2 tLocal);
-            worldPoint = tHit ? rect.TransformPoint(tLocal) : Vector3.zero;
-            return tHit;
-        }
+        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam) =>
+            ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out Vector2 tLocal) && rect.rect.Contains(tLocal);
 
         // Where a ray into the screen meets the rect's plane, in the rect's local space.
         public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)

@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.UI.ScrollRect, following Unity's: dragging moves the content with the pointer (rubber band past the
-// edges when Elastic), LateUpdate applies elasticity/inertia/clamping, normalized positions come from content vs view bounds.
+// Stand-in for UnityEngine.UI.ScrollRect, following Unity's with its defaults (Elastic, elasticity 0.1, deceleration 0.135, scrollbars
+// shown while their axis is enabled): dragging moves the content with the pointer (rubber band past the edges), LateUpdate applies
+// elasticity/inertia, normalized positions come from content vs view bounds.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -9,18 +10,13 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
-        public enum MovementType { Unrestricted, Elastic, Clamped }
-        public enum ScrollbarVisibility { Permanent, AutoHide, AutoHideAndExpandViewport }
+        const float Elasticity = 0.1f, DecelerationRate = 0.135f;
         [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
 
         [SerializeField] RectTransform m_Content, m_Viewport;
         [SerializeField] bool m_Horizontal = true, m_Vertical = true;
-        [SerializeField] MovementType m_MovementType = MovementType.Elastic;
-        [SerializeField] float m_Elasticity = 0.1f;
         [SerializeField] bool m_Inertia = true;
-        [SerializeField] float m_DecelerationRate = 0.135f;
         [SerializeField] Scrollbar m_HorizontalScrollbar, m_VerticalScrollbar;
-        [SerializeField] ScrollbarVisibility m_HorizontalScrollbarVisibility, m_VerticalScrollbarVisibility;
         [SerializeField] ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 
         Vector2 m_PointerStartLocalCursor, m_ContentStartPosition, m_Velocity, m_PrevPosition;
@@ -31,46 +27,26 @@ namespace UnityEngine.UI
         public RectTransform viewport { get => m_Viewport; set => m_Viewport = value; }
         public bool horizontal { get => m_Horizontal; set => m_Horizontal = value; }
         public bool vertical { get => m_Vertical; set => m_Vertical = value; }
-        public MovementType movementType { get => m_MovementType; set => m_MovementType = value; }
-        public float elasticity { get => m_Elasticity; set => m_Elasticity = value; }
         public bool inertia { get => m_Inertia; set => m_Inertia = value; }
-        public float decelerationRate { get => m_DecelerationRate; set => m_DecelerationRate = value; }
-        public Scrollbar horizontalScrollbar { get => m_HorizontalScrollbar; set { Listen(m_HorizontalScrollbar, value, SetHorizontal); m_HorizontalScrollbar = value; } }
-        public Scrollbar verticalScrollbar { get => m_VerticalScrollbar; set { Listen(m_VerticalScrollbar, value, SetVertical); m_VerticalScrollbar = value; } }
-        public ScrollbarVisibility horizontalScrollbarVisibility { get => m_HorizontalScrollbarVisibility; set => m_HorizontalScrollbarVisibility = value; }
-        public ScrollbarVisibility verticalScrollbarVisibility { get => m_VerticalScrollbarVisibility; set => m_VerticalScrollbarVisibility = value; }
-        public ScrollRectEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public Vector2 velocity { get => m_Velocity; set => m_Velocity = value; }
+        public Scrollbar horizontalScrollbar => m_HorizontalScrollbar;
+        public Scrollbar verticalScrollbar => m_VerticalScrollbar;
+        public ScrollRectEvent onValueChanged => m_OnValueChanged;
+        public Vector2 velocity => m_Velocity;
         protected RectTransform viewRect => m_Viewport != null ? m_Viewport : (RectTransform)transform;
 
-        public Vector2 normalizedPosition { get => new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition); set { SetNormalizedPosition(value.x, 0); SetNormalizedPosition(value.y, 1); } }
+        public Vector2 normalizedPosition => new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition);
         public float horizontalNormalizedPosition { get => GetNormalizedPosition(0); set => SetNormalizedPosition(value, 0); }
         public float verticalNormalizedPosition { get => GetNormalizedPosition(1); set => SetNormalizedPosition(value, 1); }
-
-        void SetHorizontal(float v) => SetNormalizedPosition(v, 0);
-        void SetVertical(float v) => SetNormalizedPosition(v, 1);
-        void Listen(Scrollbar aOld, Scrollbar aNew, UnityAction<float> aCall)
-        {
-            if (!isActiveAndEnabled) return;
-            if (aOld != null) aOld.onValueChanged.RemoveListener(aCall);
-            if (aNew != null) aNew.onValueChanged.AddListener(aCall);
-        }
 
         protected override void OnEnable()
         {
             if (m_Content != null) { UpdateBounds(); UpdatePrevData(); }
-            if (m_HorizontalScrollbar != null) m_HorizontalScrollbar.onValueChanged.AddListener(SetHorizontal);
-            if (m_VerticalScrollbar != null) m_VerticalScrollbar.onValueChanged.AddListener(SetVertical);
         }
         protected override void OnDisable()
         {
-            if (m_HorizontalScrollbar != null) m_HorizontalScrollbar.onValueChanged.RemoveListener(SetHorizontal);
-            if (m_VerticalScrollbar != null) m_VerticalScrollbar.onValueChanged.RemoveListener(SetVertical);
             m_Dragging = false;
             m_Velocity = Vector2.zero;
         }
-
-        public virtual void StopMovement() => m_Velocity = Vector2.zero;
 
         public virtual void OnInitializePotentialDrag(PointerEventData eventData)
         {
@@ -99,11 +75,8 @@ namespace UnityEngine.UI
             Vector2 tPos = m_ContentStartPosition + tCursor - m_PointerStartLocalCursor;
             Vector2 tOffset = CalculateOffset(tPos - m_Content.anchoredPosition);
             tPos += tOffset;
-            if (m_MovementType == MovementType.Elastic)
-            {
-                if (tOffset.x != 0) tPos.x -= RubberDelta(tOffset.x, m_ViewBounds.size.x);
-                if (tOffset.y != 0) tPos.y -= RubberDelta(tOffset.y, m_ViewBounds.size.y);
-            }
+            if (tOffset.x != 0) tPos.x -= RubberDelta(tOffset.x, m_ViewBounds.size.x);
+            if (tOffset.y != 0) tPos.y -= RubberDelta(tOffset.y, m_ViewBounds.size.y);
             SetContentAnchoredPosition(tPos);
         }
 
@@ -128,55 +101,38 @@ namespace UnityEngine.UI
                 for (int axis = 0; axis < 2; axis++)
                 {
                     float tOff = axis == 0 ? tOffset.x : tOffset.y, v = axis == 0 ? m_Velocity.x : m_Velocity.y, p = axis == 0 ? tPos.x : tPos.y;
-                    if (m_MovementType == MovementType.Elastic && tOff != 0)
+                    if (tOff != 0)
                     {
-                        p = Mathf.SmoothDamp(p, p + tOff, ref v, m_Elasticity, Mathf.Infinity, dt);
+                        p = Mathf.SmoothDamp(p, p + tOff, ref v, Elasticity, Mathf.Infinity, dt);
                         if (Mathf.Abs(v) < 1) v = 0;
                     }
                     else if (m_Inertia)
                     {
-                        v *= Mathf.Pow(m_DecelerationRate, dt);
+                        v *= Mathf.Pow(DecelerationRate, dt);
                         if (Mathf.Abs(v) < 1) v = 0;
                         p += v * dt;
                     }
                     else v = 0;
                     if (axis == 0) { tPos.x = p; m_Velocity.x = v; } else { tPos.y = p; m_Velocity.y = v; }
                 }
-                if (m_MovementType == MovementType.Clamped) tPos += CalculateOffset(tPos - m_Content.anchoredPosition);
                 SetContentAnchoredPosition(tPos);
             }
             if (m_Dragging && m_Inertia && dt > 0)
                 m_Velocity = Vector2.Lerp(m_Velocity, (m_Content.anchoredPosition - m_PrevPosition) / dt, dt * 10);
             if (m_ViewBounds != m_PrevViewBounds || m_ContentBounds != m_PrevContentBounds || m_Content.anchoredPosition != m_PrevPosition)
             {
-                UpdateScrollbars(tOffset);
                 m_OnValueChanged.Invoke(normalizedPosition);
                 UpdatePrevData();
             }
-            ShowScrollbar(m_HorizontalScrollbar, m_HorizontalScrollbarVisibility, m_Horizontal, m_ContentBounds.size.x > m_ViewBounds.size.x + 0.01f);
-            ShowScrollbar(m_VerticalScrollbar, m_VerticalScrollbarVisibility, m_Vertical, m_ContentBounds.size.y > m_ViewBounds.size.y + 0.01f);
+            ShowScrollbar(m_HorizontalScrollbar, m_Horizontal);
+            ShowScrollbar(m_VerticalScrollbar, m_Vertical);
         }
 
         void UpdatePrevData() { m_PrevPosition = m_Content.anchoredPosition; m_PrevViewBounds = m_ViewBounds; m_PrevContentBounds = m_ContentBounds; }
 
-        static void ShowScrollbar(Scrollbar aBar, ScrollbarVisibility aVisibility, bool aEnabled, bool aNeeded)
+        static void ShowScrollbar(Scrollbar aBar, bool aShow)
         {
-            bool tShow = aVisibility == ScrollbarVisibility.Permanent ? aEnabled : aNeeded;
-            if (aBar != null && aBar.gameObject.activeSelf != tShow) aBar.gameObject.SetActive(tShow);
-        }
-
-        void UpdateScrollbars(Vector2 aOffset)
-        {
-            if (m_HorizontalScrollbar != null)
-            {
-                m_HorizontalScrollbar.size = m_ContentBounds.size.x > 0 ? Mathf.Clamp01((m_ViewBounds.size.x - Mathf.Abs(aOffset.x)) / m_ContentBounds.size.x) : 1;
-                m_HorizontalScrollbar.value = horizontalNormalizedPosition;
-            }
-            if (m_VerticalScrollbar != null)
-            {
-                m_VerticalScrollbar.size = m_ContentBounds.size.y > 0 ? Mathf.Clamp01((m_ViewBounds.size.y - Mathf.Abs(aOffset.y)) / m_ContentBounds.size.y) : 1;
-                m_VerticalScrollbar.value = verticalNormalizedPosition;
-            }
+            if (aBar != null && aBar.gameObject.activeSelf != aShow) aBar.gameObject.SetActive(aShow);
         }
 
         float GetNormalizedPosition(int axis)
@@ -239,7 +195,6 @@ namespace UnityEngine.UI
         Vector2 CalculateOffset(Vector2 delta)
         {
             Vector2 tOffset = Vector2.zero;
-            if (m_MovementType == MovementType.Unrestricted) return tOffset;
             Vector2 tMin = m_ContentBounds.min, tMax = m_ContentBounds.max;
             if (m_Horizontal)
             {
