@@ -423,9 +423,9 @@ public class TTGame : MonoBehaviour
         int win = 0;
         bool unlock = false;
 
-        // At max level 1 the result comes from round points, not board ownership, so a tied score
-        // counts as a loss.
-        if (GlobalValues.maxGameLevel == 1)
+        // At max level 1 with several rounds the result comes from round points, not board
+        // ownership, so a tied score counts as a loss.
+        if (GlobalValues.maxGameLevel == 1 && _victoriesToEnd != 1)
         {
             if (points[0] > points[1])
             {

@@ -190,7 +190,7 @@ public class TTPlayer : MonoBehaviour
                 var cardComp = card.GetComponent<TTCard>();
 
                 // At max level 1 the bot aims for slot 1 (slot 0 if it is not a bot) and falls
-                // back to slot 0 when that is occupied.
+                // back to the first empty slot when that is occupied.
                 if(GlobalValues.maxGameLevel == 1)
                 {
                     BoardSlot boardSlot;
@@ -211,7 +211,7 @@ public class TTPlayer : MonoBehaviour
                     }
                     else
                     {
-                        boardSlot = Game.boardSlots[0];
+                        boardSlot = Game.boardSlots.Find(aSlot => aSlot.Card == null);
                         bestMoves.Add(EvaluateMove(boardSlot, cardComp));
                     }
                     //Hasta aca

@@ -12,10 +12,10 @@ public class CardTests
 
     /// <summary>Signs in and opens the card game from the index (this sets the course grade the match plays at); who starts
     /// a match and the bot's moves are drawn from a fixed seed.</summary>
-    static PlayerRun ToMap()
+    static PlayerRun ToMap(string aUser = "alumno")
     {
         PlayerRun p = new PlayerRun(null, "--seed", "1");
-        p.SignIn();
+        p.SignIn(aUser);
         p.Do("swipe up");
         p.Do("click Juego de cartas");
         p.Expect("wait 2", "== map ==");
@@ -161,6 +161,28 @@ public class CardTests
         Assert.Contains("¡Perdiste!", p.Screen);
         p.Do("click Mazo");
         p.Expect("wait 1", "== deck ==");
+    }
+
+    /// <summary>A student whose only course is grade 1: the one-unit index finishes loading, and a match (grade-1 mode, the bot
+    /// aiming at slot 1) is decided by the board, with every card on an empty slot.</summary>
+    [Fact]
+    public void GradeOneStudentsIndexLoadsAndTheirMatchIsWonByTheBoard()
+    {
+        using PlayerRun p = new PlayerRun(null, "--seed", "1");
+        string s = p.SignIn("alumno1");
+        Assert.Contains("Cover: [img ccnn_course_1]", s);
+        Assert.DoesNotContain("Descargando contenidos", s);
+        p.Do("click Juego de cartas");
+        p.Expect("wait 2", "== map ==");
+        p.Do("click Rana");
+        p.Do("wait 2");
+        SkipTutorial(p);
+        Assert.True(Play(p) > 0);
+        s = p.Screen;
+        Assert.Contains("¡Ganaste!", s);
+        Assert.Contains("CardImage: [img card_13]", s);
+        p.Do("click Mapa");
+        Assert.Contains("Name: \"Búho\"", p.Do("wait 1"));
     }
 
     [Fact]

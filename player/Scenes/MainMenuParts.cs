@@ -21,10 +21,9 @@ public static partial class Scenes
         Transform tUnits = List(tContent, "Units", 20).transform;
         Transform tExtra = List(tContent, "Extra", 20).transform;
 
-        // Tall cover tiles: tiles load their cover on the scroll's value change, which comes only when the list outgrows the view.
         UnitButton tUnitPrefab = B.Prefab(() =>
         {
-            GameObject g = Row(null, "UnitButton", 640, "unit_tile");
+            GameObject g = Row(null, "UnitButton", 320, "unit_tile");
             UnitButton u = g.AddComponent<UnitButton>();
             GameObject tContentObj = B.Node("Content", g.transform);
             Image tMask = B.Image(tContentObj.transform, "Mask", "unit_mask");

@@ -20,7 +20,7 @@ namespace UnityEngine.UI
         [SerializeField] ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 
         Vector2 m_PointerStartLocalCursor, m_ContentStartPosition, m_Velocity, m_PrevPosition;
-        Bounds m_ContentBounds, m_ViewBounds, m_PrevContentBounds, m_PrevViewBounds;
+        Bounds m_ContentBounds, m_ViewBounds, m_PrevContentBounds, m_PrevViewBounds, m_ContentRect, m_PrevContentRect;
         bool m_Dragging;
 
         public RectTransform content { get => m_Content; set => m_Content = value; }
@@ -119,7 +119,7 @@ namespace UnityEngine.UI
             }
             if (m_Dragging && m_Inertia && dt > 0)
                 m_Velocity = Vector2.Lerp(m_Velocity, (m_Content.anchoredPosition - m_PrevPosition) / dt, dt * 10);
-            if (m_ViewBounds != m_PrevViewBounds || m_ContentBounds != m_PrevContentBounds || m_Content.anchoredPosition != m_PrevPosition)
+            if (m_ViewBounds != m_PrevViewBounds || m_ContentBounds != m_PrevContentBounds || m_ContentRect != m_PrevContentRect || m_Content.anchoredPosition != m_PrevPosition)
             {
                 m_OnValueChanged.Invoke(normalizedPosition);
                 UpdatePrevData();
@@ -128,7 +128,7 @@ namespace UnityEngine.UI
             ShowScrollbar(m_VerticalScrollbar, m_Vertical);
         }
 
-        void UpdatePrevData() { m_PrevPosition = m_Content.anchoredPosition; m_PrevViewBounds = m_ViewBounds; m_PrevContentBounds = m_ContentBounds; }
+        void UpdatePrevData() { m_PrevPosition = m_Content.anchoredPosition; m_PrevViewBounds = m_ViewBounds; m_PrevContentBounds = m_ContentBounds; m_PrevContentRect = m_ContentRect; }
 
         static void ShowScrollbar(Scrollbar aBar, bool aShow)
         {
@@ -158,13 +158,14 @@ namespace UnityEngine.UI
             UpdateBounds();
         }
 
-        // View and content bounds in the view's space; a content smaller than the view counts as the view's size (grown from
+        // View and content bounds in the view's space (the content's own rect is kept too: a list that grows or shrinks inside the view
+        // changes the value once); a content smaller than the view counts as the view's size (grown from
         // its pivot). (Unity's extra Clamped adjustment here has no effect, so it is left out.)
         protected void UpdateBounds()
         {
             Rect r = viewRect.rect;
             m_ViewBounds = new Bounds(r.center, r.size);
-            m_ContentBounds = GetBounds();
+            m_ContentBounds = m_ContentRect = GetBounds();
             if (m_Content == null) return;
             Vector3 tSize = m_ContentBounds.size, tCenter = m_ContentBounds.center;
             Vector2 tPivot = m_Content.pivot;
