@@ -223,4 +223,13 @@ public class CDragAndDropGame2 : GameManager {
             }
         }
     }
+
+    protected override void Update() {
+        // This game goes straight from Start to Playing.
+        if (_state == State.Start) {
+            SetState(State.Playing);
+        } else {
+            base.Update();
+        }
+    }
 }

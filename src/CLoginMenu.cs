@@ -58,6 +58,7 @@ public class CLoginMenu : MonoBehaviour
         if (Application.internetReachability == NetworkReachability.NotReachable)
         {
             Debug.Log("No connection!");
+            MainMenu.Inst.ShowNavBar(true);
             OnGetCourses();
         }
         else if (CConnection.LoggedIn)

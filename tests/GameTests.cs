@@ -143,6 +143,8 @@ public class GameTests
     public void J21_Dnd2FillsSlotsWithCopiesAndKeepsTheDecoyEmpty()
     {
         using PlayerRun p = PlayerRun.Game("dnd2");
+        // The HUD's pause shows the help again (the game left its start state).
+        p.TapTheGameHelpAway("click Pausa");
         Assert.Contains("Spawner(Clone): [img g_sack]\n    Picture: [img g_seed]", p.Screen);
         // A seed in the first furrow, one on the stone (the decoy), none in the second furrow: 1 right, 2 wrong.
         p.Do("drag Spawner(Clone)/Item(Clone) Slot(Clone)");

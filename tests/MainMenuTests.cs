@@ -104,6 +104,13 @@ public class MainMenuTests
             Assert.DoesNotContain("Iniciar sesión", s);
             p.Expect("click La Tierra y sus plantas", "Experimento");
             p.Do("click Cerrar");
+            // The tab bar shows offline too: options and search.
+            p.Expect("click Opciones", "Restablecer opciones");
+            p.Do("click Buscar");
+            p.Do("type SearchInput volcán");
+            p.Expect("wait 2", "Los volcanes - Pág. 05");
+            p.Do("click Unidades");
+            p.Do("wait 1");
             p.Do("swipe up");
             p.Do("click Juego de cartas");
             s = p.Do("wait 2");

@@ -29,6 +29,9 @@ public class TriviaTests
         using (PlayerRun p = new PlayerRun())
         {
             tDir = p.Dir;
+            // The main menu's first start wipes saved data: it runs first, as for a user.
+            p.Do("click Saltar");
+            p.Do("wait 1");
             p.Do("scene trivia");
             Assert.Equal(("1", "0", "5"), (p.ShownText("Level"), p.ShownText("Combo"), p.ShownText("Record")));
             for (int i = 1; i <= 10; i++)

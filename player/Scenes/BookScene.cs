@@ -122,7 +122,7 @@ public static partial class Scenes
                 B.On(b.onClick, s.GoToSection);
                 return s;
             }))
-            .Set("_extraButtons", new[] { Bk.Extra("teacher_guide", "Guía docente"), Bk.Extra("deepen", "Profundiza"), Bk.Extra("curiosity", "¿Sabías que?"), Bk.Extra("dialogue", "Diálogo") });
+            .Set("_extraButtons", new[] { Bk.Extra("teacher_guide", "Guía docente"), Bk.Extra("deepen", "Profundiza"), Bk.Extra("curiosity", "¿Sabías que?") });
 
         tClose.transform.SetAsLastSibling();
         UIElement tAfterSearch = B.Menu(tUI.transform, "AfterSearch");
