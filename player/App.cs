@@ -125,7 +125,7 @@ public class App : IDisposable
         int tSpace = aArg.StartsWith("\"") ? aArg.IndexOf('"', 1) + 1 : aArg.IndexOf(' ');
         string tTarget = (tSpace < 0 ? aArg : aArg.Substring(0, tSpace)).Trim('"');
         string tText = tSpace < 0 ? "" : aArg.Substring(tSpace + 1);
-        GameObject tObj = FindObject(tTarget) ?? throw new ArgumentException("nothing named " + tTarget);
+        GameObject tObj = FindObject(tTarget).obj ?? throw new ArgumentException("nothing named " + tTarget);
         TMP_InputField tTmp = tObj.GetComponentInParent<TMP_InputField>() ?? tObj.GetComponentInChildren<TMP_InputField>();
         InputField tInput = tObj.GetComponentInParent<InputField>() ?? tObj.GetComponentInChildren<InputField>();
         if (tTmp != null) { tTmp.text = tText; tTmp.onEndEdit.Invoke(tText); }
@@ -136,42 +136,58 @@ public class App : IDisposable
 
     // ---- finding what is on screen ----
 
-    /// <summary>A screen point: "x,y" pixels, or the centre of an object found by path or visible text.</summary>
+    /// <summary>A screen point: "x,y" pixels, or the centre of an object found by path or visible text (of its part on screen).</summary>
     Vector2 Find(string aTarget)
     {
         Match m = Regex.Match(aTarget, @"^(-?[\d.]+),(-?[\d.]+)$");
         if (m.Success) return new Vector2(float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture));
-        GameObject tObj = FindObject(aTarget) ?? throw new ArgumentException("nothing on screen is " + aTarget);
-        if (tObj.transform is RectTransform rt && tObj.GetComponentInParent<Canvas>() is Canvas c && c.renderMode != RenderMode.WorldSpace)
-        {
-            Vector3[] tCorners = new Vector3[4];
-            rt.GetWorldCorners(tCorners);
-            return (tCorners[0] + tCorners[2]) / 2;
-        }
-        return Camera.main.WorldToScreenPoint(tObj.transform.position);
+        var t = FindObject(aTarget);
+        if (t.obj == null) throw new ArgumentException("nothing on screen is " + aTarget);
+        return t.shown is Rect r ? r.center : (Vector2)Camera.main.WorldToScreenPoint(t.obj.transform.position);
     }
 
-    /// <summary>An active object whose path ends with aTarget, else one showing aTarget as text (exact, then contained).</summary>
-    public GameObject FindObject(string aTarget)
+    /// <summary>An object on screen whose path ends with aTarget, else one showing aTarget as text (exact, then contained).</summary>
+    public (GameObject obj, string path, string text, Rect? shown) FindObject(string aTarget)
     {
-        List<(GameObject obj, string path, string text)> tShown = Visible().ToList();
-        return tShown.FirstOrDefault(v => v.path == aTarget || v.path.EndsWith("/" + aTarget)).obj
-            ?? tShown.LastOrDefault(v => string.Equals(v.text, aTarget, StringComparison.OrdinalIgnoreCase)).obj
-            ?? tShown.LastOrDefault(v => v.text != null && v.text.IndexOf(aTarget, StringComparison.OrdinalIgnoreCase) >= 0).obj;
+        var tShown = Visible().ToList();
+        var t = tShown.FirstOrDefault(v => v.path == aTarget || v.path.EndsWith("/" + aTarget));
+        if (t.obj == null) t = tShown.LastOrDefault(v => string.Equals(v.text, aTarget, StringComparison.OrdinalIgnoreCase));
+        if (t.obj == null) t = tShown.LastOrDefault(v => v.text != null && v.text.IndexOf(aTarget, StringComparison.OrdinalIgnoreCase) >= 0);
+        return t;
     }
 
-    static IEnumerable<(GameObject obj, string path, string text)> Visible()
+    static IEnumerable<(GameObject obj, string path, string text, Rect? shown)> Visible()
     {
         foreach (GameObject tRoot in Engine.RootObjects())
-            foreach (var v in Visible(tRoot, tRoot.name)) yield return v;
+            foreach (var v in Visible(tRoot, tRoot.name, ScreenRect())) yield return v;
     }
 
-    static IEnumerable<(GameObject, string, string)> Visible(GameObject aObj, string aPath)
+    static IEnumerable<(GameObject, string, string, Rect?)> Visible(GameObject aObj, string aPath, Rect aClip)
     {
         if (!aObj.activeInHierarchy || Hidden(aObj)) yield break;
-        yield return (aObj, aPath, TextOf(aObj));
+        if (!Outside(aObj, ref aClip, out Rect? tShown)) yield return (aObj, aPath, TextOf(aObj), tShown);
         foreach (Transform t in aObj.transform)
-            foreach (var v in Visible(t.gameObject, aPath + "/" + t.name)) yield return v;
+            foreach (var v in Visible(t.gameObject, aPath + "/" + t.name, aClip)) yield return v;
+    }
+
+    static Rect ScreenRect() => new Rect(0, 0, Screen.width, Screen.height);
+    static Rect MinMax(float x0, float y0, float x1, float y1) => new Rect(x0, y0, x1 - x0, y1 - y0);
+
+    /// <summary>True for a screen UI object whose rect lies wholly outside aClip (the screen, narrowed by each Mask or
+    /// RectMask2D above it); aShown is the part of a UI object's rect within aClip, and an enabled mask narrows aClip to it
+    /// for what lies under it.</summary>
+    static bool Outside(GameObject aObj, ref Rect aClip, out Rect? aShown)
+    {
+        aShown = null;
+        if (!(aObj.transform is RectTransform rt) || !(aObj.GetComponentInParent<Canvas>() is Canvas c) || c.renderMode == RenderMode.WorldSpace) return false;
+        Vector3[] k = new Vector3[4];
+        rt.GetWorldCorners(k);
+        Rect r = MinMax(k.Min(v => v.x), k.Min(v => v.y), k.Max(v => v.x), k.Max(v => v.y));
+        Rect tShown = MinMax(Mathf.Max(r.xMin, aClip.xMin), Mathf.Max(r.yMin, aClip.yMin), Mathf.Min(r.xMax, aClip.xMax), Mathf.Min(r.yMax, aClip.yMax));
+        bool tOutside = r.xMax <= aClip.xMin || r.xMin >= aClip.xMax || r.yMax <= aClip.yMin || r.yMin >= aClip.yMax;
+        aShown = tShown;
+        if (aObj.GetComponent<Mask>() is Mask m && m.enabled || aObj.GetComponent<RectMask2D>() is RectMask2D m2 && m2.enabled) aClip = tShown;
+        return tOutside;
     }
 
     static bool Hidden(GameObject aObj)
@@ -193,12 +209,12 @@ public class App : IDisposable
 
     // ---- the screen (the renderer's stand-in) ----
 
-    /// <summary>The active objects that show something, indented by hierarchy, then any new errors.</summary>
+    /// <summary>The active objects that show something on screen, indented by hierarchy, then any new errors.</summary>
     public string Show()
     {
         StringBuilder s = new StringBuilder();
         s.Append("== ").Append(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name).Append(" ==\n");
-        foreach (GameObject tRoot in Engine.RootObjects()) Print(tRoot, 0, s);
+        foreach (GameObject tRoot in Engine.RootObjects()) Print(tRoot, 0, s, ScreenRect());
         for (; _errorsPrinted < Engine.Errors.Count; _errorsPrinted++) s.Append("!! ").Append(Engine.Errors[_errorsPrinted].Split('\n')[0]).Append('\n');
         foreach (string u in Engine.OpenedUrls) s.Append("(opened ").Append(u).Append(")\n");
         if (Engine.QuitRequested) s.Append("(quit)\n");
@@ -206,12 +222,12 @@ public class App : IDisposable
         return s.ToString();
     }
 
-    static void Print(GameObject aObj, int aDepth, StringBuilder s)
+    static void Print(GameObject aObj, int aDepth, StringBuilder s, Rect aClip)
     {
         if (!aObj.activeInHierarchy || Hidden(aObj)) return;
-        string tShows = Shows(aObj);
+        string tShows = Outside(aObj, ref aClip, out _) ? "" : Shows(aObj);
         if (tShows.Length > 0) { s.Append(' ', aDepth * 2).Append(aObj.name).Append(':').Append(tShows).Append('\n'); aDepth++; }
-        foreach (Transform t in aObj.transform) Print(t.gameObject, aDepth, s);
+        foreach (Transform t in aObj.transform) Print(t.gameObject, aDepth, s, aClip);
     }
 
     /// <summary>How far a picture is turned (whole degrees, counter-clockwise), if at all.</summary>

@@ -50,6 +50,8 @@ public class BookTests
         // Scrolling the icons two to the left selects the one then centred.
         p.Do("drag 6 4");
         p.Expect("wait 1", "PageNumber: \"7 / 7\"");
+        // Page 6, beside the pager's viewport, is not on screen.
+        Assert.DoesNotContain("Vocabulario", p.Screen);
         p.Expect("click Menú", "Label: \"Exploración\"");
         p.Do("click Exploración");
         p.Expect("wait 1", "PageNumber: \"4 / 7\"");
@@ -161,8 +163,11 @@ public class BookTests
         p.Do("click Desafíos");
         p.Expect("wait 2", "Name: \"Completa la palabra\"\n  Star1: [img star]\n  Star2: [img star]\n  Star3: [img star]");
         Assert.Contains("Name: \"Elige la respuesta\"\n  Star1: [img star]\n  Star2: [img star]\n  Star3: [img star_empty]", p.Screen);
-        Assert.Contains("Name: \"Memoria\"\n  Star1: [img star_empty]", p.Screen);
         Assert.Contains("UnitStar1: [img star_empty]", p.Screen);
+        // A game below the list's bottom edge is neither shown nor found until the list is dragged up.
+        Assert.DoesNotContain("Memoria", p.Screen);
+        p.Expect("click Memoria", "nothing on screen is Memoria");
+        p.Expect("drag 540,500 540,1200", "Name: \"Memoria\"\n  Star1: [img star_empty]");
         p.Expect("click Jugar", "== fill ==");
         p.Expect("wait 2", "Clue: \"De ella nace una planta nueva.\"");
     }
