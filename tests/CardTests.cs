@@ -12,10 +12,10 @@ public class CardTests
 
     /// <summary>Signs in and opens the card game from the index (this sets the course grade the match plays at); who starts
     /// a match and the bot's moves are drawn from a fixed seed.</summary>
-    static PlayerRun ToMap(string aUser = "alumno")
+    static PlayerRun ToMap()
     {
         PlayerRun p = new PlayerRun(null, "--seed", "1");
-        p.SignIn(aUser);
+        p.SignIn();
         p.Do("swipe up");
         p.Do("click Juego de cartas");
         p.Expect("wait 2", "== map ==");
