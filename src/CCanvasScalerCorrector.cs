@@ -98,6 +98,15 @@ public class CCanvasScalerCorrector : MonoBehaviour
         StartCoroutine(CheckScale());
     }
 
+    private void OnDestroy()
+    {
+        // The fade texture is made at run time, so it goes with this component.
+        if(_fgColor != null)
+        {
+            Destroy(_fgColor);
+        }
+    }
+
     private IEnumerator CheckScale()
     {
         Adjusting = true;

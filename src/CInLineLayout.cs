@@ -161,11 +161,11 @@ public class CInLineLayout : MonoBehaviour {
                 direction *= -1;
             }
             Debug.Log(_padding);
-            offset = Vector2.right * _padding.right - Vector2.up * _padding.top;
+            offset = Vector2.right * _padding.left - Vector2.up * _padding.top;
         }
         else if (_alignment == TextAnchor.LowerLeft)
         {
-            offset = Vector2.right * _padding.right + Vector2.up * _padding.bottom;
+            offset = Vector2.right * _padding.left + Vector2.up * _padding.bottom;
         }
         else if (_alignment == TextAnchor.MiddleLeft)
         {
@@ -218,6 +218,7 @@ public class CInLineLayout : MonoBehaviour {
 
         _sizes = new Vector2[_transform.childCount];
         _positions = new Vector2[_transform.childCount];
+        int tActive = 0;
 
         for (int i = 0; i < _transform.childCount; i++)
         {
@@ -253,11 +254,12 @@ public class CInLineLayout : MonoBehaviour {
                     offset = child.anchoredPosition + Vector2.Scale(child.sizeDelta, direction) + direction * _spacing;
                 }
 
+                // Only active children record their sizes, so hidden ones add nothing to the
+                // total size below.
+                _sizes[i] = child.sizeDelta;
+                _positions[i] = child.anchoredPosition;
+                ++tActive;
             }
-            // Inactive children still record their sizes, so they count toward the total size
-            // below.
-            _sizes[i] = child.sizeDelta;
-            _positions[i] = child.anchoredPosition;
         }
 
         Vector2 sizeDelta = Vector2.zero;
@@ -273,9 +275,8 @@ public class CInLineLayout : MonoBehaviour {
                 }
                 sizeDelta.x += size.x;
             }
-            // Spacing counts every gap between recorded children, including inactive ones; with no
-            // children it adds minus one spacing.
-            sizeDelta.x += _spacing * (_sizes.Length - 1);
+            // Spacing counts the gaps between active children only.
+            sizeDelta.x += _spacing * Mathf.Max(tActive - 1, 0);
         }
         else
         {
@@ -288,7 +289,7 @@ public class CInLineLayout : MonoBehaviour {
                 }
                 sizeDelta.y += size.y;
             }
-            sizeDelta.y += _spacing * (_sizes.Length - 1);
+            sizeDelta.y += _spacing * Mathf.Max(tActive - 1, 0);
         }
 
         // With the force-expand flags off, the current size on that axis is kept instead of the

@@ -127,7 +127,7 @@ public class CPaginator : MonoBehaviour
                 if(CTouchInputControl.GetOneTouchDown()) // pointer down
                 {
                     // Stores the scaled position even when the touch falls on an obstruction;
-                    // SLIDING later measures deltas from this value.
+                    // SAMPLING renews it when it hands over to SLIDING.
                     GetTouchPos(out _prevTouchPos);
                     if(PointerOn(CTouchInputControl.GetOneTouchPos()))
                     {
@@ -164,9 +164,11 @@ public class CPaginator : MonoBehaviour
                     Vector2 shift = CTouchInputControl.GetOneTouchPos() - _origin;
                     if(Mathf.Abs(shift.x) > Mathf.Abs(shift.y))
                     {
-						// Vertical motion is dropped so the content only moves sideways.
+						// Vertical motion is dropped so the content only moves sideways; the shift is
+						// scaled to canvas units and SLIDING counts on from the finger's position now.
 						shift.y = 0;
-						_content.anchoredPosition += shift;
+						_content.anchoredPosition += shift * _ratio;
+						GetTouchPos(out _prevTouchPos);
 
 						// LeftBorder is the offset of the last page (most negative), RightBorder
 						// that of page 0, so the content never scrolls past either end.

@@ -36,9 +36,8 @@ public class ConditionalMargins : MonoBehaviour
 
         if (_bottomMargin != null)
         {
-            // The bottom inset uses the margin's width, not its height.
-            float offset = _bottomMargin.rect.width + _offsetMin.y;
-            _transform.offsetMin = new Vector2(_transform.offsetMin.x, -offset);
+            float offset = _bottomMargin.rect.height + _offsetMin.y;
+            _transform.offsetMin = new Vector2(_transform.offsetMin.x, offset);
         }
 
         if (_leftMargin != null)

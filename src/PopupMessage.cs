@@ -10,6 +10,8 @@ public class PopupMessage : MonoBehaviour
 	[SerializeField] private GameObject _msgPrefab;
 	private Transform _message;
 	private bool _shown = false;
+	// The show (with its auto-hide wait) or hide coroutine last started.
+	private Coroutine _routine;
 	[SerializeField] private float _popupTime = 0.3f;
 	[SerializeField] private float _autoHideTime = 10f;
 
@@ -37,7 +39,12 @@ public class PopupMessage : MonoBehaviour
 	{
 		if (!_shown)
 		{
-			StartCoroutine(ShowCoroutine());
+			// Stops a grow still running or a hide, so one show and one auto-hide run.
+			if (_routine != null)
+			{
+				StopCoroutine(_routine);
+			}
+			_routine = StartCoroutine(ShowCoroutine());
 		}
 	}
 
@@ -45,7 +52,11 @@ public class PopupMessage : MonoBehaviour
 	{
 		if (_shown)
 		{
-			StartCoroutine(HideCoroutine());
+			// Cleared at once, so more taps or the auto-hide start no second hide; the stop drops
+			// a pending auto-hide, which would otherwise hide the next message early.
+			_shown = false;
+			StopCoroutine(_routine);
+			_routine = StartCoroutine(HideCoroutine());
 		}
 	}
 
@@ -86,7 +97,6 @@ public class PopupMessage : MonoBehaviour
 		}
 		// The message stays active at scale zero after hiding.
 		_message.localScale = Vector3.zero;
-		_shown = false;
 		yield break;
 	}
 }

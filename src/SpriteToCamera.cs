@@ -54,6 +54,11 @@ public class SpriteToCamera : MonoBehaviour {
 	
 	private void UpdateSize()
 	{
+		// Without a camera (as Update allows) there is nothing to fit to.
+		if(_cam == null)
+		{
+			return;
+		}
 		_cachedSize = transform.localScale;
 		float tScreenWidth = _cam.orthographicSize * Screen.width / Screen.height;
 		if(_adjustWidth)

@@ -39,6 +39,9 @@ public class BookTests
         p.Expect("wait 1", "PageNumber: \"3 / 7\"");
         p.Do("swipe left");
         p.Expect("wait 1", "PageNumber: \"4 / 7\"");
+        // A drag over less than 0.3 of the screen's width (300 of 1080 px) springs back to the page.
+        p.Do("drag 700,1000 400,1000");
+        p.Expect("wait 1", "PageNumber: \"4 / 7\"");
         p.Do("click PreviousPage");
         p.Expect("wait 1", "PageNumber: \"3 / 7\"");
         p.Do("key LeftArrow");
