@@ -141,11 +141,11 @@ public class COptions
         if (tKey == DATA_PATH)
         {
             dataPath = tValue;
-            // A path whose root drive does not exist falls back to the data folder.
+            // An empty path, or one whose root drive does not exist, falls back to the default.
             string tRootPath = string.IsNullOrEmpty(dataPath.Trim()) ? string.Empty : Path.GetPathRoot(dataPath);
             if (string.IsNullOrEmpty(dataPath.Trim()) || !Directory.Exists(tRootPath))
             {
-                dataPath = Application.dataPath;
+                dataPath = Application.persistentDataPath;
             }
         }
     }

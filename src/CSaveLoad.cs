@@ -57,6 +57,12 @@ public static class CSaveLoad
                 string tBackupFileLocation = tPath + "~";
                 MoveFile (tPath, tBackupFileLocation);
                 return new SaveLoadHandle { hasError = true, error = SaveLoadHandle.Error.SerializationError };
+            } catch (InvalidCastException) {
+                Debug.LogWarning ("InvalidCastException: Moving old file");
+                tFileStream.Close ();
+                string tBackupFileLocation = tPath + "~";
+                MoveFile (tPath, tBackupFileLocation);
+                return new SaveLoadHandle { hasError = true, error = SaveLoadHandle.Error.SerializationError };
             }
         }
         return new SaveLoadHandle { hasError = true, error = SaveLoadHandle.Error.FileNotFound };

@@ -360,7 +360,7 @@ public class MainMenu : MonoBehaviour {
     public void ShowUpdatePopup()
     {
         // Delay to make sure all the asynchronous network calls that need online connectivity from other scripts (Eg. StudentsMenu.GetStudentResults; CCourseRetriever.InitiateDownload) were done.        
-        GlobalValues.ExecuteAfterTime(() => confirmMenu.Show(_confirmUpdateAppText, GoToUpdatePage, "Sí", "No", false), updatePopupDelay);
+        GlobalValues.ExecuteAfterTime(() => Inst.confirmMenu.Show(_confirmUpdateAppText, GoToUpdatePage, "Sí", "No", false), updatePopupDelay);
     }
 
     private void GoToUpdatePage(bool aValue)
@@ -372,10 +372,16 @@ public class MainMenu : MonoBehaviour {
     }
 
     /// <summary>
-    /// The Android URL is returned on every platform.
+    /// The store's URL on Android and iOS, the download page on every other platform.
     /// </summary>
     private string GetUpdateUrl()
     {
+#if UNITY_ANDROID
         return androidUpdateUrl;
+#elif UNITY_IOS
+        return iosUpdateUrl;
+#else
+        return standaloneUpdateUrl;
+#endif
     }
 }

@@ -282,7 +282,7 @@ public class SaveData
         }
 
         public void setVocabularyData(int id, VocabularyData data) {
-            int i = vocabulary.FindIndex(v => v.id == id);
+            int i = Vocabulary.FindIndex(v => v.id == id);
             if (i >= 0) {
                 Vocabulary[i] = data;
             } else {
@@ -303,7 +303,7 @@ public class SaveData
             {
                 cleared = cleared,
                 seenOnce = seenOnce,
-                vocabulary = vocabulary,
+                vocabulary = new List<VocabularyData>(Vocabulary),
                 timeSpent = timeSpent
             };
         }

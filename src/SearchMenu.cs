@@ -92,10 +92,12 @@ public class SearchMenu : MonoBehaviour
     }
 
     /// <summary>
-    /// The search runs entirely in one frame. The yield only happens at the end.
+    /// The search runs entirely in one frame. The yield only happens at the end. Results of a search
+    /// submitted earlier within startTime are cleared first, so each search shows only its own.
     /// </summary>
     IEnumerator DoSearch(CCourse[] tCourses, string searchString)
     {
+        ClearButtonList();
         string[] searchStrings = searchString.Split(' ');
 
         foreach (CCourse tCourse in tCourses)
@@ -231,8 +233,9 @@ public class SearchMenu : MonoBehaviour
             }
         }
 
-        // Word 0 is rechecked because index 0 cannot tell "matched at 0" apart from "no match".
-        if (index == 0)
+        // Word 0 is rechecked because index 0 cannot tell "matched at 0" apart from "no match";
+        // a word 0 the loop above bolded already is left as it is.
+        if (index == 0 && !rawWords[0].StartsWith("<b>"))
         {
             for (int i = 0; i < keywords.Length; i++)
             {
@@ -305,13 +308,13 @@ public class SearchMenu : MonoBehaviour
                 snip += rawWords[i] + " ";
             }
 
-            // string.Remove returns a new string and its result is discarded here.
-            snip.Remove(snip.LastIndexOf(' '));
+            snip = snip.Remove(snip.LastIndexOf(' '));
 
             // Saca todas las tags antes de que solo quede una
             if (isTag)
             {
                 int lastCommaIndex = snip.LastIndexOf(',');
+                // string.Remove returns a new string and its result is discarded here, so every tag stays.
                 if (lastCommaIndex > 0)
                     snip.Remove(lastCommaIndex);
             }

@@ -15,8 +15,8 @@ public class SplashScreen : MonoBehaviour {
 	private IEnumerator Start()
 	{
 		_operation = SceneManager.LoadSceneAsync(_mainScene);
-		yield return null;
 		_operation.allowSceneActivation = false;
+		yield return null;
 	}
 	
 	private void Update()

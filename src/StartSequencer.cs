@@ -15,7 +15,10 @@ public class StartSequencer : MonoBehaviour {
 	{
 		for(int i=0; i<_objects.Length; i++)
 		{
-			_objects[i].SetActive(false);
+			if(_objects[i] != null)
+			{
+				_objects[i].SetActive(false);
+			}
 		}
 		StartCoroutine( AwakeSequence() );
 	}
@@ -30,7 +33,10 @@ public class StartSequencer : MonoBehaviour {
 			{
 				Debug.LogError("The object "+i+" is null");
 			}
-			tObj.SetActive(true);
+			else
+			{
+				tObj.SetActive(true);
+			}
 			yield return null;
 		}
 		StartCoroutine( StartSequence() );

@@ -40,7 +40,7 @@ public class StudentLine : MonoBehaviour {
         Score.text = string.Empty + profile.activities_played + "/" + profile.total_stars / 3;
 
         // La máscara -puesta en false en inspector- es la cantidad de estrellas llenas
-        StarFullMask.sizeDelta = new Vector2(startDelta.x, startDelta.y * ((float)profile.earned_stars / (float)profile.total_stars));
+        StarFullMask.sizeDelta = new Vector2(startDelta.x, profile.total_stars == 0 ? 0 : startDelta.y * ((float)profile.earned_stars / (float)profile.total_stars));
 
         this.profile = profile;
         Name.text = textTemplate.Replace("<nombre>", profile.first_name).Replace("<apellido>", profile.last_name);

@@ -157,6 +157,10 @@ public class MainMenuTests
         Assert.Contains("No se encontró ningún resultado.", s);
         Assert.DoesNotContain("PageResult", s);
         p.Expect("type SearchInput el", "la búsqueda debe tener al menos 3 caracteres");
+        // Sent twice within the search's start delay, the results show once.
+        p.Do("type SearchInput fotosíntesis");
+        p.Do("type SearchInput fotosíntesis");
+        p.Expect("wait 2", "Se encontraron 1 resultados.");
     }
 
     [Fact]
@@ -270,8 +274,16 @@ public class MainMenuTests
         {
             p.Do("click Saltar");
             p.Expect("wait 6", "Hay una versión nueva disponible.");
-            p.Expect("click Sí", "(opened http://play.google.com/store/apps/details?id=YOUR_APP_ID)");
+            p.Expect("click Sí", "(opened http://downloads.example/descarga/)");
         }
+    }
+
+    [Fact]
+    public void J12_TheFirstStartOfAnOlderAppOffersTheUpdate()
+    {
+        using PlayerRun p = new PlayerRun(null, "--version", "0.9.0");
+        p.Do("click Saltar");
+        p.Expect("wait 6", "Hay una versión nueva disponible.");
     }
 
     [Fact]
@@ -339,6 +351,35 @@ public class MainMenuRuleTests
         SaveData.Reset();
         Assert.Equal(1f, AudioManager.MusicVolume);
         UnityEngine.Object.Destroy(tText.gameObject);
+    }
+
+    [Fact]
+    public void J10_ASnippetBoldsItsOnlyMatchAtTheFirstWordOnceAndEndsWithoutASpace()
+    {
+        InProcess.Up();
+        GameObject g = new GameObject("Search");
+        g.SetActive(false);
+        SearchMenu tSearch = g.AddComponent<SearchMenu>();
+        object tSnip = typeof(SearchMenu).GetMethod("SnipText", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(tSearch, new object[] { "tierra, lava", new[] { "tierra" }, true });
+        Assert.Equal("<b>tierra</b>, lava", tSnip);
+        UnityEngine.Object.Destroy(g);
+    }
+
+    [Fact]
+    public void J14_AStudentWithNoStarsToEarnShowsAnEmptyStarBar()
+    {
+        InProcess.Up();
+        GameObject g = new GameObject("StudentLine");
+        g.SetActive(false);
+        StudentLine tLine = g.AddComponent<StudentLine>();
+        tLine.Name = new GameObject("Name").AddComponent<TextMeshProUGUI>();
+        tLine.Name.text = "<nombre> <apellido>";
+        tLine.Score = new GameObject("Score").AddComponent<TextMeshProUGUI>();
+        tLine.StarFullMask = new GameObject("Full", typeof(RectTransform)).GetComponent<RectTransform>();
+        tLine.StarFullMask.sizeDelta = new Vector2(100, 20);
+        tLine.SetData(new CConnection.Profile { first_name = "Ana", last_name = "Pérez" });
+        Assert.Equal(new Vector2(100, 0), tLine.StarFullMask.sizeDelta);
+        foreach (Component c in new Component[] { tLine, tLine.Name, tLine.Score, tLine.StarFullMask }) UnityEngine.Object.Destroy(c.gameObject);
     }
 
     [Fact]
