@@ -164,7 +164,7 @@ public class CGameSave
                 }
             }
         }
-        return false;
+        return tPlayedGames >= aNumOfGames;
     }
 
     public static void UploadGameScore(int unit, int game, int stars, int score)

@@ -400,6 +400,7 @@ public class GameManager : MonoBehaviour
 	{
         if (_state == State.Pause)     // Hide help screen, go back to play state            
         {
+            GameUI.Inst.HideHelpScreen();
             SetState(State.Playing);
             return true;
         }

@@ -205,7 +205,7 @@ public class GameUI: MonoBehaviour
         rtransform.anchorMin = Vector3.zero;
         rtransform.anchorMax = Vector3.one;
         rtransform.offsetMin = Vector3.zero;
-        rtransform.offsetMax = Vector3.one;
+        rtransform.offsetMax = Vector3.zero;
         // index is matched against the card id, not a position in the pool; First throws if no
         // card has that id.
         var cardData = GlobalValues.Inst.GetCardData().pool.First(c=>c.id == index);

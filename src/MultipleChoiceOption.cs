@@ -36,6 +36,7 @@ public class MultipleChoiceOption : MonoBehaviour {
 
     public void Highlight(Color aColor) {
         image.sprite = SelectedSprite;
+        image.color = aColor;
     }
 
     public void Restore() {

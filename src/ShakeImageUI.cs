@@ -66,6 +66,7 @@ public class ShakeImageUI : MonoBehaviour {
         {
             elapsed = 0;
             isFeedbackActive = true;
+            originalColor = image.color;
 			if (shake)
 			{
 				StartShake();

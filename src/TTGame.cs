@@ -393,8 +393,8 @@ public class TTGame : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns 1 if player 1 owns more than half the slots, -1 if fewer, 0 if exactly half. Integer
-    /// division makes 0 impossible on nine slots: 5 or more gives 1, 4 or fewer gives -1.
+    /// Returns 1 if player 1 owns more than half the slots, -1 if fewer, 0 if exactly half. On nine
+    /// slots 0 cannot happen: 5 or more gives 1, 4 or fewer gives -1.
     /// </summary>
     private int CheckVictory()
     {
@@ -402,11 +402,11 @@ public class TTGame : MonoBehaviour
 
         int victory = 0;
 
-        if (player1Count > boardSlots.Count / 2)
+        if (player1Count > boardSlots.Count / 2f)
         {
             victory = 1;
         }
-        else if (player1Count < boardSlots.Count / 2)
+        else if (player1Count < boardSlots.Count / 2f)
         {
             victory = -1;
         }

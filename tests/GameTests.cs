@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class GameTests
@@ -176,5 +178,60 @@ public class GameAnalyticsTests
         Assert.Matches("^progression Start activity_gameID 5 activity_unitID \\d+$", tEvents[0]);
         Assert.Equal("design activity_gameID  5", tEvents[1]);
         Assert.Matches("^progression Complete activity_gameID 5 activity_unitID \\d+ 3$", tEvents[3]);
+    }
+}
+
+/// <summary>What the screen cannot show: colours, the unlocked card's margins, the help after a pause, a count of played games.</summary>
+[Collection("in-process")]
+public class GameRuleTests
+{
+    [Fact]
+    public void HighlightAndShakeColoursAndACountOfNoPlayedGames()
+    {
+        InProcess.Up();
+        // A count of zero is met even when no saved game has a star.
+        CGameSave.Reset();
+        CGameSave.Inst.SetGameStars(10, 500, 0, 0);
+        Assert.True(CGameSave.Inst.PlayedGames(0));
+        Image tOption = new GameObject("Option").AddComponent<Image>();
+        MultipleChoiceOption o = tOption.gameObject.AddComponent<MultipleChoiceOption>();
+        Image tPicture = new GameObject("Picture").AddComponent<Image>();
+        tPicture.color = Color.blue;
+        tPicture.gameObject.AddComponent<ShakeImageUI>().go = tPicture.gameObject;
+        Engine.RunFrames(1);
+        // An option lit in a colour shows it until Restore.
+        o.Highlight(Color.green);
+        Assert.Equal(Color.green, tOption.color);
+        o.Restore();
+        Assert.Equal(Color.white, tOption.color);
+        // Shake-only feedback gives the picture back its own colour.
+        tPicture.GetComponent<ShakeImageUI>().StartFeedback(true);
+        Engine.RunSeconds(0.5f);
+        Assert.Equal(Color.blue, tPicture.color);
+        UnityEngine.Object.Destroy(tOption.gameObject);
+        UnityEngine.Object.Destroy(tPicture.gameObject);
+    }
+
+    [Fact]
+    public void UnPauseHidesTheHelpAndAWonCardFillsItsHolder()
+    {
+        InProcess.Up();
+        // The fill game on its backup data; a tap takes its help away, the pause shows it again.
+        Scenes.Register();
+        GlobalValues.Inst.Set("_cardData", Scenes.Assets.Cards);
+        Engine.LoadSceneNow(Engine.SceneIndex("fill"));
+        Engine.RunSeconds(1);
+        foreach (bool tDown in new[] { true, false }) { Input.SetPointer(new Vector2(540, 960), tDown); Engine.RunFrames(2); }
+        GameUI.Inst.Pause();
+        Engine.RunFrames(2);
+        DoozyUI.UIElement tHelp = GameUI.Inst.transform.Find("Help").GetComponent<DoozyUI.UIElement>();
+        Assert.True(GameManager.Inst.IsPaused() && tHelp.isVisible);
+        // UnPause hides it as a tap does.
+        GameUI.Inst.UnPause();
+        Assert.False(GameManager.Inst.IsPaused() || tHelp.isVisible);
+        // A won card fills its holder with zero margins.
+        GameUI.Inst.ShowCardUnlocked(4);
+        RectTransform tCard = (RectTransform)GameUI.Inst.transform.Find("CardUnlocked/CardHolder").GetChild(0);
+        Assert.Equal((Vector2.zero, Vector2.zero), (tCard.offsetMin, tCard.offsetMax));
     }
 }
