@@ -485,12 +485,12 @@ public class CCourse
                     lines = new string[0];
                 }
 
-                contentType = ContentType.TextPopup;
+                contentType = ContentType.Dialogue;
             }
             else if (ListUtils.Contains(POPUPS, type))
             {
                 text = _data[TEXT];
-                contentType = ContentType.Dialogue;
+                contentType = ContentType.TextPopup;
             }
         }
     }
@@ -981,9 +981,9 @@ public class CCourse
             }
 
             JSONNode tExtraSlots = _data[EXTRASLOTS];
-            if (tExtras != null && tExtras.IsArray)
+            if (tExtraSlots != null && tExtraSlots.IsArray)
             {
-                JSONArray tExtraSlotsArray = tExtras.AsArray;
+                JSONArray tExtraSlotsArray = tExtraSlots.AsArray;
                 extraSlots = new Vector2[tExtraSlotsArray.Count];
 
                 for (int i = 0; i < extraSlots.Length; ++i)
@@ -1057,13 +1057,13 @@ public class CCourse
                         }
                     }
 
-                    JSONNode tPosition = _data[POSITION];
+                    JSONNode tPosition = tItem[POSITION];
                     if (tPosition != null)
                     {
-                        tGameItemObj.position = new Vector2();
+                        tGameItemObj.position = new Vector2(tPosition[POS_X].AsFloat, tPosition[POS_Y].AsFloat);
                     }
 
-                    JSONNode tSlots = _data[SLOTS];
+                    JSONNode tSlots = tItem[SLOTS];
                     if (tSlots != null && tSlots.IsArray)
                     {
                         JSONNode tSlotsArray = tSlots.AsArray;

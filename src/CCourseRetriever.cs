@@ -283,13 +283,14 @@ public class CCourseRetriever
     /// </summary>
     public void OnGetCourseList(UnityWebRequest aRequest, Action aCallback, Action<int> aTotal, Action aOndownloadCourse)
     {
-        // Only network errors are caught here; on them this returns without calling aCallback.
+        // A network error still completes this URL, so the caller is not left waiting.
         if (aRequest.isNetworkError)
         {
             Debug.LogWarning(aRequest.error);
             IsError = true;
             Error = aRequest.error;
             ErrorCode |= ErrorCodes.CouldntRetrieveCourse;
+            aCallback();
             return;
         }
         string coursesDir = COptions.Inst.dataPath + "/" + COURSES_FOLDER;
@@ -297,9 +298,9 @@ public class CCourseRetriever
         {
             Directory.CreateDirectory(coursesDir);
         }
-        JSONArray tList = JSON.Parse(aRequest.downloadHandler.text).AsArray;
+        JSONNode tList = JSON.Parse(aRequest.downloadHandler.text);
         List<JSONNode> tLocalCourses = new List<JSONNode>();
-        if (tList.IsArray)
+        if (tList != null && tList.IsArray)
         {
             if (aTotal != null)
             {

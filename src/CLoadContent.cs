@@ -275,6 +275,7 @@ public class CLoadContent : MonoBehaviour
         UseFillBar();
 
         List<string> tList = CCourseRetriever.GetAllUnitImages(aUnit);
+        _progressTotal = tList.Count;
         GlobalValues.DownloadImageList(tList, OnProgress, () =>
         {
             Screen.sleepTimeout = tTimeout;

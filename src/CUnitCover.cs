@@ -35,18 +35,18 @@ public class CUnitCover : MonoBehaviour
     {
         for(int i = 0; i < _image.Length; ++i)
         {
-            // The first two images show the first sprite and clear their placeholders; the rest
-            // show the second sprite.
+            // The first two images show the first sprite, the rest the second; every placeholder is
+            // cleared.
             if(i < 2)
             {
                 _image[i].sprite = aSprites[0];
-                _loading[i].SetActive(false);
             } else
             {
                 _image[i].sprite = aSprites[1];
             }
             
             _image[i].gameObject.SetActive(true);
+            _loading[i].SetActive(false);
         }
 
         this._content = tContent;

@@ -234,7 +234,7 @@ public class UnitButton : MonoBehaviour
             }
             _content.SetActive(true);
         }
-        else if (_image == null)
+        else
             doneLoading = true;
     }
 }

@@ -122,8 +122,8 @@ public class UnitSearchButton : UnitButton
 
     public override void CheckIfVisible()
     {
-        // Leaving view destroys the textures of applied sprites to free memory; entering view
-        // restores them from _sprites.
+        // Leaving view unloads the textures of applied sprites to free memory; entering view
+        // restores them from _sprites, whose textures are read from disk again when used.
         if (_visible)
         {
             if (!RectOverlaps())
@@ -133,7 +133,7 @@ public class UnitSearchButton : UnitButton
                     if (_spriteApplied && img != null && img.sprite != null)
                     {
 
-                        Destroy(img.sprite.texture);
+                        Resources.UnloadAsset(img.sprite.texture);
                         img.sprite = null;
                     }
                 }

@@ -227,3 +227,22 @@ public class BookTests
         }
     }
 }
+
+/// <summary>No unit of the server stand-in opens on a two-picture (timelapse) cover, so it is set here in-process.</summary>
+[Collection("in-process")]
+public class BookCoverTests
+{
+    [Fact]
+    public void ATimelapseCoverClearsTheLoadingPlaceholderOfEveryPicture()
+    {
+        InProcess.Up();
+        UnityEngine.GameObject g = B.Node("CoverTimelapse"), tPage = B.Node("Page").Hide();
+        UnityEngine.GameObject[] tLoading = Enumerable.Range(0, 3).Select(i => B.Node("Loading" + i, g.transform)).ToArray();
+        CUnitCover c = g.AddComponent<CUnitCover>().Set("_loading", tLoading)
+            .Set("_image", Enumerable.Range(0, 3).Select(i => B.Image(g.transform, "Image" + i)).ToArray());
+        c.SetImage(new List<UnityEngine.Sprite> { B.Art("cover_a"), B.Art("cover_b") }, tPage.AddComponent<BasicContent>());
+        Assert.All(tLoading, l => Assert.False(l.activeSelf));
+        UnityEngine.Object.Destroy(g);
+        UnityEngine.Object.Destroy(tPage);
+    }
+}

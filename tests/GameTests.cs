@@ -178,3 +178,26 @@ public class GameAnalyticsTests
         Assert.Matches("^progression Complete activity_gameID 5 activity_unitID \\d+ 3$", tEvents[3]);
     }
 }
+
+/// <summary>What the server's JSON of a game and of an extra content becomes, as CCourse reads it.</summary>
+public class CourseDataTests
+{
+    static UnityEngine.Vector2 V(float x, float y) => new UnityEngine.Vector2(x, y);
+
+    [Fact]
+    public void AGamesItemsKeepTheirOwnSlotsAndPositionTheExtraSlotsAreReadAndExtraContentsGetTheirKind()
+    {
+        CCourse.Game g = new CCourse.Game();
+        g.ApplyData(SimpleJSON.JSON.Parse("""
+            {"id":1,"type":"dnd2","extras":[{"extra":"e.png"}],"extra_slots":[{"x":5,"y":6},{"x":7,"y":8}],
+            "items":[{"x":1,"y":2,"slots":[{"x":3,"y":4}]},{"position":{"x":9,"y":10}}]}
+            """));
+        Assert.Equal(new[] { V(5, 6), V(7, 8) }, g.extraSlots);
+        Assert.Equal(new[] { V(3, 4) }, g.items[0].slots);
+        Assert.Equal((V(1, 2), V(9, 10)), (g.items[0].position, g.items[1].position));
+        CCourse.ExtraContent d = new CCourse.ExtraContent(), p = new CCourse.ExtraContent();
+        d.ApplyData(SimpleJSON.JSON.Parse("""{"id":2,"type":"dialogue","lines":[{"line":"Hola"}]}"""));
+        p.ApplyData(SimpleJSON.JSON.Parse("""{"id":3,"type":"curiosity","text":"Dato"}"""));
+        Assert.Equal((CCourse.ExtraContent.ContentType.Dialogue, CCourse.ExtraContent.ContentType.TextPopup), (d.contentType, p.contentType));
+    }
+}

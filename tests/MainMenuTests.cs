@@ -81,6 +81,16 @@ public class MainMenuTests
         Assert.Contains("\"title\":\"La fotosíntesis\"", File.ReadAllText(Path.Combine(tData, "courses", "1.json")));
         string[] tAssets = Files(Path.Combine(tData, "assets"));
         foreach (string a in new[] { "u10_cover.png", "u10_seq2.png", "u10_flower.png", "u20_cover.png", "g_puzzle1.png", "sonido.wav" }) Assert.Contains(a, tAssets);
+        // Started again on the saved session, a course list that fails ends the download too and the index shows the courses
+        // on disk: a server out of reach, and a server that does not know the token (it answers an object, not a list).
+        p.Dispose();
+        using ServerStub tOther = ServerStub.Start();
+        foreach (string tUrl in new[] { "http://127.0.0.1:1/", tOther.BaseUrl })
+        {
+            using PlayerRun q = new PlayerRun(p.Dir, "--server", tUrl);
+            q.Do("click Saltar");
+            Assert.Contains("Title: \"La Tierra y sus plantas\"", q.Do("wait 3"));
+        }
     }
 
     [Fact]
@@ -358,5 +368,61 @@ public class MainMenuRuleTests
         Assert.False(PlayerPrefs.HasKey("activationKey"));
         UnityEngine.Object.Destroy(g);
         UnityEngine.Object.Destroy(tField.gameObject);
+    }
+}
+
+/// <summary>Loading parts of the main menu that no job reaches: one unit's image download, a unit without a course, and a
+/// search result scrolled out of view and back.</summary>
+[Collection("in-process")]
+public class MainMenuLoadingTests
+{
+    [Fact]
+    public void J3_OneUnitsImageDownloadFillsTheBar()
+    {
+        InProcess.Up();
+        Directory.CreateDirectory(COptions.Inst.dataPath + "/assets");
+        File.WriteAllBytes(COptions.Inst.dataPath + "/assets/one_unit.png", new byte[0]);
+        GameObject g = new GameObject("Loading", typeof(RectTransform));
+        g.SetActive(false);
+        UIElement tTryAgain = B.Menu(g.transform, "TryAgain");
+        tTryAgain.gameObject.AddComponent<Canvas>();
+        Image tFill = B.Image(g.transform, "Fill");
+        CLoadContent c = g.AddComponent<CLoadContent>().Set("_loadingElement", B.Menu(g.transform, "Panel")).Set("_loadingAnimator", g.AddComponent<Animator>())
+            .Set("_loadingMsg", B.Text(g.transform, "Message")).Set("_loadingMsg2", B.Text(g.transform, "Message2")).Set("_loadingBarObj", B.Node("Bar", g.transform))
+            .Set("_loadingBarFill", tFill).Set("_stopLoadingButton", B.Node("Stop", g.transform)).Set("_connectionMsg", B.Node("Connection", g.transform)).Set("_tryAgainMsg", tTryAgain);
+        g.SetActive(true);
+        bool tDone = false;
+        c.DownloadUnitImages(new CCourse.Unit { pages = new[] { new CCourse.Page { text = "<img src=\"one_unit.png\"/>" } }, games = new CCourse.Game[0] }, () => tDone = true);
+        Engine.RunFrames(3);
+        Assert.Equal((true, 1f), (tDone, tFill.fillAmount));
+        UnityEngine.Object.Destroy(g);
+    }
+
+    [Fact]
+    public void J4_J10_AUnitWithoutACourseIsDoneLoadingAndASearchResultKeepsItsIconsTexture()
+    {
+        InProcess.Up();
+        GameObject g = new GameObject("UnitButton", typeof(RectTransform));
+        g.SetActive(false);
+        UnitButton b = g.AddComponent<UnitButton>().Set("_unitNumber", B.Text(g.transform, "Number")).Set("_grade", B.Text(g.transform, "Grade"))
+            .Set("_title", B.Text(g.transform, "Title")).Set("_image", B.Image(g.transform, "Cover")).Set("_content", B.Node("Content", g.transform));
+        g.SetActive(true);
+        b.SetUnit(0, new CCourse.Unit { title = "Extra" }, null);
+        b.SetImage(false);
+        Assert.True(b.doneLoading);
+        Sprite tIcon = Sprite.Create(new Texture2D(8, 8), new Rect(0, 0, 8, 8), Vector2.zero);
+        GameObject r = new GameObject("UnitResult", typeof(RectTransform));
+        UnitSearchButton s = r.AddComponent<UnitSearchButton>().Set("_images", new[] { B.Image(r.transform, "Icon") }).Set("_sprites", new[] { tIcon })
+            .Set("_content", B.Node("Content", r.transform)).Set("_course", new CCourse());
+        GameObject tViewport = new GameObject("Viewport", typeof(RectTransform));
+        s.Mask = (RectTransform)tViewport.transform;
+        foreach (float y in new[] { 0f, 10000f, 0f })
+        {
+            ((RectTransform)r.transform).anchoredPosition = new Vector2(0, y);
+            s.CheckIfVisible();
+            Engine.RunFrames(1);
+        }
+        Assert.True(tIcon.texture != null);
+        foreach (GameObject o in new[] { g, r, tViewport }) UnityEngine.Object.Destroy(o);
     }
 }

@@ -332,7 +332,7 @@ public static partial class Scenes
         {
             GameObject g = B.Image(null, aName, "cover_bg").gameObject;
             Image[] tImages = new Image[aImages];
-            GameObject[] tLoading = new GameObject[Mathf.Min(aImages, 2)];
+            GameObject[] tLoading = new GameObject[aImages];
             for (int i = 0; i < aImages; i++)
             {
                 tImages[i] = B.Image(g.transform, "Image" + i);

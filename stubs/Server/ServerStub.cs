@@ -21,9 +21,8 @@
 // Game items for the missing managers: truefalse {text, image, value}; cat {text, options:[{text}],
 // correct:[{correct: 1-based}]}; puzzle {image} (one picture a round); memory {image} (each image
 // makes a pair); notifications {text, image, value} (true = belongs right). draganddrop has 4
-// items: its scene's round size (OptionObjects) is 2. dnd2 has one item (the spawner), because
-// CCourse copies the game-level "slots" into every item, and reads "extras" {extra, x, y} as its
-// empty decoy slots.
+// items: its scene's round size (OptionObjects) is 2. dnd2's items (here one, the spawner) carry
+// their own "slots" [{x, y}], and the game's "extra_slots" [{x, y}] are its empty decoy slots.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -158,11 +158,13 @@ namespace UnityEngine
         }
     }
 
-    // The build packs no assets into Resources (content comes from the server), so loads find none.
+    // The build packs no assets into Resources (content comes from the server), so loads find none. Art is blank, so
+    // unloading an asset frees nothing and leaves it usable (Unity reads it from disk again when it is next used).
     public static class Resources
     {
         public static T[] LoadAll<T>(string path) where T : Object => new T[0];
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { isDone = true };
+        public static void UnloadAsset(Object assetToUnload) { }
     }
 
     public class TextAsset : Object
