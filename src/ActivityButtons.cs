@@ -113,8 +113,8 @@ public class ActivityButtons : MonoBehaviour
 	public bool CanUseButton(string aTag)
 	{
 		var buttonData = GetButtonData(aTag);
-		// Throws if no entry matches aTag, because GetButtonData then returns null.
-		return !buttonData.onlyTeacher || GlobalValues.TeacherMode;
+		// A tag that no entry matches gets no button.
+		return buttonData != null && (!buttonData.onlyTeacher || GlobalValues.TeacherMode);
 	}
 
     public void CalculateStandaloneMargins()

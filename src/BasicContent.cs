@@ -74,6 +74,7 @@ public class BasicContent : TemplateBase
 
         var hLayout = _altTf.GetComponent<HorizontalLayoutGroup>();
         verticalPadding = hLayout.padding.vertical;
+		originalSize = _textRoot.sizeDelta;
 
 		rebuiltLayoutAlready = false;
         base.Awake();

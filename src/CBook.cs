@@ -612,13 +612,14 @@ public class CBook : MonoBehaviour
     }
 
     /// <summary>
-    /// Undoes the search lock, but page updates stopped by StopAll are not resumed here.
+    /// Undoes the search lock: pagination and the page updates stopped by StopAll resume.
     /// </summary>
     public void StayFromSearch()
     {
         GlobalValues.afterSearchButtons = false;
 
         ResumePagination();
+        ResumePageUpdate();
 
         _afterSearchPanel.Hide(false);
 

@@ -117,7 +117,7 @@ public class CSequenceElement : TextElement {
 					RectTransform tTransform = (RectTransform)tPointer.transform;
 					// Pointers are spread evenly along the bar: with 5 images, image 2 sits at
 					// anchor x = 2/4 = 0.5, vertically centred.
-					Vector2 tPos = Vector2.right * tLoaded/(tSprites.Length - 1) + Vector2.up * 0.5f;
+					Vector2 tPos = Vector2.right * tLoaded/Mathf.Max(tSprites.Length - 1, 1) + Vector2.up * 0.5f;
 					tTransform.anchorMin = tPos;
 					tTransform.anchorMax = tPos;
 					tTransform.anchoredPosition = Vector2.zero;
@@ -207,7 +207,7 @@ public class CSequenceElement : TextElement {
 				_pointers[i].sprite = _pointerSprite;
 			}
 					
-			float tCountFloat = (float)tCountInt/(_sprites.Length - 1);
+			float tCountFloat = (float)tCountInt/Mathf.Max(_sprites.Length - 1, 1);
 			
 			_slider.value = tCountFloat;
 

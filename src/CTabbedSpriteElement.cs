@@ -108,8 +108,9 @@ public class CTabbedSpriteElement : TextElement {
 		DoneLoading = true;
 		
 		_buttonsGrid.cellSize = new Vector2(_transform.rect.width * 0.5f, _buttonsGrid.cellSize.y);
-		// Buttons sit two per row, so the grid height counts half the buttons.
-		int tCount = _buttons.Length / 2; 
+		// Buttons sit two per row, so the grid height counts half the buttons, rounded up: an odd
+		// last button has a row of its own.
+		int tCount = (_buttons.Length + 1) / 2; 
 		float tHeightDifference = (_buttonsGrid.cellSize.y + _buttonsGrid.spacing.y) * tCount
 		                          - _buttonsGrid.spacing.y;
 

@@ -49,9 +49,8 @@ public class CTouchElement : ImageElement {
 
 		DoneLoading = false;
 		
-		// The leading // selects every button node in the document, not only children of this
-		// node.
-		var tPos = aText.SelectNodes("//button");
+		// The leading .// selects the button nodes inside this node only.
+		var tPos = aText.SelectNodes(".//button");
 
 		if (tPos != null) {
 			_buttons = new SubButton[tPos.Count];

@@ -171,10 +171,13 @@ public class FontData : ScriptableObject
         }
         if(applyFontSize)
         {
-            // This multiplies the target's current max size, so every call or Reapply with
-            // applyFontSize compounds it. When applyBestFit is set, the assignment below
-            // overwrites it anyway.
-            aText.fontSizeMax *= GlobalValues.Inst.MobileFontMultiplier;
+            // The target's max size is scaled on this preset's first Apply to it only, so Reapply
+            // does not compound it. When applyBestFit is set, the assignment below overwrites it
+            // anyway.
+            if (_tmps == null || !_tmps.Contains(aText))
+            {
+                aText.fontSizeMax *= GlobalValues.Inst.MobileFontMultiplier;
+            }
             aText.fontSize = fontSize * GlobalValues.Inst.MobileFontMultiplier + ((useSavedConfig && useSavedFontSize) ? SaveData.Inst.fontSizeMod : 0);
         }
         Debug.Log(string.Empty);
@@ -239,7 +242,10 @@ public class FontData : ScriptableObject
         }
         if (applyFontSize)
         {
-            aText.fontSizeMax *= GlobalValues.Inst.MobileFontMultiplier;
+            if (_tmpGuis == null || !_tmpGuis.Contains(aText))
+            {
+                aText.fontSizeMax *= GlobalValues.Inst.MobileFontMultiplier;
+            }
             aText.fontSize = fontSize * GlobalValues.Inst.MobileFontMultiplier + ((useSavedConfig && useSavedFontSize) ? SaveData.Inst.fontSizeMod : 0);
         }
         aText.lineSpacing = lineSpacing;

@@ -23,6 +23,7 @@ public class GameContent : TemplateBase
         base.Awake();
         _loaded = false;
         _rotate = true;
+        originalSize = _content.sizeDelta;
     }
 
     Vector2 originalSize;

@@ -148,6 +148,7 @@ public class HelpPopup : MonoBehaviour
 		}
 		PlayerPrefs.SetInt(_prefName, 1);
 		PlayerPrefs.Save();
+		Shown = false;
 		if (gameObject.activeInHierarchy)
 		{
 			StartCoroutine(Hide());

@@ -38,8 +38,6 @@ public class TextElement : MonoBehaviour
         // back on a resize.
         MobileEvents.AddOnScreenSizeChange(ApplyFont);
 
-        ApplyFont();
-
         // Serialized references win; otherwise a Text on this object is preferred over a
         // TextMeshProUGUI.
         if (_text == null && _tmp == null)
@@ -50,6 +48,8 @@ public class TextElement : MonoBehaviour
                 _tmp = GetComponent<TextMeshProUGUI>();
             }
         }
+
+        ApplyFont();
 
         _transform = transform as RectTransform;
 	}

@@ -2,10 +2,15 @@
 // alumna2 and profesor have course 1 only, so the book opened with no unit shows unit 10.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading.Tasks;
+using Newtonsoft.Json.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class BookTests
@@ -21,6 +26,28 @@ public class BookTests
         p.Do("scene book");
         p.Expect("wait 2", "PageNumber: \"1 / 7\"");
         return p;
+    }
+
+    /// <summary>The server stand-in on its content plus a second touch picture on page 3, a third tab and a one-picture
+    /// sequence on page 5, and first on page 2 an extra content of a type that no menu button takes.</summary>
+    static ServerStub Server()
+    {
+        string tDir = Path.Combine(Path.GetTempPath(), "edu-content-" + Guid.NewGuid().ToString("N"));
+        foreach (string f in Directory.GetFiles(ServerStub.DefaultContentDir, "*", SearchOption.AllDirectories))
+        {
+            string t = Path.Combine(tDir, Path.GetRelativePath(ServerStub.DefaultContentDir, f));
+            Directory.CreateDirectory(Path.GetDirectoryName(t));
+            File.Copy(f, t);
+        }
+        JArray tPages = JArray.Parse(File.ReadAllText(Path.Combine(tDir, "pages.json"))), tExtras = JArray.Parse(File.ReadAllText(Path.Combine(tDir, "extra_contents.json")));
+        JToken Page(int aId) => tPages.First(t => (int)t["id"] == aId);
+        Page(102)["text"] = (string)Page(102)["text"] + "<touch src=\"u10_plant.png\" alt=\"Otra planta\"><button x=\"100\" y=\"100\" width=\"80\" height=\"80\" text=\"La hoja\">u10_leaf.png</button></touch>";
+        Page(104)["text"] = ((string)Page(104)["text"]).Replace("</tabs>", "<button src=\"u10_leaf.png\">Gas</button></tabs><sequence images=\"u10_seq1.png\"></sequence>");
+        ((JArray)Page(101)["extra_contents"]).Insert(0, 1005);
+        tExtras.Add(new JObject { ["id"] = 1005, ["title"] = "Video", ["description"] = "", ["type"] = "video", ["text"] = "Un video." });
+        File.WriteAllText(Path.Combine(tDir, "pages.json"), tPages.ToString());
+        File.WriteAllText(Path.Combine(tDir, "extra_contents.json"), tExtras.ToString());
+        return ServerStub.Start(tDir);
     }
 
     [Fact]
@@ -66,7 +93,8 @@ public class BookTests
     [Fact]
     public void J7_PageContentShowsAndAnswers()
     {
-        using PlayerRun p = Book();
+        using ServerStub tServer = Server();
+        using PlayerRun p = Book("alumna2", "--server", tServer.BaseUrl);
         Assert.Contains("Cover(Clone): [img cover_bg] [button]\n  Image0: [img u10_cover]", p.Screen);
         p.Do("click 2");
         p.Expect("wait 1", "Paragraph(Clone): \"Las plantas fabrican su alimento");
@@ -77,6 +105,8 @@ public class BookTests
 
         p.Do("click 3");
         p.Do("wait 1");
+        // Each touch picture holds its own hotspots: two and one.
+        Assert.Equal(3, p.Screen.Split("Hotspot(Clone)").Length - 1);
         p.Expect("click " + PAGE3 + "Scroll/Content/Touch(Clone)/Picture/Hotspot(Clone)", "Picture: [img u10_flower]\n  AltText: [img alt_bg]\n    Text: \"La flor\"");
         p.Do("click " + PAGE3 + "FullImage/Close");
         // The root's audio hotspot plays; the flower's stays a picture hotspot.
@@ -93,6 +123,9 @@ public class BookTests
         p.Do("click 5");
         p.Do("wait 1");
         p.Expect("click Lava", "Picture: [img u10_volcano_lava]");
+        // The third tab has a row of its own; the one-picture sequence stands at its only picture.
+        p.Expect("click Gas", "Picture: [img u10_leaf]");
+        Assert.Contains("<slider 0>", p.Screen);
 
         p.Do("click 6");
         p.Do("wait 1");
@@ -108,7 +141,9 @@ public class BookTests
     [Fact]
     public void J8_ExtraContentsOpenFromTheMenuAndTheTeacherGuideOnlyForTeachers()
     {
-        using (PlayerRun p = Book())
+        // Page 2's first extra content is of a type that no menu button takes.
+        using ServerStub tServer = Server();
+        using (PlayerRun p = Book("alumna2", "--server", tServer.BaseUrl))
         {
             p.Do("click 2");
             p.Do("wait 1");
@@ -118,7 +153,7 @@ public class BookTests
             p.Do("click Help/Panel/Close");
             Assert.DoesNotContain("Algunas plantas", p.Screen);
         }
-        using (PlayerRun p = Book("profesor"))
+        using (PlayerRun p = Book("profesor", "--server", tServer.BaseUrl))
         {
             p.Expect("click Menú", "NoExtras: \"Esta página no tiene contenidos extra\"");
             p.Do("click 2");
@@ -225,5 +260,50 @@ public class BookTests
             Up = false;
             _listener.Stop();
         }
+    }
+}
+
+/// <summary>What no run of the book shows: the standalone margins of a page, a help popup after another was dismissed,
+/// and the font of a text element whose text is found on its object.</summary>
+[Collection("in-process")]
+public class BookRuleTests
+{
+    [Fact]
+    public void J7_MarginsHelpPopupsAndTheFontOfAnUnlinkedText()
+    {
+        InProcess.Up();
+        GlobalValues.Inst._standaloneMarginPercent = 10;
+        GameObject g = B.Node("Games").Hide();
+        RectTransform tContent = (RectTransform)B.Node("Content", g.transform).Size(1000, 500).transform;
+        GameContent tGames = g.AddComponent<GameContent>().Set("_content", tContent);
+        g.SetActive(true);
+        tGames.CalculateStandaloneMargins();
+        Assert.Equal(new Vector2(1000 - Screen.width / 10f, 500), tContent.sizeDelta);
+
+        g = B.Node("Basic").Hide();
+        GameObject tAlt = B.Node("AltText", g.transform);
+        tAlt.AddComponent<HorizontalLayoutGroup>();
+        RectTransform tTextRoot = (RectTransform)B.Node("TextRoot", g.transform).Size(1000, 800).transform;
+        BasicContent tBasic = g.AddComponent<BasicContent>().Set("_fullImagePanel", B.Menu(g.transform, "FullImage")).Set("_altImgSquare", tAlt)
+            .Set("_altImgText", B.Text(tAlt.transform, "Text")).Set("_textRoot", tTextRoot);
+        g.SetActive(true);
+        tBasic.CalculateStandaloneMargins();
+        Assert.Equal(new Vector2(1000 - Screen.width / 10f, 800), tTextRoot.sizeDelta);
+
+        // A popup dismissed on one screen lets the next one show when its screen opens.
+        GameObject tScreen1 = B.Node("Screen1"), tScreen2 = B.Node("Screen2").Hide();
+        HelpPopup[] tPopups = { B.Node("Help1", tScreen1.transform).Hide().AddComponent<HelpPopup>(), B.Node("Help2", tScreen2.transform).AddComponent<HelpPopup>() };
+        foreach (HelpPopup h in tPopups) h.Set("_prefName", "help-" + Guid.NewGuid().ToString("N")).SetPopupList(tPopups);
+        tPopups[0].gameObject.SetActive(true);
+        tPopups[0].OnAction();
+        tScreen2.SetActive(true);
+        Assert.True(tPopups[1].Shown);
+
+        TextMeshProUGUI tText = B.Text(null, "Paragraph", "", 20);
+        tText.gameObject.SetActive(false);
+        tText.gameObject.AddComponent<TextElement>().Set("_fontPortrait", Scenes.Assets.Make<FontData>(f => f.fontSize = 30));
+        tText.gameObject.SetActive(true);
+        Assert.Equal(30f, tText.fontSize);
+        foreach (GameObject o in new[] { tGames.gameObject, g, tScreen1, tScreen2, tText.gameObject }) UnityEngine.Object.Destroy(o);
     }
 }

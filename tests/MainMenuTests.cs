@@ -140,6 +140,14 @@ public class MainMenuTests
         string s = p.Do("wait 3");
         Assert.Contains("[input \"volcán\"]", s);
         Assert.Contains("Los volcanes - Pág. 05", s);
+        // Staying in the book after a search: the time on the page counts again.
+        p.Do("click Los volcanes");
+        p.Expect("wait 2", "Quedarme aquí");
+        p.Do("click Quedarme aquí");
+        p.Do("wait 3");
+        p.Do("click NextPage");
+        p.Do("wait 1");
+        Assert.InRange(p.SavedData().units[10][104].timeSpent, 3f, 5f);
     }
 
     [Fact]
