@@ -158,50 +158,48 @@ public class CDragAndDropGame2 : GameManager {
             return;
         
         bool tCorrect = true;
-        // Slots already correct are skipped, so each slot scores at most once.
+        // Every slot is judged at each check, but scores only the first time it is right.
         for (int i = 0; i < _slots.Count; ++i) {
-            if (!_slots[i].WasCorrect()) {
-                int tSlotId = _slots[i].GetId();
-                if (tSlotId == EXTRASLOTID) {
-                    // An extra slot is right only when empty.
-                    if (_slots[i].transform.childCount > 0) {
-                        // Object in an empty slot
+            int tSlotId = _slots[i].GetId();
+            if (tSlotId == EXTRASLOTID) {
+                // An extra slot is right only when empty.
+                if (_slots[i].transform.childCount > 0) {
+                    // Object in an empty slot
+                    RegisterWrongAnswer();
+                    _slots[i].Tried();
+                    tCorrect = false;
+                } else if (!_slots[i].WasCorrect()) {
+                    if (!_slots[i].HasTried()) {
+                        RegisterRightAnswer();
+                        _slots[i].SetCorrect();
+                    } else {
+                        RegisterRetryAnswer();
+                        _slots[i].SetCorrect();
+                    }
+                }
+            } else {
+                if (_slots[i].transform.childCount > 0) {
+                    // A filled slot is right only when its first child came from the spawner
+                    // with the same id.
+                    if (tSlotId !=_slots[i].transform.GetChild(0).GetComponent<CSpawnedItem>().GetId()) {
                         RegisterWrongAnswer();
                         _slots[i].Tried();
                         tCorrect = false;
-                    } else {
-                        if (!_slots[i].HasTried()) {
+                    } else if (!_slots[i].WasCorrect()) {
+                        if(!_slots[i].HasTried()) {
                             RegisterRightAnswer();
                             _slots[i].SetCorrect();
-                        } else {
+                        }
+                        else {
                             RegisterRetryAnswer();
                             _slots[i].SetCorrect();
                         }
                     }
                 } else {
-                    if (_slots[i].transform.childCount > 0) {
-                        // A filled slot is right only when its first child came from the spawner
-                        // with the same id.
-                        if (tSlotId !=_slots[i].transform.GetChild(0).GetComponent<CSpawnedItem>().GetId()) {
-                            RegisterWrongAnswer();
-                            _slots[i].Tried();
-                            tCorrect = false;
-                        } else {
-                            if(!_slots[i].HasTried()) {
-                                RegisterRightAnswer();
-                                _slots[i].SetCorrect();
-                            }
-                            else {
-                                RegisterRetryAnswer();
-                                _slots[i].SetCorrect();
-                            }
-                        }
-                    } else {
-                        // No object in the correct slot
-                        RegisterWrongAnswer();
-                        _slots[i].Tried();
-                        tCorrect = false;
-                    }
+                    // No object in the correct slot
+                    RegisterWrongAnswer();
+                    _slots[i].Tried();
+                    tCorrect = false;
                 }
             }
         }

@@ -102,8 +102,8 @@ public class CDraggable : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
 			_label.SetActive(false);
 		}
 		transform.SetParent(parentToReturn);
-		//check if the placeholder left the placeholder zone and is the only child of its new parent
-		if (placeHolder.transform.parent.name != "PlaceHolderDropZone" && placeHolder.transform.parent.childCount == 1)
+		//check if the placeholder left the placeholder zone and is the only child of its new parent, or lies in the item's zone
+		if (placeHolder.transform.parent.name != "PlaceHolderDropZone" && (placeHolder.transform.parent.childCount == 1 || placeHolder.transform.parent == parentToReturn))
 		{
 			transform.SetSiblingIndex(placeHolder.transform.GetSiblingIndex());
 			// An emptied pickup zone is destroyed, and the item's own zone becomes

@@ -223,7 +223,6 @@ public class CMultipleChoice2Manager : GameManager {
         if (_currentQuestion < _questions.Count) {
             _loadingPanel.gameObject.SetActive(true);
             _loadingPanel.Show(false);
-            _blockAnswer = false;
 
         }
         else {

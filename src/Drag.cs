@@ -72,7 +72,7 @@ public class Drag : MonoBehaviour, IDragHandler, IEndDragHandler, IPointerDownHa
         end();
     }
 
-    private void drag(Vector2 position) {
+    private void drag(Vector3 position) {
         Vector3 prevPosition = rect.position;
         rect.position = position;
         if (ForwardDrag != null) ForwardDrag(rect.position - prevPosition);

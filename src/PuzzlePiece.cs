@@ -71,7 +71,8 @@ public class PuzzlePiece : MonoBehaviour
 		isRotating = true;
 		
 		// Audio
-		audiosource.Stop ();
+		if (audiosource != null)
+			audiosource.Stop ();
 		audiosource = AudioManager.PlayFX(fx_rotatePiece, false);
 		
 		// Do animation

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 public class GameTests
@@ -123,10 +125,39 @@ public class GameTests
     }
 
     [Fact]
+    public void J19_DragAndDropOfThreeItemsReplaysAMissedRoundBeforeTheLeftOverOne()
+    {
+        // The server's game with three items: a round of two, and one left over.
+        string tContent = Path.Combine(Path.GetTempPath(), "edu-content-" + Guid.NewGuid().ToString("N"));
+        foreach (string f in Directory.GetFiles(ServerStub.DefaultContentDir, "*", SearchOption.AllDirectories))
+        {
+            string t = Path.Combine(tContent, Path.GetRelativePath(ServerStub.DefaultContentDir, f));
+            Directory.CreateDirectory(Path.GetDirectoryName(t));
+            File.Copy(f, t);
+        }
+        JArray tGames = JArray.Parse(File.ReadAllText(Path.Combine(tContent, "games.json")));
+        ((JArray)tGames.First(g => (int)g["id"] == 503)["items"]).RemoveAt(3);
+        File.WriteAllText(Path.Combine(tContent, "games.json"), tGames.ToString());
+        using ServerStub tServer = ServerStub.Start(tContent);
+        using PlayerRun p = PlayerRun.GameFromTheGamesPage("Arrastra y une", false, "--server", tServer.BaseUrl);
+        // The first round swapped comes back whole, before the item left over.
+        string[] Pictures() => Regex.Matches(p.Screen, "Picture: \\[img (\\w+)\\]").Select(m => m.Groups[1].Value).ToArray();
+        Dictionary<string, string> tNames = new Dictionary<string, string> { ["g_seed"] = "Semilla", ["g_leaf"] = "Hoja", ["g_flower"] = "Flor" };
+        string[] tFirst = Pictures();
+        string[] tDrops = Regex.Matches(p.Screen, "Drop\\d: \\[img drop\\]\\n\\s+Text: \"([^\"]*)\"").Select(m => m.Groups[1].Value).ToArray();
+        for (int i = 0; i < 2; i++) p.Do("drag Option" + (i + 1) + "/Picture Drop" + (2 - Array.IndexOf(tDrops, tNames[tFirst[i]])));
+        p.Do("wait 2.5");
+        Assert.Equal(tFirst.OrderBy(x => x), Pictures().OrderBy(x => x));
+    }
+
+    [Fact]
     public void J20_Dnd1ChecksEachPictureInItsSlot()
     {
         using PlayerRun p = PlayerRun.Game("dnd1");
         Assert.Contains("Background: [img g_dnd1_bg]", p.Screen);
+        // The flower dragged right of the root in their row goes there.
+        p.Do("drag \"Item(Clone) - g_flower/Picture\" 1000,403");
+        Assert.Matches("Pictures: \\[img tray\\]\\n\\s+Picture: \\[img g_root\\]\\n\\s+Picture: \\[img g_flower\\]", p.Screen);
         // The flower goes to its slot (the first); the root stays out: one right, one wrong.
         p.Do("drag \"Item(Clone) - g_flower/Picture\" Slot(Clone)");
         Assert.Matches("Slot\\(Clone\\): \\[img g_slot\\]\\n\\s+Picture: \\[img g_flower\\]", p.Screen);
@@ -148,12 +179,18 @@ public class GameTests
         Assert.Contains("Spawner(Clone): [img g_sack]\n    Picture: [img g_seed]", p.Screen);
         // A seed in the first furrow, one on the stone (the decoy), none in the second furrow: 1 right, 2 wrong.
         p.Do("drag Spawner(Clone)/Item(Clone) Slot(Clone)");
-        p.Do("drag Spawner(Clone)/Item(Clone) 685.8,876.96");
+        // The stone is hit at its top (y 195 of the 400x300 picture), where it lies only if the picture keeps its own shape.
+        p.Do("drag Spawner(Clone)/Item(Clone) 685.8,962");
         p.Do("click Comprobar");
         Assert.DoesNotContain("Victory", p.Screen);
         // The stone's seed moved to the second furrow: both retries. 10 + 5 + 5 of 30.
-        p.Do("drag 685.8,876.96 831.6,1192.86");
+        p.Do("drag 685.8,962 831.6,1192.86");
         Assert.Equal(2, Regex.Matches(p.Screen, "Slot\\(Clone\\): \\[img g_slot\\]\\n\\s+Picture: \\[img g_seed\\]").Count);
+        // The first furrow, judged right before, emptied: it is judged again and wrong; a new seed puts it right.
+        p.Do("drag Slot(Clone)/Item(Clone) 540,300");
+        p.Do("click Comprobar");
+        Assert.DoesNotContain("Victory", p.Do("wait 1"));
+        p.Do("drag Spawner(Clone)/Item(Clone) Slot(Clone)");
         p.Do("click Comprobar");
         p.Do("wait 1");
         p.AssertTheGameEndedWithStars(2);

@@ -53,7 +53,7 @@ public class MissingGameTests
     [Fact]
     public void J24_PuzzleTurnsEveryPieceUprightInBothPicturesOfTheServersGame()
     {
-        using PlayerRun p = PlayerRun.GameFromTheGamesPage("Rompecabezas", true);
+        using PlayerRun p = PlayerRun.GameFromTheGamesPage("Rompecabezas", true, "--seed", "0");
         Dictionary<int, int> Turns(string s) => Regex.Matches(s, "Piece (\\d): .*\\n\\s+Holder: \\[img mask(?: turned (\\d+)°)?\\]")
             .ToDictionary(m => int.Parse(m.Groups[1].Value), m => m.Groups[2].Success ? int.Parse(m.Groups[2].Value) : 0);
         Dictionary<int, int> Turn(int k) { p.Do("click Piece " + k); return Turns(p.Do("wait 1.1")); }
@@ -73,7 +73,15 @@ public class MissingGameTests
             }
             foreach (int k in t.Keys.ToList())
                 while (t[k] != 0) t = Turn(k);
-            p.Do("wait 2");
+            if (tPicture == "g_puzzle1")
+            {
+                // A piece of the next picture tapped at its first frame, before any sound was played on it, turns (seed 0: not upright).
+                for (int i = 0; i < 90 && !p.Do("wait 0.03").Contains("g_puzzle2"); i++) { }
+                Assert.NotEqual(0, Turns(p.Do("click Piece 1"))[1] % 90);
+                p.Do("wait 1.1");
+            }
+            else
+                p.Do("wait 2");
         }
         // The first picture only as a retry: 5 + 10 of 20.
         p.AssertTheGameEndedWithStars(2);

@@ -95,7 +95,7 @@ namespace DragAndDropGame {
             _itemIndex = 0;
             _corrects = 0;
             // Rounded down to whole rounds. For example, 10 items and 4 options give 8, and the 2
-            // extra items are not in the first pass.
+            // extra items are left out; rounds to retry are queued before them.
             _total = (Data.Items.Count / OptionObjects.Length) * OptionObjects.Length;
             SetMaxScore(_total);
             LoadItems();
@@ -172,7 +172,7 @@ namespace DragAndDropGame {
                 }
 
                 restart.ShuffleInPlace();
-                Data.Items.AddRange(restart);
+                Data.Items.InsertRange(_total, restart);
 
                 _total += restart.Count;
             }
