@@ -221,6 +221,8 @@ public class CMultipleChoice2Manager : GameManager {
         _currentQuestion++;
 
         if (_currentQuestion < _questions.Count) {
+            // Answers stay blocked behind the panel until LoadOptions builds the next question.
+            _blockAnswer = true;
             _loadingPanel.gameObject.SetActive(true);
             _loadingPanel.Show(false);
 
