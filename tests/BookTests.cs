@@ -32,13 +32,7 @@ public class BookTests
     /// sequence on page 5, and first on page 2 an extra content of a type that no menu button takes.</summary>
     static ServerStub Server()
     {
-        string tDir = Path.Combine(Path.GetTempPath(), "edu-content-" + Guid.NewGuid().ToString("N"));
-        foreach (string f in Directory.GetFiles(ServerStub.DefaultContentDir, "*", SearchOption.AllDirectories))
-        {
-            string t = Path.Combine(tDir, Path.GetRelativePath(ServerStub.DefaultContentDir, f));
-            Directory.CreateDirectory(Path.GetDirectoryName(t));
-            File.Copy(f, t);
-        }
+        string tDir = PlayerRun.CopyOfTheServersContent();
         JArray tPages = JArray.Parse(File.ReadAllText(Path.Combine(tDir, "pages.json"))), tExtras = JArray.Parse(File.ReadAllText(Path.Combine(tDir, "extra_contents.json")));
         JToken Page(int aId) => tPages.First(t => (int)t["id"] == aId);
         Page(102)["text"] = (string)Page(102)["text"] + "<touch src=\"u10_plant.png\" alt=\"Otra planta\"><button x=\"100\" y=\"100\" width=\"80\" height=\"80\" text=\"La hoja\">u10_leaf.png</button></touch>";

@@ -130,13 +130,7 @@ public class GameTests
     public void J19_DragAndDropOfThreeItemsReplaysAMissedRoundBeforeTheLeftOverOne()
     {
         // The server's game with three items: a round of two, and one left over.
-        string tContent = Path.Combine(Path.GetTempPath(), "edu-content-" + Guid.NewGuid().ToString("N"));
-        foreach (string f in Directory.GetFiles(ServerStub.DefaultContentDir, "*", SearchOption.AllDirectories))
-        {
-            string t = Path.Combine(tContent, Path.GetRelativePath(ServerStub.DefaultContentDir, f));
-            Directory.CreateDirectory(Path.GetDirectoryName(t));
-            File.Copy(f, t);
-        }
+        string tContent = PlayerRun.CopyOfTheServersContent();
         JArray tGames = JArray.Parse(File.ReadAllText(Path.Combine(tContent, "games.json")));
         ((JArray)tGames.First(g => (int)g["id"] == 503)["items"]).RemoveAt(3);
         File.WriteAllText(Path.Combine(tContent, "games.json"), tGames.ToString());

@@ -86,6 +86,19 @@ public sealed class PlayerRun : IDisposable
         return p;
     }
 
+    /// <summary>A copy of the server stand-in's content in a new folder, for a test to change before it starts a server on it.</summary>
+    public static string CopyOfTheServersContent()
+    {
+        string tDir = Path.Combine(Path.GetTempPath(), "edu-content-" + Guid.NewGuid().ToString("N"));
+        foreach (string f in Directory.GetFiles(ServerStub.DefaultContentDir, "*", SearchOption.AllDirectories))
+        {
+            string t = Path.Combine(tDir, Path.GetRelativePath(ServerStub.DefaultContentDir, f));
+            Directory.CreateDirectory(Path.GetDirectoryName(t));
+            File.Copy(f, t);
+        }
+        return tDir;
+    }
+
     /// <summary>Starts a game scene on its backup data, its random draws from aSeed, and taps its help away.</summary>
     public static PlayerRun Game(string aScene, string aSeed = "0", bool aLog = false)
     {
