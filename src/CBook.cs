@@ -406,7 +406,7 @@ public class CBook : MonoBehaviour
         if (!GlobalValues.afterSearchButtons)
         {
             ShowButtons();
-            _pageScroll.SelectPage((int)_paginator.currentPage);
+            _pageScroll.SelectPage(_paginator.currentPage);
         }
         
         if(_paginator.currentPage == _paginator.GetLastPageIndex() && !GlobalValues.afterSearchButtons)

@@ -101,7 +101,7 @@ public class CImageSizeManipulator : MonoBehaviour {
         else if (Input.GetMouseButton(0))
         {
             _autoAdjust = false;
-            Vector2 delta = (Vector2)(Input.mousePosition - _prevMousePos);
+            Vector2 delta = Input.mousePosition - _prevMousePos;
             _prevMousePos = Input.mousePosition;
             Move(delta / _canvas.scaleFactor);
         }

@@ -34,7 +34,7 @@ public class TMProLinkInterpreter : MonoBehaviour
         }
         if (CTouchInputControl.GetOneTouchDown())
         {
-            int linkIndex = TMP_TextUtilities.FindIntersectingLink(_text, (Vector3)CTouchInputControl.GetOneTouchPos(), Cam);
+            int linkIndex = TMP_TextUtilities.FindIntersectingLink(_text, CTouchInputControl.GetOneTouchPos(), Cam);
 
             // A negative index means the touch hit no link.
             if (linkIndex >= 0)
