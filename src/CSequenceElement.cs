@@ -188,7 +188,7 @@ public class CSequenceElement : TextElement {
 	
 	public void OnPointerUp(){
 				
-		if (_usesWheel == false) {
+		if (!_usesWheel) {
 			// Snaps the slider to the nearest image, so a release between frames lands exactly on
 			// one.
 			int tCountInt = Mathf.RoundToInt(_slider.value * (_sprites.Length - 1));

@@ -150,7 +150,7 @@ public class TemplateBase : MonoBehaviour
         CBookMenu.Inst.SortContent();
 
         // Marks the page as seen in memory; it is written on leave through Save.
-        if (_pageData.seenOnce == false)
+        if (!_pageData.seenOnce)
         {
             _pageData.seenOnce = true;
         }
