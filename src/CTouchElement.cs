@@ -43,14 +43,14 @@ public class CTouchElement : ImageElement {
 
 	private bool aButtonWasPlaying = false;
 
-	public override void SetText(HtmlNode aText, XMLInterpreter aInterpreter) {
+	public override void SetText(HtmlNode aNode, XMLInterpreter aInterpreter) {
 
-		base.SetText(aText, aInterpreter);
+		base.SetText(aNode, aInterpreter);
 
 		DoneLoading = false;
 		
 		// The leading .// selects the button nodes inside this node only.
-		var tPos = aText.SelectNodes(".//button");
+		var tPos = aNode.SelectNodes(".//button");
 
 		if (tPos != null) {
 			_buttons = new SubButton[tPos.Count];

@@ -23,17 +23,17 @@ public class ImageElement : TextElement {
 		base.Start();
 	}
 
-	public override void SetText(HtmlNode aText, XMLInterpreter aInterpreter) {
+	public override void SetText(HtmlNode aNode, XMLInterpreter aInterpreter) {
 		// The src attribute is required.
 		ContentType = Type.Image;
-		Content = aText.Attributes["src"].Value;
+		Content = aNode.Attributes["src"].Value;
 		DoneLoading = false;
 
 		// Loading starts a frame later.
 		GlobalValues.ExecuteNextFrame(() => {
 			StartCoroutine(GlobalValues.GetImageRoutine(Content, OnLoadImage));
 		});
-		var tAtt = aText.Attributes["alt"];
+		var tAtt = aNode.Attributes["alt"];
 
 		if (tAtt != null) {
 			_altText = tAtt.Value;
