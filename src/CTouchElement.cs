@@ -50,16 +50,16 @@ public class CTouchElement : ImageElement {
 		DoneLoading = false;
 		
 		// The leading .// selects the button nodes inside this node only.
-		var tPos = aNode.SelectNodes(".//button");
+		var tButtonNodes = aNode.SelectNodes(".//button");
 
-		if (tPos != null) {
-			_buttons = new SubButton[tPos.Count];
+		if (tButtonNodes != null) {
+			_buttons = new SubButton[tButtonNodes.Count];
 
 			int tInd = 0;
 			
-			var tFlags = new bool[tPos.Count];
+			var tFlags = new bool[tButtonNodes.Count];
 			
-			foreach (var node in tPos) {
+			foreach (var node in tButtonNodes) {
 				HtmlAttribute tAttr = node.Attributes[TEXT];
 
 				string tText = string.Empty;
