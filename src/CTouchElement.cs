@@ -195,7 +195,7 @@ public class CTouchElement : ImageElement {
 
 			// The touch hint is attached to the first button only.
 			if (!tFirst) {
-				var tTutConfigur = Instantiate(_touchTutorial, tButton.transform, false);
+				Instantiate(_touchTutorial, tButton.transform, false);
 				tFirst = true;
 			}
 
