@@ -39,14 +39,14 @@ public class GameButton : MonoBehaviour
 	public void Load(CCourse.Game aGame, int aIndex)
 	{
 		var gameName = GlobalValues.GetGameName(aGame.type);                                                                // Get minigame name
-		int _score = CGameSave.Inst.GameScore(GlobalValues.currentUnit.id, GlobalValues.currentUnit.games[aIndex].id);      // Get minigame actual score
+		int score = CGameSave.Inst.GameScore(GlobalValues.currentUnit.id, GlobalValues.currentUnit.games[aIndex].id);       // Get minigame actual score
 		// Clamped so a saved score above the number of star images never indexes past the array.
-		_score = Mathf.Min(_score, _stars.Length);
+		score = Mathf.Min(score, _stars.Length);
 
-		for (int i = 0; i < _score; i++)
+		for (int i = 0; i < score; i++)
 			_stars[i].sprite = _wholeStar;                                                                                  // Set stars of score
 
-		for (int i = _score; i < _stars.Length; i++)
+		for (int i = score; i < _stars.Length; i++)
 			_stars[i].sprite = _emptyStar;                                                                                  // Set await stars of score
 
 		_text.text = gameName;
