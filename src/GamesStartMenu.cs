@@ -29,9 +29,9 @@ public class GamesStartMenu: MonoBehaviour
         for (int i = 0; i < GlobalValues.GamesLength - 1; i++)
         {
             CCourse.Game data = GlobalValues.GamesList[i];
-            GameButton go = Instantiate(_gameButton, _root, false).GetComponent<GameButton>();
-            go.Load(data, i);
-            _buttonList[i] = go;
+            GameButton button = Instantiate(_gameButton, _root, false).GetComponent<GameButton>();
+            button.Load(data, i);
+            _buttonList[i] = button;
             if (_separator != null)
             {
                 Instantiate(_separator, _root, false);
@@ -39,9 +39,9 @@ public class GamesStartMenu: MonoBehaviour
         }
 
         CCourse.Game lastGameData = GlobalValues.GamesList[GlobalValues.GamesLength - 1];
-        GameButton lastGo = Instantiate(_gameButton, _root, false).GetComponent<GameButton>();
-        lastGo.Load(lastGameData, GlobalValues.GamesLength - 1);
-        _buttonList[GlobalValues.GamesLength - 1] = lastGo;
+        GameButton lastButton = Instantiate(_gameButton, _root, false).GetComponent<GameButton>();
+        lastButton.Load(lastGameData, GlobalValues.GamesLength - 1);
+        _buttonList[GlobalValues.GamesLength - 1] = lastButton;
 
 
 
