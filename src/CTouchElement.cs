@@ -43,23 +43,23 @@ public class CTouchElement : ImageElement {
 
 	private bool aButtonWasPlaying = false;
 
-	public override void SetText(HtmlNode aText, XMLInterpreter aInterpreter) {
+	public override void SetText(HtmlNode aNode, XMLInterpreter aInterpreter) {
 
-		base.SetText(aText, aInterpreter);
+		base.SetText(aNode, aInterpreter);
 
 		DoneLoading = false;
 		
 		// The leading .// selects the button nodes inside this node only.
-		var tPos = aText.SelectNodes(".//button");
+		var tButtonNodes = aNode.SelectNodes(".//button");
 
-		if (tPos != null) {
-			_buttons = new SubButton[tPos.Count];
+		if (tButtonNodes != null) {
+			_buttons = new SubButton[tButtonNodes.Count];
 
 			int tInd = 0;
 			
-			var tFlags = new bool[tPos.Count];
+			var tFlags = new bool[tButtonNodes.Count];
 			
-			foreach (var node in tPos) {
+			foreach (var node in tButtonNodes) {
 				HtmlAttribute tAttr = node.Attributes[TEXT];
 
 				string tText = string.Empty;
@@ -195,7 +195,7 @@ public class CTouchElement : ImageElement {
 
 			// The touch hint is attached to the first button only.
 			if (!tFirst) {
-				var tTutConfigur = Instantiate(_touchTutorial, tButton.transform, false);
+				Instantiate(_touchTutorial, tButton.transform, false);
 				tFirst = true;
 			}
 
