@@ -55,7 +55,7 @@ public class MuteButton : MonoBehaviour
 
 	void Update()
 	{
-		if (_mute == true)
+		if (_mute)
 		{
 			if (GetVolume() > 0)
 			{
@@ -71,10 +71,10 @@ public class MuteButton : MonoBehaviour
 		// never disabled here.
 		if (_type == Type.FX || _type == Type.Music)
 		{
-			if (_button.interactable == true && SaveData.Inst.masterVolume == 0)
+			if (_button.interactable && SaveData.Inst.masterVolume == 0)
 			{
 				_button.interactable = false;
-			} else if( _button.interactable == false && SaveData.Inst.masterVolume > 0)
+			} else if( !_button.interactable && SaveData.Inst.masterVolume > 0)
 			{
 				_button.interactable = true;
 			}
