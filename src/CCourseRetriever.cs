@@ -81,7 +81,7 @@ public class CCourseRetriever
             CCourse course = JsonUtility.FromJson<CCourse>(coursData.text);
             // First throws if a course asset has no matching ".meta" asset, which aborts the whole
             // offline load.
-            TextAsset metaAsset = (TextAsset)textAssets.First(asset => asset.name == (coursData.name + ".meta"));
+            TextAsset metaAsset = textAssets.First(asset => asset.name == (coursData.name + ".meta"));
             course.LoadMeta(metaAsset.text);
             courses.Add(course);
         }
