@@ -72,16 +72,16 @@ public class CCourseRetriever
         // skips the meta half.
         TextAsset[] textAssets = Resources.LoadAll<TextAsset>(COURSES_FOLDER);
         List<CCourse> courses = new List<CCourse>();
-        foreach (TextAsset coursData in textAssets.ToList())
+        foreach (TextAsset courseData in textAssets.ToList())
         {
-            if (coursData.name.EndsWith(".meta"))
+            if (courseData.name.EndsWith(".meta"))
             {
                 continue;
             }
-            CCourse course = JsonUtility.FromJson<CCourse>(coursData.text);
+            CCourse course = JsonUtility.FromJson<CCourse>(courseData.text);
             // First throws if a course asset has no matching ".meta" asset, which aborts the whole
             // offline load.
-            TextAsset metaAsset = textAssets.First(asset => asset.name == (coursData.name + ".meta"));
+            TextAsset metaAsset = textAssets.First(asset => asset.name == (courseData.name + ".meta"));
             course.LoadMeta(metaAsset.text);
             courses.Add(course);
         }
