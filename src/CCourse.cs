@@ -26,7 +26,7 @@ public class CCourse
     public const string INDEX = "index";
     public const string SECTION_NAMES = "section_names";
     public const string GAMES = "games";
-    public const string COUNRTY = "country";
+    public const string COUNTRY = "country";
     public const string UNITS = "units";
     public const string TEXT = "text";
     public const string TEXTS = "texts";
@@ -146,7 +146,7 @@ public class CCourse
         id = _data[ID];
         title = _data[TITLE];
         description = _data[DESCRIPTION];
-        country = _data[COUNRTY];
+        country = _data[COUNTRY];
 
         JSONNode tUnits = _data[UNITS];
         if (tUnits != null && tUnits.IsArray)

@@ -32,7 +32,7 @@ public class CCourseRetriever
 	public const string ID = "id";
 	public const string TITLE = "title";
 	public const string DESCRIPTION = "description";
-	public const string COUNRTY = "country";
+	public const string COUNTRY = "country";
 	public const string UNITS = "units";
 	public const string GRADE = "grade";
 
