@@ -326,8 +326,8 @@ public class Index : MonoBehaviour
     /// <summary>
     /// The index is 1-based, so 1 returns the first sprite.
     /// </summary>
-    public Sprite CCNNCourseImage(int anInt)
+    public Sprite CCNNCourseImage(int aGrade)
     {
-        return CCNN_CourseImages[anInt - 1];
+        return CCNN_CourseImages[aGrade - 1];
     }
 }
