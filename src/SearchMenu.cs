@@ -116,9 +116,9 @@ public class SearchMenu : MonoBehaviour
                     string tText = tPage.description.ToLower();
                     tText = SimplifyForOrthography(tText);
 
-                    string tRayText = tPage.text.ToLower();
-                    tRayText = TransformarTodasTags(tRayText);
-                    tRayText = SimplifyForOrthography(tRayText);
+                    string tBodyText = tPage.text.ToLower();
+                    tBodyText = TransformarTodasTags(tBodyText);
+                    tBodyText = SimplifyForOrthography(tBodyText);
 
                     int count = 0;
 
@@ -136,7 +136,7 @@ public class SearchMenu : MonoBehaviour
                             break;
                         }
 
-                        if (tRayText.Contains(searchStrings[j]))
+                        if (tBodyText.Contains(searchStrings[j]))
                         {
                             count++;
                         }
