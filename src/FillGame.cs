@@ -59,7 +59,7 @@ public class FillGame : GameManager
     List<FillKey> keys = new List<FillKey>();
     List<FillLetter> letters = new List<FillLetter>();
 	List<BaseData> availableItems = new List<BaseData>();
-    string st = "ABCDEFGHIJKLMNÑOPQRSTUVWXYZ";
+    string alphabet = "ABCDEFGHIJKLMNÑOPQRSTUVWXYZ";
 	private bool _stop;
 	private int _currentMinClues;
 
@@ -206,7 +206,7 @@ public class FillGame : GameManager
         // 11 fillers, and these may repeat letters of the word.
         for (int i = 0; i < keys.Count - word.Length; i++)
         {
-            var ch = st[UnityEngine.Random.Range(0, st.Length)];
+            var ch = alphabet[UnityEngine.Random.Range(0, alphabet.Length)];
             list.Add(string.Empty + ch);
         }
 
