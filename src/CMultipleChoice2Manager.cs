@@ -162,15 +162,15 @@ public class CMultipleChoice2Manager : GameManager {
 
         // Pool of unused source indices. Taking one at random per slot yields a random permutation
         // of the options.
-        List<int> tAlreadyDone = new List<int>();
+        List<int> tRemaining = new List<int>();
         for (int i = 0; i < tData.options.Length; i++) {
-            tAlreadyDone.Add(i);
+            tRemaining.Add(i);
         }
 
         for (var i = 0; i < tData.options.Length; i++) {
-            int tRandom = UnityEngine.Random.Range(0, tAlreadyDone.Count);
-            int tIndex = tAlreadyDone[tRandom];
-            tAlreadyDone.RemoveAt(tRandom);
+            int tRandom = UnityEngine.Random.Range(0, tRemaining.Count);
+            int tIndex = tRemaining[tRandom];
+            tRemaining.RemoveAt(tRandom);
 
             var tAnswerObj = Instantiate(_answerPref, _answersRoot, false);
             // Slot numbers stay 1..n in display order while the option text behind each slot is
