@@ -41,7 +41,7 @@ public class MemoryCard: MonoBehaviour
     /// Collider2D.OverlapPoint takes a world-space point, so aPosition must be in world
     /// coordinates.
     /// </summary>
-    public bool CursonInCard(Vector2 aPosition)
+    public bool CursorInCard(Vector2 aPosition)
     {
         return _collider.OverlapPoint(aPosition);
     }

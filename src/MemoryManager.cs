@@ -93,7 +93,7 @@ public class MemoryManager : GameManager
     {
         foreach (MemoryCard tCard in _cards)
         {
-            if (tCard.IsHidden() && tCard.CursonInCard(aPoint))
+            if (tCard.IsHidden() && tCard.CursorInCard(aPoint))
             {
                 tCard.Flip(true);
                 if (_first == null)
