@@ -125,7 +125,7 @@ namespace DragAndDropGame {
         }
 
 
-        void OnDrop(Drag a1, Drop a2) {
+        void OnDrop(Drag aDrag, Drop aDrop) {
             #region check UI
 
             // Nothing is judged until every drop holds a drag.
