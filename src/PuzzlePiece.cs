@@ -64,7 +64,7 @@ public class PuzzlePiece : MonoBehaviour
 			return;
 		
 		// Not click enabled, return
-		if(clickEnabled == false)
+		if(!clickEnabled)
 			return;
 		
 		// Allow the rotation to start
