@@ -88,8 +88,7 @@ public class CGameSave
             SetGameStars(0, 0, 0, 0);
         }
 
-        int tResult = games.Values.Sum(unit => unit.Values.Sum(g => g.stars));
-        return tResult;
+        return games.Values.Sum(unit => unit.Values.Sum(g => g.stars));
     }
 
     public int UnitScore(int unit)
@@ -98,8 +97,7 @@ public class CGameSave
         {
             SetGameStars(unit, 0, 0, 0);
         }
-        int tResult = games[unit].Values.Sum(g => g.stars);
-        return tResult;
+        return games[unit].Values.Sum(g => g.stars);
     }
 
     public int GameScore(int unit, int game)
