@@ -159,7 +159,7 @@ public class CTriviaManager : MonoBehaviour
 
         // CheckLevel runs inside ComboFeedback, so the level changes only after this delay, not
         // immediately.
-        GlobalValues.ExecuteAfterTime(new Action(() => { ComboFeedback(pResult, category); }), _timeComboFeedbackWait);
+        GlobalValues.ExecuteAfterTime(() => { ComboFeedback(pResult, category); }, _timeComboFeedbackWait);
 
         _comboText.text = _combo.ToString();
     }
@@ -174,7 +174,7 @@ public class CTriviaManager : MonoBehaviour
         if (_level < _comboForNextLevel.Length && _combo == _comboForNextLevel[_level])
         {
             _level++;
-            GlobalValues.ExecuteAfterTime(new Action(() => { LevelUpFeedback(); }), _timeLevelUpFeedbackWait);
+            GlobalValues.ExecuteAfterTime(() => { LevelUpFeedback(); }, _timeLevelUpFeedbackWait);
         }
         else if (_combo == 0)
         {
