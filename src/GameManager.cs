@@ -221,8 +221,8 @@ public class GameManager : MonoBehaviour
     protected void SetScore(float score)
     {
         // Score 0 a 1
-        int _realscore = Mathf.FloorToInt(Mathf.Clamp01(score) * 3);         // De 1 a 3 explosiones de fuegos artificiales, de acuerdo a una decena
-		_realscore = Mathf.Max(1, _realscore);
+        int stars = Mathf.FloorToInt(Mathf.Clamp01(score) * 3);         // De 1 a 3 explosiones de fuegos artificiales, de acuerdo a una decena
+		stars = Mathf.Max(1, stars);
 
         // A card is offered only while this game's saved score is 0.
         if (CGameSave.Inst.GameScore(GlobalValues.currentUnit.id, _data.id) == 0)
@@ -278,12 +278,12 @@ public class GameManager : MonoBehaviour
             GameUI.Inst.ShowCardAlreadyUnlocked();            
         }
         // Stars and raw score are saved on every finish, whichever card branch ran.
-        CGameSave.Inst.SetGameStars(GlobalValues.currentUnit.id, _data.id, _realscore, _score);
-        CGameSave.UploadGameScore(GlobalValues.currentUnit.id, _data.id, _realscore, _score);
+        CGameSave.Inst.SetGameStars(GlobalValues.currentUnit.id, _data.id, stars, _score);
+        CGameSave.UploadGameScore(GlobalValues.currentUnit.id, _data.id, stars, _score);
         SaveData.Save();
         CGameSave.Save();
-        GameUI.Inst.SetScore1(_realscore);
-        DataCollection.ActivityComplete(_data.id, _realscore, GlobalValues.currentUnit.id);
+        GameUI.Inst.SetScore1(stars);
+        DataCollection.ActivityComplete(_data.id, stars, GlobalValues.currentUnit.id);
     }
 
     protected virtual void Update()
