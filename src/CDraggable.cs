@@ -132,12 +132,12 @@ public class CDraggable : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
 	{
 		placeHolder = new GameObject();
 		placeHolder.transform.SetParent(pParent);
-		LayoutElement _lement = placeHolder.AddComponent<LayoutElement>();
+		LayoutElement placeHolderLayout = placeHolder.AddComponent<LayoutElement>();
 		// Fixed preferred size with no flex, so the layout reserves exactly one item's space.
-		_lement.preferredWidth = _layOutElement.preferredWidth;
-		_lement.preferredHeight = _layOutElement.preferredHeight;
-		_lement.flexibleWidth = 0;
-		_lement.flexibleHeight = 0;
+		placeHolderLayout.preferredWidth = _layOutElement.preferredWidth;
+		placeHolderLayout.preferredHeight = _layOutElement.preferredHeight;
+		placeHolderLayout.flexibleWidth = 0;
+		placeHolderLayout.flexibleHeight = 0;
 	}
 
 	public void ChangePlaceHolderParent(Transform pParent)
