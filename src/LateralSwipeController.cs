@@ -290,7 +290,7 @@ public class LateralSwipeController : MonoBehaviour
         return _trueIsRight == aDist > 0;
     }
 
-    void GetDistanceToCenter()
+    void UpdateDistances()
     {
         // Leave distance is twice the bounds half-width, a full screen width, and the commit
         // threshold is a fraction of it, for example 0.3 of 10 gives 3.
@@ -329,15 +329,15 @@ public class LateralSwipeController : MonoBehaviour
     {
         _startPos = _transform.position;
         _startRot = _transform.rotation;
-        GetDistanceToCenter();
-        MobileEvents.AddOnScreenSizeChange(GetDistanceToCenter);
+        UpdateDistances();
+        MobileEvents.AddOnScreenSizeChange(UpdateDistances);
 
         _graphics = GetComponentsInChildren<SpriteRenderer>();
         _texts = GetComponentsInChildren<TextMeshPro>();
     }
     private void OnDestroy()
     {
-        MobileEvents.RemoveOnScreenSizeChange(GetDistanceToCenter);
+        MobileEvents.RemoveOnScreenSizeChange(UpdateDistances);
     }
 
     public void SetInteractable(bool aState)
