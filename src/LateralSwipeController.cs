@@ -141,9 +141,9 @@ public class LateralSwipeController : MonoBehaviour
         {
             // When not interactable a drag is treated as released, so the card resolves on the
             // next update.
-            bool t = _interactable ? CTouchInputControl.GetOneTouch() : false;
+            bool touching = _interactable ? CTouchInputControl.GetOneTouch() : false;
 
-            if (t)
+            if (touching)
             {
                 Vector3 p = Camera.main.ScreenToWorldPoint((Vector3)CTouchInputControl.GetOneTouchPos());
                 p.z = 0;
@@ -172,7 +172,7 @@ public class LateralSwipeController : MonoBehaviour
                 _falseGraphic.color = Color.Lerp(_falseTransparent, _falseColor, (_trueIsRight ? -1 : 1) * dist / _maxDistance);
             }
 
-            if (!t)
+            if (!touching)
             {
                 // Releasing beyond the threshold commits the answer before the leave animation
                 // starts.
