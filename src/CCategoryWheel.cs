@@ -19,12 +19,12 @@ public class CCategoryWheel : MonoBehaviour
     [SerializeField] AnimationCurve _curve = AnimationCurve.EaseInOut(0, 0, 1, 1);
     [SerializeField] float _waitTime = 2f; //tiempo reacción
 
-    public void SetCategory(int aCat, Action aCallback)
+    public void SetCategory(int aGajo, Action aCallback)
     {
         float gajoAngle = 360f / _nroDeGajos;
         // Lands at a random spot inside the segment, kept _border degrees from its edges. For
         // example, with 6 segments and segment 2, the angle is 120 + deviation ± 25.
-        float aTarget = gajoAngle * aCat + _deviation + UnityEngine.Random.Range(-gajoAngle * 0.5f + _border, gajoAngle * 0.5f - _border);
+        float aTarget = gajoAngle * aGajo + _deviation + UnityEngine.Random.Range(-gajoAngle * 0.5f + _border, gajoAngle * 0.5f - _border);
         StartCoroutine(WheelTurn(aTarget, aCallback));
     }
     IEnumerator WheelTurn(float aTarget, Action aCallback)
