@@ -16,7 +16,7 @@ public class TrueFalseCard : MonoBehaviour
 
     bool _value;
     bool _selected;
-    bool _selectedValue;
+    bool _answeredRight;
 
     bool _tried;
 
@@ -103,8 +103,8 @@ public class TrueFalseCard : MonoBehaviour
         _selected = true;
         // The selection counts as correct when the swipe side matches the card's value; _tried
         // tells the manager whether this is a retry.
-        _selectedValue = _value == aState;
-        TrueFalseManager.Game.CardSelected(_selectedValue, _tried);
+        _answeredRight = _value == aState;
+        TrueFalseManager.Game.CardSelected(_answeredRight, _tried);
         _tried = true;
     }
 
@@ -112,7 +112,7 @@ public class TrueFalseCard : MonoBehaviour
     {
         // Correct cards are left where they flew off; wrong ones are moved to the bottom, reset
         // and hidden.
-        if (!_selectedValue)
+        if (!_answeredRight)
         {
             transform.position = TrueFalseManager.Game.BottomPosition();
             _controller.Restart();
