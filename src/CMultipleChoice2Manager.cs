@@ -82,16 +82,16 @@ public class CMultipleChoice2Manager : GameManager {
         var tNewList = new List<QuestionData>();
 
         int tMax = 0;
-        foreach (CCourse.GameItem lQuestionData in _data.items) {
+        foreach (CCourse.GameItem tItem in _data.items) {
             QuestionData tData  = new QuestionData
             {
-                question = lQuestionData.text,
-                options = lQuestionData.options,
-                answers = lQuestionData.correct
+                question = tItem.text,
+                options = tItem.options,
+                answers = tItem.correct
             };
             // The callback may run later, so it writes into the captured tData. The sprite then
             // lands on the right question even after the shuffle.
-            GlobalValues.GetImage(lQuestionData.image, (aSprite) => {
+            GlobalValues.GetImage(tItem.image, (aSprite) => {
                 tData.image = aSprite;
                 tLoaded++;
             },false);
