@@ -82,16 +82,16 @@ public class CMultipleChoice2Manager : GameManager {
         var tNewList = new List<QuestionData>();
 
         int tMax = 0;
-        foreach (CCourse.GameItem lQuestionData in _data.items) {
+        foreach (CCourse.GameItem tItem in _data.items) {
             QuestionData tData  = new QuestionData
             {
-                question = lQuestionData.text,
-                options = lQuestionData.options,
-                answers = lQuestionData.correct
+                question = tItem.text,
+                options = tItem.options,
+                answers = tItem.correct
             };
             // The callback may run later, so it writes into the captured tData. The sprite then
             // lands on the right question even after the shuffle.
-            GlobalValues.GetImage(lQuestionData.image, (aSprite) => {
+            GlobalValues.GetImage(tItem.image, (aSprite) => {
                 tData.image = aSprite;
                 tLoaded++;
             },false);
@@ -162,15 +162,15 @@ public class CMultipleChoice2Manager : GameManager {
 
         // Pool of unused source indices. Taking one at random per slot yields a random permutation
         // of the options.
-        List<int> tAlreadyDone = new List<int>();
+        List<int> tRemaining = new List<int>();
         for (int i = 0; i < tData.options.Length; i++) {
-            tAlreadyDone.Add(i);
+            tRemaining.Add(i);
         }
 
         for (var i = 0; i < tData.options.Length; i++) {
-            int tRandom = UnityEngine.Random.Range(0, tAlreadyDone.Count);
-            int tIndex = tAlreadyDone[tRandom];
-            tAlreadyDone.RemoveAt(tRandom);
+            int tRandom = UnityEngine.Random.Range(0, tRemaining.Count);
+            int tIndex = tRemaining[tRandom];
+            tRemaining.RemoveAt(tRandom);
 
             var tAnswerObj = Instantiate(_answerPref, _answersRoot, false);
             // Slot numbers stay 1..n in display order while the option text behind each slot is

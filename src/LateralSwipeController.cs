@@ -141,9 +141,9 @@ public class LateralSwipeController : MonoBehaviour
         {
             // When not interactable a drag is treated as released, so the card resolves on the
             // next update.
-            bool t = _interactable ? CTouchInputControl.GetOneTouch() : false;
+            bool touching = _interactable ? CTouchInputControl.GetOneTouch() : false;
 
-            if (t)
+            if (touching)
             {
                 Vector3 p = Camera.main.ScreenToWorldPoint((Vector3)CTouchInputControl.GetOneTouchPos());
                 p.z = 0;
@@ -172,7 +172,7 @@ public class LateralSwipeController : MonoBehaviour
                 _falseGraphic.color = Color.Lerp(_falseTransparent, _falseColor, (_trueIsRight ? -1 : 1) * dist / _maxDistance);
             }
 
-            if (!t)
+            if (!touching)
             {
                 // Releasing beyond the threshold commits the answer before the leave animation
                 // starts.
@@ -290,7 +290,7 @@ public class LateralSwipeController : MonoBehaviour
         return _trueIsRight == aDist > 0;
     }
 
-    void GetDistanceToCenter()
+    void UpdateDistances()
     {
         // Leave distance is twice the bounds half-width, a full screen width, and the commit
         // threshold is a fraction of it, for example 0.3 of 10 gives 3.
@@ -329,15 +329,15 @@ public class LateralSwipeController : MonoBehaviour
     {
         _startPos = _transform.position;
         _startRot = _transform.rotation;
-        GetDistanceToCenter();
-        MobileEvents.AddOnScreenSizeChange(GetDistanceToCenter);
+        UpdateDistances();
+        MobileEvents.AddOnScreenSizeChange(UpdateDistances);
 
         _graphics = GetComponentsInChildren<SpriteRenderer>();
         _texts = GetComponentsInChildren<TextMeshPro>();
     }
     private void OnDestroy()
     {
-        MobileEvents.RemoveOnScreenSizeChange(GetDistanceToCenter);
+        MobileEvents.RemoveOnScreenSizeChange(UpdateDistances);
     }
 
     public void SetInteractable(bool aState)
