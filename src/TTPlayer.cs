@@ -235,9 +235,7 @@ public class TTPlayer : MonoBehaviour
 
             // Fails if no empty slot exists; Play is only expected to run while the board has
             // space.
-            var bestMove = bestMoves.Last();
-
-            var move = bestMove;
+            var move = bestMoves.Last();
 
             var dragMove = move.card.GetComponent<Drag>();
             // The card is removed so it is never chosen again; Restart rebuilds the list.
