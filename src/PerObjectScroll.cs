@@ -17,7 +17,7 @@ public class PerObjectScroll : ScrollRect
 
 	private void Update()
 	{
-		if(slowedDown == false)
+		if(!slowedDown)
 		{
 			// Snapping only starts once the speed drops below 1200. Until then the normal inertia
 			// runs.
