@@ -9,7 +9,7 @@ using UnityEngine.EventSystems;
 public class PerObjectScroll : ScrollRect
 {
 
-	private float velocityy;
+	private float velocityY;
 	private bool everMoved;
 	private bool slowedDown;
 	private bool pointerDown;
@@ -24,7 +24,7 @@ public class PerObjectScroll : ScrollRect
 			if (Mathf.Abs(velocity.y) < 1200)
 			{
 				slowedDown = true;
-				velocityy = velocity.y;
+				velocityY = velocity.y;
 			}
 		}
 		if (!pointerDown)
@@ -32,11 +32,11 @@ public class PerObjectScroll : ScrollRect
 			if (slowedDown && everMoved)
 			{
 				// Inertia is turned off so the built-in movement does not fight SmoothDamp, which
-				// keeps its own speed in velocityy.
+				// keeps its own speed in velocityY.
 				inertia = false;
 				LerpTo = FindClosest();
 				Vector2 pos = content.anchoredPosition;
-				pos.y = Mathf.SmoothDamp(pos.y, LerpTo, ref velocityy , 0.2f);
+				pos.y = Mathf.SmoothDamp(pos.y, LerpTo, ref velocityY , 0.2f);
 				content.anchoredPosition = pos;
 			}
 		}
@@ -115,7 +115,7 @@ public class PerObjectScroll : ScrollRect
 	{
 		base.OnEndDrag(eventData);
 		pointerDown = false;
-		velocityy = velocity.y;
+		velocityY = velocity.y;
 		everMoved = true;
 		slowedDown = false;
 	}
