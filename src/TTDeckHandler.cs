@@ -10,8 +10,8 @@ using System.Collections;using System.Collections.Generic;using System.Linq;usin
 			this.notificationReady=true;		
 			// Every deck slot and pool slot is in place at this point, so the loading screen is
 			// dismissed last.
-			LoadingScreen.DoneLoading();}void OnDestroy(){MobileEvents.RemoveOnScreenSizeChange(this.OnRotate);}void OnRotate(){var eh=GetComponent<LayoutElement>();
+			LoadingScreen.DoneLoading();}void OnDestroy(){MobileEvents.RemoveOnScreenSizeChange(this.OnRotate);}void OnRotate(){var layoutElement=GetComponent<LayoutElement>();
 		// The pool area takes whatever width the side menu leaves. For example, 1920 minus 400
 		// gives 1520. This is recomputed on every screen size change.
-		eh.preferredWidth=WidthReference.rect.width-SideMenu.rect.width;
+		layoutElement.preferredWidth=WidthReference.rect.width-SideMenu.rect.width;
 	}void Update(){if(Screen.width<Screen.height){GlobalValues.Landscape();}}internal void SlotSelected(TTDeckSlot deckSlot){if(null!=selectedPoolCard){CGameSave.Inst.ttData.Deck[deckSlot.Index]=selectedPoolCard.CardData.id;CGameSave.Save();deckSlot.Assign(selectedPoolCard);selectedPoolCard=null;foreach(var slot in DeckSlots){slot.Shake(false);}}}internal void PoolSlotSelected(TTPoolSlot poolSlot){if(null!=selectedPoolCard&&selectedPoolCard!=poolSlot){selectedPoolCard.Deselect();}if(selectedPoolCard!=poolSlot){if(null!=selectedPoolCard){selectedPoolCard.Deselect();}poolSlot.Select();selectedPoolCard=poolSlot;foreach(var slot in DeckSlots){slot.Shake(true);}}}public void HideNotification(){if(!SaveData.Inst.newCardNotificationSeen&&notificationReady){SaveData.Inst.newCardNotificationSeen=true;SaveData.Save();this.newCardNotification.Hide(false);notificationReady=false;}}public void OnIndexClick(){GlobalValues.ExecuteNextFrame(()=>GlobalValues.LoadMainMenu());}public void OnReturnClick(){GlobalValues.ExecuteNextFrame(()=>LoadingScreen.Load(GlobalValues.GameMapScene,true));}public void OnHelpClick(){GlobalValues.ExecuteNextFrame(()=>LoadingScreen.Load(GlobalValues.GameTutorialScene,true));}}
