@@ -88,7 +88,7 @@ public class CCarousel : MonoBehaviour
 
     void LocateItems()
     {
-        float pVal = (float)(_items.Length - 1) * (1f - (normalizedPosition - 0.5f / (float)_items.Length));
+        float pVal = (_items.Length - 1) * (1f - (normalizedPosition - 0.5f / _items.Length));
         selected = Mathf.RoundToInt(Clamp(pVal, _items.Length - 1));
 
         _center = transform.position + Vector3.forward * radio;
@@ -96,7 +96,7 @@ public class CCarousel : MonoBehaviour
         for (int i = 0; i < _items.Length; i++)
         {
             RectTransform item = _items[i];
-            float angle = 360 - ((float)i / (float)_items.Length + normalizedPosition) * 360;
+            float angle = 360 - ((float)i / _items.Length + normalizedPosition) * 360;
             angle = CMath.ClampDeg(angle);
             item.position = _center + Quaternion.Euler(Vector3.up * angle) * (-Vector3.forward * radio);
             item.rotation = Quaternion.Euler(Vector3.up * angle);
@@ -203,7 +203,7 @@ public class CCarousel : MonoBehaviour
 
     void Adjust()
     {
-        _targetPos = 1f - (1f / (float)_items.Length) * (float)selected;
+        _targetPos = 1f - (1f / _items.Length) * selected;
         _fromPos = normalizedPosition;
         if (Mathf.Abs(_targetPos - _fromPos) > 0.5f)
         {
@@ -318,7 +318,7 @@ public class CCarousel : MonoBehaviour
         selected = aIndex;
         if (aInstant)
         {
-            normalizedPosition = 1f - (1f / (float)_items.Length) * (float)selected;
+            normalizedPosition = 1f - (1f / _items.Length) * selected;
         }
         else
         {
